@@ -1,0 +1,16 @@
+using System;
+
+namespace Server
+{
+    /// <summary>
+    /// 心跳包类
+    /// </summary>
+    [Serializable]
+    public class GiftPkg : BasePkg
+    {
+        /// <summary>
+        /// 发送包时的时间刻度
+        /// </summary>
+        public long ticks;
+    }
+}

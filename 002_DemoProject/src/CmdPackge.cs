@@ -1,0 +1,7 @@
+using Server;
+
+public class CmdPackge
+{
+    public ProtocolFlag flag;
+    public ProtocolPkg pkg;
+}

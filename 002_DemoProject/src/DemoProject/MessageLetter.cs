@@ -1,0 +1,37 @@
+using UnityEngine;
+using RoomUnit;
+using Server;
+using Common;
+using BRARILIO;
+
+namespace DemoProject
+{
+    /// <summary>
+    /// Registers for MessageBoard replies and connects, but ignores every reply.
+    /// </summary>
+    public class MessageLetter : MonoBehaviour, IServerHandler
+    {
+        private MsgPkg _localMsgPkg;
+
+        private void Awake()
+        {       
+            UnitySingleton<Network>.Instance.AddServiceListener(ProtocolFlag.MessageBoard, ReceiveMsg);
+            UnitySingleton<Network>.Instance.ConnectServer(null);  
+        }
+
+        private void Start()
+        {
+            _localMsgPkg = new MsgPkg();    
+        }
+
+        public void ReceiveMsg(CmdPackge package)
+        {
+           
+        }
+
+        public void SendMessage(CmdPackge packge)
+        {
+            
+        }
+    }
+}

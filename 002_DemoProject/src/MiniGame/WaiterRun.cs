@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MiniGame
+{
+    public class WaiterRun : MiniGame
+    {
+        GameObject _enemyObj;
+    }
+}

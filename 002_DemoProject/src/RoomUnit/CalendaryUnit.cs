@@ -1,0 +1,56 @@
+using UnityEngine;
+
+namespace RoomUnit
+{
+	public sealed class CalendaryUnit : UnitComponent
+	{
+		public SpriteRenderer firstNumber;
+
+		public SpriteRenderer secondNumber;
+
+		public Sprite[] numbers;
+
+		private char lastFirstNumber;
+
+		private char lastSecondNumber;
+
+		private string currentMonth;
+
+		public override void Init(UnitManager manager)
+		{
+			base.Init(manager);
+		}
+
+		/// <summary>
+		/// Expects at least two digit characters, e.g. "07"; shorter strings are ignored and a
+		/// non-digit makes int.Parse throw.
+		/// </summary>
+		public void AlterMonth(string month)
+		{
+			// Repeating the same month does nothing, so sprites are only swapped on a real change.
+			if (month.Length >= 2 && currentMonth != month)
+			{
+				currentMonth = month;
+				char[] array = month.ToCharArray();
+				if (lastFirstNumber != array[0])
+				{
+					// A digit indexes numbers directly, so the array needs a sprite for each digit
+					// 0 to 9.
+					firstNumber.sprite = numbers[int.Parse(array[0].ToString())];
+				}
+				if (lastSecondNumber != array[1])
+				{
+					secondNumber.sprite = numbers[int.Parse(array[1].ToString())];
+				}
+				lastFirstNumber = array[0];
+				lastSecondNumber = array[1];
+			}
+		}
+
+		public override void MouseUp()
+		{
+			base.MouseUp();
+			Singleton<UnitUIManager>.Instance.ShowUIForms("BreakingNews");
+		}
+	}
+}

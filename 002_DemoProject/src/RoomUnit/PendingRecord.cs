@@ -1,0 +1,9 @@
+namespace RoomUnit
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    internal class PendingRecord
+    {
+    }
+}

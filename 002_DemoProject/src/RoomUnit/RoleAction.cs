@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace RoomUnit
+{
+    public class RoleAction
+    {
+    }
+}
