@@ -23,6 +23,21 @@ namespace Server
         /// <summary>
         /// 心跳
         /// </summary>
-        Heart
+        Heart,
+
+        /// <summary>
+        /// 已发送的空包
+        /// </summary>
+        NullPkg,
+
+        /// <summary>
+        /// 留言板
+        /// </summary>
+        MsgBoard,
+
+        /// <summary>
+        /// 其他玩家的信
+        /// </summary>
+        MessageProtocol
     }
 }

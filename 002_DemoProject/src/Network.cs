@@ -32,9 +32,9 @@ public class Network : UnitySingleton<Network>
 
     public void Init()
     {
-        _heartPkg = new CmdPackge { flag = ProtocolFlag.Heat, pkg = new ProtocolPkg() };
+        _heartPkg = new CmdPackge { flag = ProtocolFlag.Heart, pkg = new ProtocolPkg() };
         _receivePkg = new ReceivePkg();
-        AddServiceListener(ProtocolFlag.Heat, (pkg) => { });
+        AddServiceListener(ProtocolFlag.Heart, (pkg) => { });
     }
 
     public void ReConnectServer()

@@ -7,7 +7,7 @@ using BRARILIO;
 namespace DemoProject
 {
     /// <summary>
-    /// Registers for MessageBoard replies and connects, but ignores every reply.
+    /// Registers for MsgBoard replies and connects, but ignores every reply.
     /// </summary>
     public class MessageLetter : MonoBehaviour, IServerHandler
     {
@@ -15,7 +15,7 @@ namespace DemoProject
 
         private void Awake()
         {       
-            UnitySingleton<Network>.Instance.AddServiceListener(ProtocolFlag.MessageBoard, ReceiveMsg);
+            UnitySingleton<Network>.Instance.AddServiceListener(ProtocolFlag.MsgBoard, ReceiveMsg);
             UnitySingleton<Network>.Instance.ConnectServer(null);  
         }
 
