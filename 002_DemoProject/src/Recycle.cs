@@ -1,3 +1,4 @@
+using DemoProject;
 using UnityEngine;
 using UnityEngine.UI;
 

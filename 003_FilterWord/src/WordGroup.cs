@@ -65,9 +65,10 @@ namespace FilterWord
                 && !FilterHandler.IsNum(words[record.Cursor]))
                     {
                         record.offset++;
+                        // Only separators are left: the match counts if this node ends a banned word.
                         if (record.Cursor >= words.Length)
                         {
-                            return 0;
+                            return IsFilter ? 1 : 0;
                         }
                     }
 
@@ -79,11 +80,12 @@ namespace FilterWord
                     {
                         if (g.IsWordEquals(words[record.Cursor]))
                         {
-                            return g.WordGroupEquals(words, record);
+                            return g.WordGroupEquals(words, record) == 1 || IsFilter ? 1 : 0;
                         }
                     }
                 }
-                return 0;
+                // No child takes the next character: a node that ends a banned word still matches.
+                return IsFilter ? 1 : 0;
                 
             }
             else

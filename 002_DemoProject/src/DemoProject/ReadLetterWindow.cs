@@ -295,7 +295,7 @@ namespace DemoProject
             //下一页按钮取消开关,重置按钮点击条件
             if (nextbtn1 == false)
             {
-                SendMessage("FlipConditions_3", "FLIP_CONDITIONS_3", "0", "0");
+                SendMessage("FlipConditions_3", "FLIP_CONDITIONS_3", new string[] { "0", "0" });
                 nextPageTime = 1f;
                 nextbtn1 = true;
 
@@ -324,7 +324,7 @@ namespace DemoProject
             //下一页按钮取消开关,重置按钮点击条件
             if (nextbtn2 == false)
             {
-                SendMessage("FlipConditions_3", "FLIP_CONDITIONS_3", "0", "0");
+                SendMessage("FlipConditions_3", "FLIP_CONDITIONS_3", new string[] { "0", "0" });
                 nextPageTime = 1f;
                 nextbtn2 = true;
                 if (Shades[0].activeInHierarchy)
@@ -434,7 +434,7 @@ namespace DemoProject
                     }
                     else
                     {
-                        SendMessage("FlipConditions_3", "FLIP_CONDITIONS_3", "0", "7");
+                        SendMessage("FlipConditions_3", "FLIP_CONDITIONS_3", new string[] { "0", "7" });
                     }
                 }
             }

@@ -164,7 +164,7 @@ namespace DemoProject
         /// <param name="msgType"></param>
         /// <param name="msgName"></param>
         /// <param name="msgContent"></param>
-        public static void SendMessage(string msgType, string msgName, object msgContent)
+        public static void SendMessage(string msgType, string msgName, object msgContent = null)
         {
             KeyValuesUpdate kv = new KeyValuesUpdate(msgName, msgContent);
             MessageCenter.SendMessage(msgType, kv);

@@ -476,7 +476,7 @@ namespace DemoProject
             set
             {
                 // Needs a "letter" entry in storyObjs, or the setter throws.
-                storyObjs["letter"].obj.SetActive(value);
+                ((GameObject)storyObjs["letter"].obj).SetActive(value);
 
                 if (!value)
                 {
@@ -492,7 +492,7 @@ namespace DemoProject
         {
             Parse(_storyContent.GetStoryFormat(-1).finishEvts);
             AlterDiologBox();
-            storyObjs["letter"].obj.GetComponent<StoryLetter>().Regression();
+            ((GameObject)storyObjs["letter"].obj).GetComponent<StoryLetter>().Regression();
         }
 
         bool IsRoleNull(StoryFormat format)

@@ -59,7 +59,7 @@ namespace RoomUnit
                 if (string.IsNullOrEmpty(item.name))
                 {
                     item.name = "偷窃更需要好运气";
-                    GameData.SaveData(typeof(AchievementConst));
+                    GameData.SaveData(typeof(AchievementData));
                 }
                 if (item.name.Equals("撸猫大师")) {
                     _isCatMaster = true;
@@ -155,7 +155,7 @@ namespace RoomUnit
                 comboFont.gameObject.SetActive(false);
                 foreach (var item in combos)
                 {
-                    item.ReStart();
+                    item.ReStart(null);
                 }
                 // Touch is switched back off 0.8 s after the achievement queue finishes. IsPlay
                 // only turns false inside this callback.
@@ -226,7 +226,7 @@ namespace RoomUnit
                     if (!_isCatMaster) {
                         AchievementHelper.Add("撸猫大师", AchievementStage.Achieve);
                         manager.GetUnitComponents<AchievementUnit>().AddQueue("撸猫大师");
-                        GameData.SaveData(typeof(AchievementConst));
+                        GameData.SaveData(typeof(AchievementData));
                         _isCatMaster = true;
                     }
                     break;
@@ -234,7 +234,7 @@ namespace RoomUnit
                     if (!_isGoldFinger) {
                         manager.GetUnitComponents<AchievementUnit>().AddQueue("黄金手指");
                         AchievementHelper.Add("黄金手指", AchievementStage.Achieve);
-                        GameData.SaveData(typeof(AchievementConst));
+                        GameData.SaveData(typeof(AchievementData));
                         _isGoldFinger = true;
                     }
                     break;
