@@ -91,7 +91,7 @@ public class EventManager : Singleton<EventManager>
     }
 
     // 对该事件进行广播
-    public void DispatchEvent(string name, object obj)
+    public void DispatchEvent(string name, object obj = null)
     {
         if (!eventListener.ContainsKey(name))
             return;

@@ -21,8 +21,8 @@ public class Network : UnitySingleton<Network>
     private float _outTime;
     private int _outCount;
 
-    private string _ip = "203.0.113.10";
-    private int _port = 7799;
+    private string _ip = Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "203.0.113.10";
+    private int _port = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out int port) ? port : 7799;
 
     private Socket _clientSocket;
 

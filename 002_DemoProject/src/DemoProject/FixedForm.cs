@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameUse;
 using UnityEngine.UI;
 using BRARILIO;
 using System;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using RoomUnit;
 using Server;
-using Common;
 using BRARILIO;
 
 namespace DemoProject

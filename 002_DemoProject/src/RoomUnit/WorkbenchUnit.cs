@@ -1,5 +1,4 @@
 using UnityEngine;
-using RoomControler;
 
 /// <summary>
 /// 工作台

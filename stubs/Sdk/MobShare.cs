@@ -1,0 +1,52 @@
+// Stand-in for the project's share SDK wrapper (MobTech ShareSDK): the share service is not rebuilt.
+using System.Collections.Generic;
+using BRARILIO;
+using UnityEngine;
+
+/// <summary>
+/// Used as UnitySingleton&lt;MobShare&gt;. Share completes on the next frame and reports success the
+/// way the SDK's callback reaches the game: the MessageCenter message "Dailyshare"
+/// (ProConst.DAILY_SHARE), which FixedForm waits for to pay the daily share reward.
+/// </summary>
+public class MobShare : MonoBehaviour
+{
+    /// <summary>
+    /// Stand-in only: every platform name passed to Share, in order.
+    /// </summary>
+    public static readonly List<string> sharedPlatforms = new List<string>();
+
+    private readonly List<string> _pending = new List<string>();
+
+    /// <summary>
+    /// Stand-in only: true once Init was called.
+    /// </summary>
+    public bool initialized;
+
+    public void Init()
+    {
+        initialized = true;
+    }
+
+    /// <summary>
+    /// platformName is "WeChatMoments", "WeChat" or "Microblog".
+    /// </summary>
+    public void Share(string platformName)
+    {
+        sharedPlatforms.Add(platformName);
+        _pending.Add(platformName);
+    }
+
+    void Update()
+    {
+        if (_pending.Count == 0)
+        {
+            return;
+        }
+        var done = _pending.ToArray();
+        _pending.Clear();
+        foreach (var platformName in done)
+        {
+            MessageCenter.SendMessage(DemoProject.ProConst.DAILY_SHARE, new KeyValuesUpdate(DemoProject.ProConst.DAILY_SHARE, platformName));
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for the Unity engine: Time (advanced by Engine.Frame; deltaTime is scaled by timeScale).
+namespace UnityEngine
+{
+    public static class Time
+    {
+        /// <summary>Scaled seconds of the current frame.</summary>
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        /// <summary>Scaled seconds since Engine.Reset.</summary>
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; private set; }
+        /// <summary>Simulated: the unscaled time of the frame loop, not the wall clock.</summary>
+        public static float realtimeSinceStartup => unscaledTime;
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            deltaTime = dt * timeScale;
+            unscaledTime += dt;
+            time += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+    }
+}
