@@ -30,8 +30,11 @@ namespace Tests
             try { Directory.Delete(dataFolder, true); } catch (IOException) { }
         }
 
-        /// <summary>Static fields of the game's classes go back to their initial values.</summary>
-        private static void ReloadStatics(Assembly game)
+        /// <summary>
+        /// Static fields of the game's classes go back to their initial values: cleared, then the
+        /// class's static initializer is run again (reflection would not run it twice).
+        /// </summary>
+        private static unsafe void ReloadStatics(Assembly game)
         {
             var types = game.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
             // Closed generic bases such as Singleton<EventManager> hold their own statics.
@@ -45,7 +48,10 @@ namespace Tests
                         field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                     }
                 }
-                type.TypeInitializer?.Invoke(null, null);
+                if (type.TypeInitializer != null && !type.IsGenericType)
+                {
+                    ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
+                }
             }
         }
 

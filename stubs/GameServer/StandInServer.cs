@@ -56,6 +56,19 @@ namespace GameServer
         public Action<string> Log;
 
         /// <summary>
+        /// 服务器的时钟（礼物回复的 ticks），测试可换成固定时刻
+        /// </summary>
+        public Func<DateTime> Now = () => DateTime.Now;
+
+        /// <summary>
+        /// 当前连着的客户端数
+        /// </summary>
+        public int Clients
+        {
+            get { lock (_clients) return _clients.Count; }
+        }
+
+        /// <summary>
         /// 在 127.0.0.1 上监听，port 为 0 时取一个空闲端口
         /// </summary>
         public void Start(int port)
@@ -178,7 +191,7 @@ namespace GameServer
                     break;
                 case ProtocolFlag.Gift:
                     // GiftUnit.cs:124 reads the hour of these ticks as local time.
-                    answer = new GiftPkg { ticks = DateTime.Now.Ticks };
+                    answer = new GiftPkg { ticks = Now().Ticks };
                     break;
                 default:
                     // Heart, and NullPkg (every heartbeat after the first, Network.cs:186-187): no answer.
@@ -242,13 +255,13 @@ namespace GameServer
                 case "update":
                     // ReadOtherPlayerLetter.cs:115-120 sends it only before any letter is known; :249-251 and
                     // :277-280 make the reply's number current: the newest letter. With none, msg null and
-                    // number 0: :213-217 shows "没有更多信使们的信" and the next "up" asks for 1.
+                    // number 0: :213-220 shows "没有更多信使们的信" and the next request is "update" again.
                     found = Letters.Get(Letters.Newest) ?? new MsgPkg { number = 0 };
                     break;
                 case "up":
                     // :127-131 sends current + 1 (already applied), or current again after "底": return that
-                    // letter itself. Past the newest, "无" (:226-230). Below 1 (current was the empty-store 0)
-                    // the oldest letter is the next one up.
+                    // letter itself. Past the newest, "无" (:226-230). Below 1 the oldest
+                    // letter is the next one up.
                     found = req.number > Letters.Newest ? null : Letters.Get(Math.Max(req.number, 1));
                     found = found ?? new MsgPkg { msg = NoNewer, number = req.number };
                     break;

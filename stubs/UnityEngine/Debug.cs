@@ -43,6 +43,8 @@ namespace UnityEngine
         {
             string prefix = type == LogType.Log ? "" : type + ": ";
             Console.WriteLine(prefix + condition.Replace("\r", "").Replace("\n", " | "));
+            // As the player's log does, an exception comes with where it was thrown.
+            if (type == LogType.Exception) Console.WriteLine(stackTrace);
             Application.Raise(condition, stackTrace, type);
         }
     }

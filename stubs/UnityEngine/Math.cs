@@ -321,7 +321,7 @@ namespace UnityEngine
             {
                 a += 360f;
             }
-            return a >= 360f ? 0f : a;
+            return a >= 360f ? 0f : a + 0f; // + 0f turns -0 into 0
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)

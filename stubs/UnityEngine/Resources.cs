@@ -9,6 +9,11 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>();
         private static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
+        private static readonly Dictionary<string, Type> s_ArtTypes = new Dictionary<string, Type>
+        {
+            { ".ogg", typeof(AudioClip) }, { ".wav", typeof(AudioClip) }, { ".mp3", typeof(AudioClip) },
+            { ".mp4", typeof(Video.VideoClip) }, { ".png", typeof(Sprite) }, { ".prefab", typeof(GameObject) },
+        };
 
         /// <summary>Stand-in only: the object to return for a path. A GameObject is taken out of the scene and acts as a prefab.</summary>
         public static void Register(string path, Object asset)
@@ -49,6 +54,9 @@ namespace UnityEngine
         {
             string name = path.Substring(path.LastIndexOf('/') + 1);
             string file = FindFile(path);
+            // A blank art placeholder file tells by its extension what an untyped load gives.
+            if (file != null && type == typeof(Object) && s_ArtTypes.TryGetValue(Path.GetExtension(file).ToLowerInvariant(), out Type art))
+                type = art;
             if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
                 return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
             if (type == typeof(TextAsset)) return null;
