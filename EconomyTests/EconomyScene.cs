@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using BRARILIO;
 using DemoProject;
 using UnityEngine;
@@ -123,7 +126,6 @@ namespace Tests
             store.buyShowImage = Child(store.Buy, "Image", typeof(Image)).GetComponent<Image>();
             store.buyText = Child(store.Buy, "Text", typeof(Text)).GetComponent<Text>();
             store.Inquiry = Child(store.MallTips, "Inquiry");
-            store.inquiryInputField = Child(store.Inquiry, "InputField", typeof(InputField)).GetComponent<InputField>();
             store.functionalDescriptionText = Child(store.Inquiry, "Describe", typeof(Text)).GetComponent<Text>();
             store.inquiryHintText = Child(store.Inquiry, "Hint", typeof(Text)).GetComponent<Text>();
             store.inquiryNumber = Child(store.Inquiry, "Number", typeof(Text)).GetComponent<Text>();

@@ -19,10 +19,14 @@ namespace Tests
             dataFolder = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataFolder);
             Engine.DataFolder = dataFolder;
+            // Found from the build output; a build outside the checkout finds it from this file.
+            Engine.ResourcesFolder ??= Path.GetFullPath(Path.Combine(SourceFolder(), "..", "002_DemoProject", "Resources"));
             Engine.Reset();
             ReloadStatics(typeof(RoomUnit.GameManager).Assembly);
             Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
         }
+
+        private static string SourceFolder([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
         public virtual void Dispose()
         {
@@ -39,7 +43,8 @@ namespace Tests
             var types = game.GetTypes().Where(t => !t.ContainsGenericParameters).ToList();
             // Closed generic bases such as Singleton<EventManager> hold their own statics.
             types.AddRange(types.Select(t => t.BaseType).Where(b => b != null && b.IsGenericType && b.Assembly == game).Distinct().ToList());
-            foreach (Type type in types.Distinct())
+            types = types.Distinct().ToList();
+            foreach (Type type in types)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -48,7 +53,13 @@ namespace Tests
                         field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                     }
                 }
-                if (type.TypeInitializer != null && !type.IsGenericType)
+            }
+            // Field initializers first; static constructors written out (which may call other
+            // classes, as AchievementHelper's reads GameData) after them.
+            foreach (bool fieldsOnly in new[] { true, false })
+            {
+                foreach (Type type in types.Where(t => t.TypeInitializer != null && !t.IsGenericType
+                    && t.Attributes.HasFlag(TypeAttributes.BeforeFieldInit) == fieldsOnly))
                 {
                     ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
                 }

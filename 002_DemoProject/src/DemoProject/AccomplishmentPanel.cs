@@ -77,8 +77,7 @@ namespace DemoProject
         private void InitAchievementMap()
         {
             // The values are zero-based row indices into buttonImages, texts and childTransform.
-            // Every non-empty achievement name must be a key here, or the lookups in Display and
-            // OnAccomp throw.
+            // Names with no key here get no row.
             _achievementMap.Add("撸猫大师", 0);
             _achievementMap.Add("黄金手指", 1);
             _achievementMap.Add("你是职业邮差！", 2);
@@ -142,7 +141,8 @@ namespace DemoProject
             {
                 // Value is one-based and the map is zero-based. For example, Value 2 matches map
                 // index 1, the 100-coin achievement.
-                if (infoItem.achievementStage == AchievementStage.Achieve && _achievementMap[infoItem.name] == Value - 1)
+                int row;
+                if (infoItem.achievementStage == AchievementStage.Achieve && _achievementMap.TryGetValue(infoItem.name, out row) && row == Value - 1)
                 {
                     achievementInfo = infoItem;
                     break;
@@ -206,7 +206,8 @@ namespace DemoProject
             {
                 foreach (AchievementInfo achievementInfo in AchievementHelper.AchievementInfos)
                 {
-                    if (string.IsNullOrEmpty(achievementInfo.name))
+                    // A story achievement with no row here (AchievementConst.STORY5) is not listed.
+                    if (string.IsNullOrEmpty(achievementInfo.name) || !_achievementMap.ContainsKey(achievementInfo.name))
                     {
                         continue;
                     }

@@ -673,7 +673,8 @@ namespace DemoProject
                     }
                     else
                     {
-                        fPhysicalPower = fPhysicalPowerMAX;
+                        // Stamina already over the cap (an ad or food bonus) is kept, as below.
+                        fPhysicalPower = Math.Max(fPhysicalPower, fPhysicalPowerMAX);
 
                         Singleton<EventManager>.Instance.RemoveEventListener("roleToOut");
                     }

@@ -664,7 +664,7 @@ namespace DemoProject
                         IconInTheControl(false);
 
                         // The shelf index is changed first and then checked. If it leaves the
-                        // range 1 to 3, or the opposite slide is still running, the change is
+                        // range 1 to 2, or the opposite slide is still running, the change is
                         // undone and the tag is shown again. This lock stops two slides from
                         // fighting.
                         _currentShelfCount--;
@@ -692,9 +692,8 @@ namespace DemoProject
 
                         _currentShelfCount++;
 
-                        // Because of the check against 4, only shelves 1 to 3 can be reached. The
-                        // local check does not use NumberShelves.
-                        if (_currentShelfCount == 4 || showcase_1_Bool_J)   //判读货架数量是否达到上限，移动锁
+                        // Only two shelves exist: a third has no tag, no goods and no buy case.
+                        if (_currentShelfCount == 3 || showcase_1_Bool_J)   //判读货架数量是否达到上限，移动锁
                         {
                             _currentShelfCount--;
 
@@ -816,7 +815,7 @@ namespace DemoProject
 
                         _currentShelfCount++;
 
-                        if (_currentShelfCount == 4 || showcase_1_Bool_J)   //判读货架数量是否达到上限，移动锁
+                        if (_currentShelfCount == 3 || showcase_1_Bool_J)   //判读货架数量是否达到上限，移动锁
                         {
                             _currentShelfCount--;
 
