@@ -21,9 +21,15 @@ namespace Tests
             Engine.DataFolder = dataFolder;
             // Found from the build output; a build outside the checkout finds it from this file.
             Engine.ResourcesFolder ??= Path.GetFullPath(Path.Combine(SourceFolder(), "..", "002_DemoProject", "Resources"));
+            NewRun();
+            Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
+        }
+
+        /// <summary>The game starts again: the scene is emptied, PlayerPrefs are reloaded from disk.</summary>
+        protected static void NewRun()
+        {
             Engine.Reset();
             ReloadStatics(typeof(RoomUnit.GameManager).Assembly);
-            Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
         }
 
         private static string SourceFolder([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);
@@ -51,6 +57,12 @@ namespace Tests
                     if (!field.IsLiteral && !field.IsInitOnly)
                     {
                         field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                    }
+                    else if (field.IsInitOnly)
+                    {
+                        // Compiled code may keep a readonly collection it has seen: empty it too.
+                        (field.GetValue(null) as System.Collections.IDictionary)?.Clear();
+                        (field.GetValue(null) as System.Collections.IList)?.Clear();
                     }
                 }
             }

@@ -12,7 +12,10 @@ public static class DBHelper
     /// </summary>
     public static UnityArmatureComponent BuildDragonBone(string dragonBonesName, string armatureName, GameObject parent, bool isUGUI)
     {
-        return Build(dragonBonesName, null, armatureName, parent, isUGUI);
+        // 按名字创建的只有剧情舞台（StoryStage），数据在 Resources 的 Story/DBData/<名字>；
+        // 它读骨骼的 unityData 贴图材质来淡入淡出，所以要把数据带上
+        UnityDragonBonesData data = Resources.Load<UnityDragonBonesData>(DemoProject.StoryConst.DBDATA + dragonBonesName);
+        return Build(dragonBonesName, data, armatureName, parent, isUGUI);
     }
 
     /// <summary>

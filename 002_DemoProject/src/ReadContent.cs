@@ -85,9 +85,8 @@ public class ReadContent : MonoBehaviour
                 return;
             }
             
-            // The check is "> 0", so from page 1 this branch is not taken and the reader jumps to
-            // the previous file, skipping page 0 of every file but the first.
-            if (_pageNnumber - 1 > 0)
+            // Page 0 is a page too: "> 0" here jumped from page 1 to the previous file.
+            if (_pageNnumber - 1 >= 0)
             {
                 _pageNnumber--;
             }
@@ -191,18 +190,20 @@ public class ReadContent : MonoBehaviour
         {
             fileNumber = PlayerPrefs.GetInt("FileNumber");
             // If the saved file number no longer exists, search downward for the nearest file that
-            // does and start there at page 0.
+            // does and start there at page 0. The loop tests i (testing fileNumber never ended with
+            // no file), and breaks rather than returns, so the page count, history and page are
+            // still set below (a return left them unset: a blank page, then "the end" on the next).
             contents = FileHandler.OnReadResExcel("web_content" + fileNumber.ToString());
             if(contents == null)
             {
-                for(int i = fileNumber; fileNumber > 0; i--)
+                for(int i = fileNumber; i > 0; i--)
                 {
                     contents = FileHandler.OnReadResExcel("web_content" + (i).ToString());
                     if(contents != null)
                     {
                         fileNumber = i;
                         _pageNnumber = 0;
-                        return;
+                        break;
                     }
                 }
             }
@@ -275,8 +276,9 @@ public class ReadContent : MonoBehaviour
                 case "01": season = 3; break;
             }
             PlayerPrefs.SetInt("Season", season);
-            // Year comes from the page at the stored history index, not the current page.
-            PlayerPrefs.SetString("Year", contents[_historyLargest_pageNnumber].timer.Split('-')[0]);
+            // Year comes from the page shown, like the month (the history index belongs to another
+            // file and gave a wrong year or an index out of range).
+            PlayerPrefs.SetString("Year", contents[_pageNnumber].timer.Split('-')[0]);
             PlayerPrefs.SetString("Month", month);
             Singleton<EventManager>.Instance.DispatchEvent("season", new UnitEventClass<int>().SetValue(season));
             Singleton<EventManager>.Instance.DispatchEvent("CalendaryUnit", new UnitEventClass<string>().SetValue(month));

@@ -258,13 +258,15 @@ namespace DemoProject
                     }
                     // Skip is set before GenerateObject so that call takes the LetterPaper branch.
                     generateType = GenerateType.JumpOver;
-                    GenerateObject();
                     if (PastRecordsBool)
                     {
+                        // The page comes with FixedForm's "LookAtTheLetter_2" reply once the step is
+                        // paid, as for the skip button; making one here too turned two pages a swipe.
                         SendMessage("LookAtTheLetter_1", "LOOKATTHELETTER_1", new[] { "LOOKATTHELETTER_1", "0" });
                     }
                     else
                     {
+                        GenerateObject();
                         playexinx();
                     }
                     RefreshPlayerLetters.SetActive(false);

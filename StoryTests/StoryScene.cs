@@ -1,0 +1,274 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using BRARILIO;
+using DemoProject;
+using DragonBones;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Tests
+{
+    /// <summary>
+    /// The forms of letters, news, TV, story and team built as their prefabs hold them (children
+    /// found by name, inspector fields set), opened through the game's UIManager.
+    /// </summary>
+    public abstract class StoryScene : GameTest
+    {
+        protected const string PopUp = "Canvas(Clone)/PopUp/";
+        protected const string Letters = PopUp + "LookAtTheLetterPanel(Clone)";
+        protected const string Story = PopUp + "StoryWindow(Clone)";
+
+        protected StoryScene()
+        {
+            // The build output may sit outside the repository (--artifacts-path).
+            Engine.ResourcesFolder = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "002_DemoProject", "Resources"));
+        }
+
+        private static string SourceFolder([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
+
+        protected static void Send(string type, object value)
+        {
+            MessageCenter.SendMessage(type, new KeyValuesUpdate(type, value));
+        }
+
+        protected static List<object> Listen(string type)
+        {
+            var got = new List<object>();
+            MessageCenter.AddMsgListener(type, p => got.Add(p.Values));
+            return got;
+        }
+
+        protected static List<object> ListenEvent(string name)
+        {
+            var got = new List<object>();
+            Singleton<EventManager>.Instance.AddEventListener(name, (n, o) => got.Add(o));
+            return got;
+        }
+
+        protected static T Live<T>(string path) where T : Component
+        {
+            GameObject go = GameObject.Find(path);
+            return go == null ? null : go.GetComponent<T>();
+        }
+
+        protected static bool Shown(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            return go != null && go.activeInHierarchy;
+        }
+
+        protected static bool Earned(string achievement) => !AchievementHelper.IsExist(achievement);
+
+        protected static Text[] Texts(GameObject parent, string prefix, int count)
+        {
+            var texts = new Text[count];
+            for (int i = 0; i < count; i++)
+            {
+                texts[i] = Child(parent, prefix + i, typeof(Text)).GetComponent<Text>();
+            }
+            return texts;
+        }
+
+        protected static Sprite[] Sprites(int count)
+        {
+            var sprites = new Sprite[count];
+            for (int i = 0; i < count; i++)
+            {
+                sprites[i] = new Sprite { name = "sprite" + i };
+            }
+            return sprites;
+        }
+
+        /// <summary>A form the game opens whose own job is another issue's: only its form script.</summary>
+        protected static void PlainForm(string name, Type form = null)
+        {
+            Prefab("UIPrefab/" + name, name, form ?? typeof(BaseUIForm));
+        }
+
+        /// <summary>Stamina and cap as saved, then FixedForm opened and started (it charges the paid letter steps).</summary>
+        protected static void OpenFixedForm(float power, float max)
+        {
+            PlayerPrefs.SetFloat("PhysicalPower", power);
+            PlayerPrefs.SetFloat("PhysicalPowerMax", max);
+            GameData.GetData<PlayerData>().outTime = DateTime.Now.Ticks;
+            GameObject go = Prefab("UIPrefab/FixedForm", "FixedForm", typeof(FixedForm));
+            var form = go.GetComponent<FixedForm>();
+            Child(go, "btnPhysicalPower");
+            form.pPText = Child(go, "PhysicalPower", typeof(Text)).GetComponent<Text>();
+            form.pPSlider = Child(go, "PhysicalPowerSlider", typeof(Slider)).GetComponent<Slider>();
+            Child(Child(Child(go, "Money"), "BackGround"), "MonyText", typeof(Text));
+            GameObject plot = Child(go, "PlotValue");
+            Child(plot, "PlotSlot_1");
+            Child(plot, "PlotSlot_2");
+            Child(plot, "Scenario Panel Slider", typeof(Slider));
+            Child(plot, "Fanfanrunner");
+            form.dailyShareObj = Child(go, "DailyShare");
+            form.dailyShareBtn = Child(form.dailyShareObj, "DailyShareBtn");
+            form.dailyDB = Child(form.dailyShareObj, "DailyDB", typeof(UnityArmatureComponent)).GetComponent<UnityArmatureComponent>();
+            UIManager.GetInstance().ShowUIForms("FixedForm");
+            Engine.Frame();
+        }
+
+        protected static string Stamina => Live<FixedForm>("Canvas(Clone)/Fixed/FixedForm(Clone)").pPText.text;
+
+        // ---------- letter archive ----------
+
+        /// <summary>The letter panel with its LetterPaper (ReadContent) and the pooled page prefab.</summary>
+        protected static void LetterPrefabs()
+        {
+            PlayerPrefs.SetString("Tutorial_2", "1");
+            GameObject go = Prefab("UIPrefab/LookAtTheLetterPanel", "LookAtTheLetterPanel", typeof(LookAtTheLetterPanel));
+            var panel = go.GetComponent<LookAtTheLetterPanel>();
+            panel.BtnObjs = new GameObject[6];
+            for (int i = 0; i < 6; i++)
+            {
+                panel.BtnObjs[i] = Child(go, "Btn" + i);
+            }
+            GameObject paper = Child(go, "LetterPaper", typeof(ReadContent));
+            panel.readContent = paper.GetComponent<ReadContent>();
+            panel.readContent.contentTexts = Texts(paper, "Content", 3);
+            panel.contentTexts = Texts(go, "PlayerContent", 3);
+            panel.BeginnerGuidancePanel_3 = Child(go, "BeginnerGuidancePanel_3");
+            panel.Finger = Child(go, "Finger");
+            panel.EditData = Child(go, "EditData");
+            panel.BeginnerGuidancePanel_3.SetActive(false);
+            panel.Finger.SetActive(false);
+            panel.EditData.SetActive(false);
+            panel.EditDataObject = Child(panel.EditData, "EditDataObject");
+            panel.EditDataObjectText = Child(panel.EditData, "EditDataObjectText");
+            panel.EditDataText = Child(panel.EditData, "EditDataText");
+            panel.inputField = Child(panel.EditData, "InputField", typeof(InputField)).GetComponent<InputField>();
+            panel.History = Child(go, "History");
+            panel.Player = Child(go, "Player");
+            panel.deliverLetters = Child(go, "DeliverLetters");
+            panel.jumpOver = Child(go, "JumpOver");
+            panel.PlayersLetters = Child(go, "PlayersLetters");
+            panel.RefreshThe = Child(go, "RefreshThe");
+            panel.RefreshPlayerLetters = Child(go, "RefreshPlayerLetters");
+            panel.gallerys = Sprites(5);
+            panel.closedFunctionImages = new Image[3];
+            for (int i = 0; i < 3; i++)
+            {
+                panel.closedFunctionImages[i] = Child(go, "Function" + i, typeof(Image)).GetComponent<Image>();
+            }
+
+            GameObject page = Prefab("BRARILIO/LetterPaper", "LetterPaper", typeof(Recycle));
+            page.GetComponent<Recycle>().tests = Texts(page, "Text", 3);
+        }
+
+        /// <summary>The workbench opens the letter panel (UnitManager's "WorkbenchUnit" listener calls this).</summary>
+        protected static LookAtTheLetterPanel OpenLetters()
+        {
+            new GameObject("Workbench").AddComponent<RoomUnit.WorkbenchUnit>().OpenReadPanel();
+            Engine.Frame();
+            return Live<LookAtTheLetterPanel>(Letters);
+        }
+
+        /// <summary>The letter's name line as the panel shows it.</summary>
+        protected static string LetterName => Live<ReadContent>(Letters + "/LetterPaper").contentTexts[1].text;
+
+        protected static string LetterText => Live<ReadContent>(Letters + "/LetterPaper").contentTexts[0].text;
+
+        /// <summary>A horizontal drag across the panel, then the page animations run out.</summary>
+        protected static void Swipe(float fromX, float toX)
+        {
+            Input.SetMousePosition(new Vector3(fromX, 900, 0));
+            Input.SetMouseButton(0, true);
+            Engine.Frame();
+            Input.SetMousePosition(new Vector3(toX, 900, 0));
+            Engine.Frame();
+            Input.SetMouseButton(0, false);
+            Engine.Frame();
+            // Each page taken from the pool flips: its animation calls InputStart, then RecycleObj.
+            foreach (Recycle page in GameObject.Find(Letters + "/LetterPaper").GetComponentsInChildren<Recycle>())
+            {
+                page.InputStart();
+                page.RecycleObj();
+            }
+        }
+
+        protected static void NextPage() => Swipe(800, 200);
+
+        protected static void PreviousPage() => Swipe(200, 800);
+
+        // ---------- story ----------
+
+        /// <summary>The story window (stage, dialog box, buttons), the letter and choice prefabs and the roles' data.</summary>
+        protected static void StoryPrefabs()
+        {
+            GameObject go = Prefab("UIPrefab/StoryWindow", "StoryWindow", typeof(StoryWindow));
+            go.GetComponent<StoryWindow>().isSava = true;
+            GameObject stage = Child(go, "StoryStage");
+            Child(stage, "active", typeof(Image));
+            GameObject box = Child(stage, "DialogBox", typeof(Animator));
+            Child(box, "Next", typeof(Image), typeof(Button));
+            Child(box, "Quick", typeof(Image), typeof(Button));
+            GameObject dialog = Child(box, "Dialog");
+            Child(dialog, "text", typeof(Text));
+            Child(dialog, "dialog", typeof(Image));
+
+            GameObject letter = Prefab("Story/Prefab/letter", "letter", typeof(StoryLetter));
+            GameObject scroll = Child(letter, "Scroll", typeof(ScrollRect));
+            scroll.GetComponent<ScrollRect>().content = Child(scroll, "Content", typeof(Text), typeof(RectTransform)).GetComponent<RectTransform>();
+            Child(letter, "Close", typeof(Button));
+
+            GameObject choose = Prefab("Story/Prefab/choose", "choose", typeof(StoryChooses));
+            for (int i = 0; i < 3; i++)
+            {
+                Child(Child(choose, "Choose" + i, typeof(RectTransform), typeof(Image), typeof(Button)), "Text", typeof(Text));
+            }
+
+            foreach (string role in new[] { "邮差", "黑猫" })
+            {
+                var data = new UnityDragonBonesData { dataName = role };
+                data.textureAtlas = new[] { new UnityDragonBonesData.TextureAtlas { uiMaterial = new Material() } };
+                Resources.Register("Story/DBData/" + role, data);
+            }
+        }
+
+        /// <summary>What Plot.ConsumeStoryline and FixedForm do when a story slot is spent.</summary>
+        protected static StoryWindow LookPlot()
+        {
+            UIManager.GetInstance().ShowUIForms("StoryWindow");
+            Send("story", null);
+            Engine.Frame();
+            return Live<StoryWindow>(Story);
+        }
+
+        protected static UnityArmatureComponent Armature(string path) => Live<UnityArmatureComponent>(Story + "/" + path);
+
+        protected static void Click(string path)
+        {
+            Live<Button>(Story + "/" + path).onClick.Invoke();
+            Engine.Frame();
+        }
+
+        /// <summary>The player taps Quick: the whole line shows at once.</summary>
+        protected static string Line()
+        {
+            Click("StoryStage/DialogBox/Quick");
+            return Live<Text>(Story + "/StoryStage/DialogBox/Dialog/text").text;
+        }
+
+        protected static void Next() => Click("StoryStage/DialogBox/Next");
+
+        /// <summary>Plays a chapter that has only spoken lines, from the intro's "goin1" to the outro's.</summary>
+        protected static List<string> PlayThrough()
+        {
+            var lines = new List<string>();
+            Armature("出场").DispatchFrameEvent("goin1");
+            Engine.Frame();
+            // The last Next saves the chapter and starts the outro backwards.
+            for (int i = 0; i < 10 && Armature("出场").animation.GetState("goin").timeScale > 0; i++)
+            {
+                lines.Add(Line());
+                Next();
+            }
+            Armature("出场").DispatchFrameEvent("goin1");
+            Engine.Frame();
+            return lines;
+        }
+    }
+}
