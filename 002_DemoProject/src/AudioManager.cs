@@ -146,9 +146,10 @@ public class AudioManager : UnitySingleton<AudioManager> {
     /// <param name="audioName">音频文件名</param>
     /// <param name="isWindowOpen">特殊窗口是否开启</param>
     public void CheckBgm(string audioName, bool isWindowOpen) {
-        // Halves the current volume on each call, so repeated calls compound: 1.0, 0.5, 0.25.
-        if (bgm_audio.clip.name.Equals(audioName) && !isWindowOpen) {//当前播放的音频为传入的音频
-            bgm_audio.volume = bgm_audio.volume / 2;
+        // Closing halves the volume and opening doubles it back; opening used to leave it halved,
+        // so each close compounded: 1.0, 0.5, 0.25.
+        if (bgm_audio.clip.name.Equals(audioName)) {//当前播放的音频为传入的音频
+            bgm_audio.volume = isWindowOpen ? bgm_audio.volume * 2 : bgm_audio.volume / 2;
         }
     }
 

@@ -103,35 +103,26 @@ namespace DemoProject
             Sprite sprite = null;
             SpriteState spriteState;
             UnityEngine.Events.UnityAction action = null;
-            // Index 1 is touch, 2 is feed and 3 is teaser. The sprite chosen below follows the
-            // pending flags, not the index.
-            switch (index)
-            {
-                case 1:
-                    action = UseCatTouch;
-                    break;
-                case 2:
-                    action = OpenFeedCatPanel;
-                    break;
-                case 3:
-                    action = OpenCatTeaserPanel;
-                    break;
-            }
+            // The action goes with the sprite chosen by the pending flags: tied to the index, the
+            // bubble showing the touch count opened the feed panel whenever a teaser was owned.
             if (_isTeaser)
             {
                 _isTeaser = false;
+                action = OpenCatTeaserPanel;
                 sprite = _sprites[4];
                 spriteState = _spriteStates[2];
             }
             else if (_isFeed)
             {
                 _isFeed = false;
+                action = OpenFeedCatPanel;
                 sprite = _sprites[2];
                 spriteState = _spriteStates[1];
             }
             else if (_isTouch)
             {
                 _isTouch = false;
+                action = UseCatTouch;
                 sprite = _sprites[0];
                 spriteState = _spriteStates[0];
                 _touchCountText.gameObject.SetActive(true);

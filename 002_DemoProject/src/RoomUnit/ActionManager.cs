@@ -182,6 +182,9 @@ namespace RoomUnit
                 // Marks this appearance as requested. Its callback then dispatches
                 // coquetrySound(false) instead of restarting the timer.
                 _isUseTouch = true;
+                // The bubble has already taken the touch off "RolledCatNumber"; after an earlier
+                // visit had cleared _isRoleInRoom, CoquetryInit showed nothing for it.
+                _isRoleInRoom = roleUnit.State == RoleState.Room;
                 CoquetryInit(CoquetryCallback);
             });
         }

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using DemoProject;
+using RoomUnit;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>One test per room job, each from the tap or event that starts it.</summary>
+    public class RoomJobs : RoomScene
+    {
+        [Fact]
+        public void ReleaseAwayFromThePressedObjectIsNoClick()
+        {
+            Boot();
+            GameObject calendar = Unit("Decorate/CalendaryUnit");
+            GameObject bottom = calendar.transform.Find("bottom").gameObject;
+            Press(calendar);
+            Assert.True(bottom.activeSelf);
+            Release(Unit("Decorate/PhoneUnit"));
+            Assert.False(bottom.activeSelf);
+            Assert.False(Shown("BreakingNews"));
+            Assert.False(Shown("MessageBoardPanel"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TappingTheSleepingCatOpensItsBubblesAndWakesIt()
+        {
+            Boot();
+            GameObject cat = Unit("Biology/CatIdle");
+            Tap(cat);
+            Assert.True(Shown("CatBubblePanel"));
+            bool asleep = Unit("Biology/CatSleep").activeSelf;
+            Assert.True(asleep ? !cat.activeSelf : Array.IndexOf(new[] { "boom", "ha", "niu" }, Playing(cat)) >= 0);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void PettingTheBeggingCatGivesStaminaAndTheTwoAchievements()
+        {
+            Boot();
+            var stamina = Listen("addPhysicalPower");
+            GameObject cat = BeggingCat();
+            Assert.True(Shown("BeginnerGuidance_Cat"));
+            Assert.False(Shown("CoverPanel"));
+            // Its close button: the first stroke is given for the player.
+            GameObject.Find("Canvas(Clone)/PopUp/BeginnerGuidance_Cat(Clone)").GetComponent<BeginnerGuidance_Cat>().Close();
+            for (int i = 1; i < 60; i++)
+            {
+                Tap(cat);
+            }
+            Assert.Equal(60, stamina.Count);
+            Assert.True(PlayerPrefs.HasKey("FTC"));
+            string saved = PlayerPrefs.GetString("AchievementData");
+            Assert.Contains("撸猫大师", saved);
+            Assert.Contains("黄金手指", saved);
+
+            EndBegging(cat, 3);
+            GameObject banner = Unit("Achievement/AchievementUnit");
+            Assert.True(banner.activeSelf);
+            Assert.Equal("one_1", Playing(banner));
+            Assert.True(Shown("CoverPanel"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheDoorLetsTheCharacterOutAndBackWithATapCooldown()
+        {
+            PlayerPrefs.SetFloat("PhysicalPowerMax", 100);
+            PlayerPrefs.SetFloat("PhysicalPower", 40);
+            Boot();
+            GameObject door = Unit("Decorate/DoorUnit");
+            GameObject role = Unit("Biology/RoleUnit");
+            Send("showRole");
+            Arm(door).DispatchFrameEvent("close2");   // the closing played at start
+
+            Tap(door);
+            Assert.Equal("是否要出门（双倍回复体力）?", GameObject.Find("Canvas(Clone)/PopUp/HintWindow(Clone)/Text").GetComponent<Text>().text);
+            var read = Listen("roleRead");
+            Confirm();
+            Assert.Equal("open", Playing(door));
+            Assert.Equal("boom", Playing(Unit("Biology/CatIdle")));
+            Arm(door).DispatchFrameEvent("open1");
+            Arm(door).DispatchFrameEvent("close2");
+            Assert.False(role.activeSelf);
+            Assert.Equal("looksix", Playing(Unit("Biology/CatWork")));
+
+            Tap(door);   // within 4 s of the last tap: nothing
+            Assert.Single(read);
+            Engine.Advance(4.1f);
+            Tap(door);
+            Assert.Equal(2, read.Count);
+            Assert.True(((UnitEventClass<bool>)read[1]).Value);
+            Assert.Equal("jump", Playing(Unit("Biology/CatWork")));
+            Arm(door).DispatchFrameEvent("open1");
+            Arm(door).DispatchFrameEvent("close2");
+            Assert.True(role.activeSelf);
+            Assert.Equal(RoleState.Room, role.GetComponent<RoleUnit>().State);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheRadioPlaysAChannelUntilTappedAgain()
+        {
+            Boot();
+            GameObject radio = Unit("Decorate/RadioUnit");
+            var talk = Listen("RadioUnit");
+            Tap(radio);
+            Engine.Advance(1.1f);   // the switching sound, then a channel
+            Assert.NotEqual("BGM", Bgm);
+            Assert.True(((UnitEventClass<bool>)Assert.Single(talk)).Value);
+            Assert.Equal("xia_skr", Playing(Unit("Biology/RoleUnit")));
+            Tap(radio);
+            Assert.Equal("BGM", Bgm);
+            Assert.False(((UnitEventClass<bool>)talk[1]).Value);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheLuckyCatPaysItsCoinsAfterAnAbsence()
+        {
+            GameData.GetData<PlayerData>().isCatFortune = true;
+            GameData.GetData<PlayerData>().outTime = DateTime.Now.AddMinutes(-30).Ticks;
+            GameData.SaveData(typeof(PlayerData));
+            Boot();
+            GameObject lucky = gm.transform.Find("UnitManager/Decorate/CatFortune(Clone)").gameObject;
+            Engine.Frame();
+            Assert.Equal("skrrr", Playing(lucky));
+            var coins = Listen("coin");
+            Tap(lucky);
+            Engine.Advance(11f);
+            var paid = new List<AwardCoin>(lucky.transform.parent.GetComponentsInChildren<AwardCoin>());
+            Assert.Equal(20, paid.Count);
+            foreach (AwardCoin coin in paid)
+            {
+                Arm(coin.gameObject).DispatchFrameEvent("money2");
+            }
+            Assert.Equal(20, coins.Count);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ABoughtTvIsSavedAndATapOpensTheTvPanel()
+        {
+            Boot();
+            Send("buyTV");
+            Assert.True(GameData.GetData<TVData>().isBuyTv);
+            Assert.Contains("\"isBuyTv\":true", PlayerPrefs.GetString("TVData"));
+            GameObject tv = gm.transform.Find("UnitManager/Decorate/TV(Clone)").gameObject;
+            GameObject screen = tv.transform.Find("电视机").gameObject;
+            Assert.False(screen.activeSelf);
+            Tap(tv);
+            Assert.True(Shown("TVPanel"));
+            Assert.True(screen.activeSelf);
+            Assert.Equal("电视机", Playing(screen));
+            GameObject.Find("Canvas(Clone)/PopUp/TVPanel(Clone)").GetComponent<TVPanel>().ClosePanel();
+            Assert.False(screen.activeSelf);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheCalendarShowsTheMonthAndATapOpensTheNews()
+        {
+            PlayerPrefs.SetString("Month", "08");
+            Boot();
+            var calendar = Unit("Decorate/CalendaryUnit").GetComponent<CalendaryUnit>();
+            Assert.Equal("m0", calendar.firstNumber.sprite.name);
+            Assert.Equal("m8", calendar.secondNumber.sprite.name);
+            Tap(calendar.gameObject);
+            Assert.True(Shown("BreakingNews"));
+            Assert.Equal("", string.Join("\n", errors));
+        }
+
+        [Fact]
+        public void TheShelfPlacesSavesAndClearsItems()
+        {
+            Boot();
+            var shelf = Unit("Decorate/CollectionUnit").GetComponent<CollectionUnit>();
+            Tap(shelf.gameObject);
+            Assert.True(Shown("OtherShowcasePanel"));
+            // What the showcase sends when an item is dropped on slot 3, then dragged out.
+            Send("CollectionUnit", new CollectionProp { spriteName = "prop2", nodeIndex = 3 });
+            Assert.Equal("prop2", shelf.nodes[2].sprite.name);
+            Assert.Equal("prop2", GameData.GetData<CollectionData>().collectionPropName[2]);
+            Assert.Contains("prop2", PlayerPrefs.GetString("CollectionData"));
+            Send("CollectionUnit", new CollectionProp { spriteName = null, nodeIndex = 3 });
+            Assert.Null(shelf.nodes[2].sprite);
+            Assert.DoesNotContain("prop2", PlayerPrefs.GetString("CollectionData"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheWorkbenchAndPhoneOpenLettersAndMessages()
+        {
+            Boot();
+            Tap(Unit("Decorate/WorkbenchUnit"));
+            Assert.True(Shown("LookAtTheLetterPanel"));
+            Tap(Unit("Decorate/PhoneUnit"));
+            Assert.True(Shown("MessageBoardPanel"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheSeasonDressesTheRoomAndTheWindowOpensAndShuts()
+        {
+            Boot();
+            Send("season", Value(3));
+            Assert.Equal(3, Season.season);
+            Assert.Equal("dong_gay", Playing(Unit("Biology/RoleUnit")));
+            Engine.Advance(2.1f);                      // two plays of the room music, then the street
+            Assert.Equal("街道", Bgm);
+            AudioSource music = UnitySingleton<AudioManager>.Instance.GetComponent<AudioSource>();
+            float full = music.volume;
+            GameObject window = Unit("Decorate/Season");
+            Tap(window);
+            Assert.True(UnitySingleton<AudioManager>.Instance.IsCloseWindow);
+            Assert.Equal(full / 2, music.volume);
+            Tap(window);
+            Assert.False(UnitySingleton<AudioManager>.Instance.IsCloseWindow);
+            Assert.Equal(full, music.volume);
+            Assert.Empty(errors);
+        }
+    }
+}
