@@ -61,18 +61,18 @@ namespace Tests
             lock (requests) return requests.Count(r => r.StartsWith(flag + " "));
         }
 
+        // As the game's other callers do: the callback comes once the connection is up.
         private void Connected()
         {
-            Until(() => server.Clients > 0);
+            bool connected = false;
+            network.ConnectServer(() => connected = true);
+            Until(() => connected);
         }
 
         [Fact]
         public void RepliesReachTheListenerOfTheirFlagOnTheFrame()
         {
-            bool connected = false;
-            network.ConnectServer(() => connected = true);
-            Until(() => connected);
-
+            Connected();
             CmdPackge reply = null;
             int thread = 0;
             network.AddServiceListener(ProtocolFlag.MsgBoard, p => { reply = p; thread = Environment.CurrentManagedThreadId; });
@@ -111,6 +111,7 @@ namespace Tests
             p.EditData = Child(root, "EditData");
             p.inputField = Child(p.EditData, "InputField", typeof(InputField)).GetComponent<InputField>();
             p.errorText = Child(root, "ErrorText");
+            p.errorText.SetActive(false);
             p.errorAnimator = Child(root, "Error", typeof(Animator)).GetComponent<Animator>();
             p.MessageBoard = Child(root, "MessageBoard");
             p.messageBoardReturn = Child(p.MessageBoard, "Return");
@@ -188,6 +189,18 @@ namespace Tests
             Drag(p.rectContent, -150, -195);
             Until(() => Rows(p).Length == 3);
             Assert.Equal(new[] { "二", "三", "你好" }, Rows(p));
+        }
+
+        [Fact]
+        public void BoardShowsTheErrorWhenTheServerDoesNotAnswer()
+        {
+            server.Stop();
+            MessageBoardPanel p = OpenMessageBoard();
+            p.MessageBoardButton();
+            Engine.Advance(2.5f);
+            Assert.False(p.errorText.activeSelf);
+            Engine.Advance(1f);
+            Assert.True(p.errorText.activeSelf);
         }
 
         [Fact]

@@ -45,7 +45,7 @@ namespace Start
             {
                 new GameObject(name).transform.SetParent(unitManager.transform, false);
             }
-            foreach (string name in new[] { "Room", "Collider2D", "ActionManager", "MiniGame" })
+            foreach (string name in new[] { "Room", "Collider2D", "ActionManager" })
             {
                 new GameObject(name).transform.SetParent(root.transform, false);
             }

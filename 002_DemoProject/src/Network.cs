@@ -80,6 +80,8 @@ public class Network : UnitySingleton<Network>
 
     private void ConnectCallback(IAsyncResult result)
     {
+        // 回调属于发起时的 socket（AsyncState）：重连换了 socket 后，旧 socket 迟到的回调不能去动新的
+        if (result.AsyncState != _clientSocket) return;
         try
         {
             if (!_clientSocket.Connected)
@@ -132,6 +134,7 @@ public class Network : UnitySingleton<Network>
 
     private void RecevieCallback(IAsyncResult result)
     {
+        if (result.AsyncState != _clientSocket) return;
         try
         {
             if (!_clientSocket.Connected)
@@ -189,6 +192,7 @@ public class Network : UnitySingleton<Network>
 
     private void SendCallback(IAsyncResult result)
     {
+        if (result.AsyncState != _clientSocket) return;
         try
         {
             _clientSocket.EndSend(result);

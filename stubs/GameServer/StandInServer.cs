@@ -61,14 +61,6 @@ namespace GameServer
         public Func<DateTime> Now = () => DateTime.Now;
 
         /// <summary>
-        /// 当前连着的客户端数
-        /// </summary>
-        public int Clients
-        {
-            get { lock (_clients) return _clients.Count; }
-        }
-
-        /// <summary>
         /// 在 127.0.0.1 上监听，port 为 0 时取一个空闲端口
         /// </summary>
         public void Start(int port)

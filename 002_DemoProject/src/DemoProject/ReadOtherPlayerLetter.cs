@@ -209,12 +209,15 @@ namespace DemoProject
                 return;
             }
 
-            //如果信件内容为空
+            //如果信件内容为空：只提示，不当作信件缓存或记为当前
             if(pkg.msg == null)
             {
                 pkg.msg = "没有更多信使们的信，请稍后再试";
                 if (_receiveMsgCb != null)
                     _receiveMsgCb(pkg);
+                _isSending = false;
+                _isWaitTime = false;
+                return;
             }
 
             switch (package.pkg.cmd)

@@ -1014,11 +1014,11 @@ namespace DemoProject
         void CheckForLines()
         {
             //判断那一行满格
-            for (int i = 0; i < 19; i++)
+            for (int i = 0; i < 20; i++)
             {
                 // This scans row i from slot i * 10. An empty slot jumps j to the row's end to
                 // stop the scan early. Reaching the last slot with every slot filled means the row
-                // is full. Only rows 0 to 18 are scanned, so row 19 is never cleared.
+                // is full. All 20 rows are scanned; stopping at 18 left a full top row 19 uncleared.
                 for (int j = i * 10; j < i * 10 + 10; j++)
                 {
                     if (gridObj[j] == null)

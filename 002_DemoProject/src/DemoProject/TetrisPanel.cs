@@ -144,10 +144,10 @@ namespace DemoProject
                 EndOfPopUps.SetActive(false);
             }
             TetrisMenu.SetActive(false);                       //菜单面板关闭
+            Time.timeScale = 1;                                // play again is also offered from pause, which froze time
             tetrisScore = "0";
             tetrisSpeed = "1";                                 //得分设置为0，速度设置为1
-            // The old board is destroyed before Initialization creates a new one, so only one
-            // board instance exists at a time.
+            // The old board goes at the end of the frame, after Initialization has made the new one.
             Destroy(TetrisGameObject);                          //删除原先俄罗斯方块，实例化一个新的俄罗斯方块
             Initialization();
             UnitySingleton<AudioManager>.Instance.PlayEffectAudio("俄罗斯方块-变形");
@@ -194,9 +194,9 @@ namespace DemoProject
             tetrisSpeed = "1";
             EndOfPopUps.SetActive(false);
             TetrisMenu.SetActive(false);
-            // Expects exactly one SpawnTetromino in the scene, the one from the prefab just
-            // created.
-            FindObjectOfType<SpawnTetromino>().NewTetromino();
+            // The board just created spawns the piece: on play again the old board is destroyed
+            // only at the end of the frame, and a scene-wide search found its spawner instead.
+            TetrisGameObject.GetComponentInChildren<SpawnTetromino>().NewTetromino();
         }
         /// <summary>
         /// Starts true so no game-over popup opens until the game clears it.
