@@ -191,13 +191,13 @@ namespace Tests
         [Fact]
         public void SavedShelfTvAndFanComeBackOnLoad()
         {
-            GameData.GetData<CollectionData>().collectionPropName[4] = "prop1";
+            GameData.GetData<CollectionData>().collectionPropName[4] = "龙珠";
             GameData.SaveData(typeof(CollectionData));
             PlayerPrefs.SetString("小爸王", "1");
             GameData.GetData<TVData>().isBuyTv = true;
             GameData.SaveData(typeof(TVData));
             Boot();
-            Assert.Equal("prop1", Unit("Decorate/CollectionUnit").GetComponent<CollectionUnit>().nodes[4].sprite.name);
+            Assert.Equal("龙珠", Unit("Decorate/CollectionUnit").GetComponent<CollectionUnit>().nodes[4].sprite.name);
             Assert.True(GameData.GetData<TVData>().isBuyFC);
             Assert.NotNull(gm.transform.Find("UnitManager/Decorate/TV(Clone)"));
             Assert.NotNull(gm.transform.Find("UnitManager/Decorate/FC(Clone)"));

@@ -248,7 +248,7 @@ namespace Tests
             {
                 collection.nodes[i] = Child(shelf, "node" + i, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             }
-            collection.propSprites = Sprites("prop", 4);
+            collection.propSprites = Array.ConvertAll(Items, n => new Sprite { name = n });
             Scene("Decorate", "WorkbenchUnit", decorate, typeof(WorkbenchUnit));
             Scene("Decorate", "RadioUnit", decorate, typeof(RadioUnit));
             Scene("Decorate", "music", -1, typeof(UnityArmatureComponent));
@@ -318,15 +318,51 @@ namespace Tests
             Child(tvPanel, "Frames");
             Child(tvPanel, "RemoteControl", typeof(Image), typeof(Button));
             Child(tvPanel, "RemoteControlBottom");
-            foreach (string name in new[] { "BeginnerGuidance_BreakingNews", "LookAtTheLetterPanel", "MessageBoardPanel", "OtherShowcasePanel", "AccomplishmentPanel" })
+            foreach (string name in new[] { "BeginnerGuidance_BreakingNews", "LookAtTheLetterPanel", "MessageBoardPanel", "AccomplishmentPanel" })
             {
                 Bare(name);
             }
+            Showcase();
             GameObject hint = Form<HintWindow>("HintWindow");
             hint.GetComponent<HintWindow>().text = Child(hint, "Text", typeof(Text)).GetComponent<Text>();
             hint.GetComponent<HintWindow>().GoOut = Child(hint, "GoOut");
             Child(hint, "btnConfirm");
             Child(hint, "btnCancel");
+        }
+
+        /// <summary>The collected items, in the showcase's order; item, slot and room sprites carry these names.</summary>
+        protected static readonly string[] Items = { "小爸王", "龙珠", "磁带周杰伦", "擎天柱", "PS", "精灵球", "磁带迈克杰克逊" };
+
+        /// <summary>
+        /// The showcase: the item list (tag "OtherShowcase", hidden until collected) in a scroll view,
+        /// the eight slots "_1".."_8" (tag "OtherShowcase2", stands that wobble), the dragged image.
+        /// </summary>
+        private static void Showcase()
+        {
+            GameObject form = Form<OtherShowcasePanel>("OtherShowcasePanel", typeof(RectTransform));
+            var panel = form.GetComponent<OtherShowcasePanel>();
+            panel.scrollRect = Child(form, "Scroll View", typeof(ScrollRect)).GetComponent<ScrollRect>();
+            panel.currentItems_Transform = (RectTransform)Child(panel.scrollRect.gameObject, "Content", typeof(RectTransform)).transform;
+            panel.leftButton = Child(form, "Left", typeof(Image), typeof(Button)).GetComponent<Button>();
+            panel.rightButton = Child(form, "Right", typeof(Image), typeof(Button)).GetComponent<Button>();
+            panel.dragging = Child(form, "Dragging", typeof(RectTransform), typeof(Image));
+            panel.dragging.SetActive(false);
+            panel.draggingSprite = Array.ConvertAll(Items, n => new Sprite { name = n });
+            panel.commodityObject = Array.ConvertAll(Items, n =>
+            {
+                GameObject item = Child(panel.currentItems_Transform.gameObject, n, typeof(Image), typeof(Swing));
+                item.tag = "OtherShowcase";
+                item.GetComponent<Image>().sprite = new Sprite { name = n };
+                item.SetActive(false);
+                return item;
+            });
+            panel.draggingImage = new Image[8];
+            for (int i = 0; i < 8; i++)
+            {
+                GameObject slot = Child(form, "_" + (i + 1), typeof(Image), typeof(Animator), typeof(ExhibitionStand));
+                slot.tag = "OtherShowcase2";
+                panel.draggingImage[i] = slot.GetComponent<Image>();
+            }
         }
 
         /// <summary>A pop-up's prefab with its script, at UIPrefab/{name}.</summary>

@@ -4,6 +4,7 @@ using System.Threading;
 using DemoProject;
 using RoomUnit;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -176,21 +177,41 @@ namespace Tests
         }
 
         [Fact]
-        public void TheShelfPlacesSavesAndClearsItems()
+        public void DraggingACollectedItemOntoTheShelfSavesItAndDraggingItOutClearsIt()
         {
+            PlayerPrefs.SetString("龙珠", "1");
             Boot();
             var shelf = Unit("Decorate/CollectionUnit").GetComponent<CollectionUnit>();
             Tap(shelf.gameObject);
-            Assert.True(Shown("OtherShowcasePanel"));
-            // What the showcase sends when an item is dropped on slot 3, then dragged out.
-            Send("CollectionUnit", new CollectionProp { spriteName = "prop2", nodeIndex = 3 });
-            Assert.Equal("prop2", shelf.nodes[2].sprite.name);
-            Assert.Equal("prop2", GameData.GetData<CollectionData>().collectionPropName[2]);
-            Assert.Contains("prop2", PlayerPrefs.GetString("CollectionData"));
-            Send("CollectionUnit", new CollectionProp { spriteName = null, nodeIndex = 3 });
+            GameObject form = GameObject.Find("Canvas(Clone)/PopUp/OtherShowcasePanel(Clone)");
+            GameObject item = form.transform.Find("Scroll View/Content/龙珠").gameObject;
+            Assert.True(item.activeSelf);
+            Drag(form, item, new Vector3(-2.5f, 3.4f));   // slot "_3"
+            Assert.Equal("龙珠", shelf.nodes[2].sprite.name);
+            Assert.Equal("龙珠", GameData.GetData<CollectionData>().collectionPropName[2]);
+            Assert.Contains("龙珠", PlayerPrefs.GetString("CollectionData"));
+            Drag(form, form.transform.Find("_3").gameObject, new Vector3(8f, 0f));   // off the shelf
             Assert.Null(shelf.nodes[2].sprite);
-            Assert.DoesNotContain("prop2", PlayerPrefs.GetString("CollectionData"));
+            Assert.DoesNotContain("龙珠", PlayerPrefs.GetString("CollectionData"));
+            Assert.Equal(-1, PlayerPrefs.GetInt("_3"));
             Assert.Empty(errors);
+        }
+
+        /// <summary>A long press on an item or slot, the pointer moved over a few frames to a world point, released.</summary>
+        private static void Drag(GameObject form, GameObject from, Vector3 to)
+        {
+            Input.SetMouseButton(0, true);
+            ExecuteEvents.Execute(form, new PointerEventData { pointerEnter = from }, ExecuteEvents.pointerDownHandler);
+            Engine.Advance(0.6f);
+            Vector3 start = Input.mousePosition, end = Camera.main.WorldToScreenPoint(to);
+            for (int i = 1; i <= 4; i++)
+            {
+                Input.SetMousePosition(start + (end - start) * (i / 4f));
+                Engine.Frame();
+            }
+            Input.SetMouseButton(0, false);
+            ExecuteEvents.Execute(form, new PointerEventData { pointerEnter = from }, ExecuteEvents.pointerUpHandler);
+            Engine.Frame();
         }
 
         [Fact]

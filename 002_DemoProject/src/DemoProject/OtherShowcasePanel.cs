@@ -564,6 +564,12 @@ namespace DemoProject
 
         {
 
+            // A slot tapped without a drag carries nothing; its marks would empty it on the next drag.
+            if (longPressBool)
+            {
+                abc = false;
+                abc2 = false;
+            }
             longPressBool = false;
 
         }
@@ -651,6 +657,10 @@ namespace DemoProject
                 if (abc2)
                 {
                     abc2 = false;
+                    // An item dragged off its slot stayed saved there and on the room's shelf: the
+                    // slot is emptied first, and BoothName below puts the item where it lands.
+                    PlayerPrefs.SetInt(stDragging[iabc - 1], -1);
+                    Dragging();
                 }
 
 
