@@ -345,9 +345,9 @@ namespace DemoProject
                 return;
             }
 
-            // Invoke is scheduled every frame until the delay runs out, so the clear can run
-            // several times; it is harmless because it only resets the input.
-            if (_isClickFaults) { Invoke("InvokeClickFaults", 0.35f); return; }
+            // The clear is scheduled once: scheduled every frame, the late calls wiped the taps
+            // made in the 0.35 s after the first one had cleared the input.
+            if (_isClickFaults) { if (!IsInvoking("InvokeClickFaults")) { Invoke("InvokeClickFaults", 0.35f); } return; }
 
             if (_isBeginTimd && !_isFailurePoint)
             {

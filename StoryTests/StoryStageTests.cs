@@ -1,0 +1,297 @@
+using System.Collections.Generic;
+using System.Linq;
+using BRARILIO;
+using DemoProject;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The story's chapter list, the S5 movie with its Morse game, and the crime-scene stage.</summary>
+    public class StoryStageTests : StoryScene
+    {
+        private const string Movie = Story + "/StoryStage/S5Movie(Clone)";
+        private const string Morse = Movie + "/Node/MorseCode(Clone)";
+
+        [Fact]
+        public void ScenarioPanel_MenuOpensIt_RoomAndCatGoQuiet_CloseGivesThemBack()
+        {
+            GameObject menu = Prefab("UIPrefab/Menu Panel", "Menu Panel", typeof(MenuPanel));
+            menu.GetComponent<MenuPanel>().anim = menu.AddComponent<Animator>();
+            PlainForm("ScenarioPanel", typeof(ScenarioPanel));
+            UIManager.GetInstance().ShowUIForms("Menu Panel");
+            Engine.Frame();
+            var panel = new List<bool>();
+            var sound = new List<bool>();
+            Singleton<EventManager>.Instance.AddEventListener("openPanel", (n, o) => panel.Add(Value(o)));
+            Singleton<EventManager>.Instance.AddEventListener("coquetrySound", (n, o) => sound.Add(Value(o)));
+
+            Live<MenuPanel>("Canvas(Clone)/Fixed/Menu Panel(Clone)").OnMenuButton(1);
+            Assert.True(Shown(PopUp + "ScenarioPanel(Clone)"));
+            Assert.Equal(new[] { false, false }, panel);
+            Assert.Equal(new[] { true }, sound);
+
+            Live<ScenarioPanel>(PopUp + "ScenarioPanel(Clone)").Close();
+            Assert.False(Shown(PopUp + "ScenarioPanel(Clone)"));
+            Assert.Equal(new[] { false, false, true }, panel);
+            Assert.Equal(new[] { true, false }, sound);
+        }
+
+        [Fact]
+        public void S5Movie_OpensFromTheChapter_ChoicesLeadToTheMorseGame_WonGameEndsWell_ChapterGoesOn()
+        {
+            Assert.Equal(new[] { "夏天到了，剧团在排一出新戏。", "旁白幕布拉开，舞台上只有一盏灯。", "导演第一幕，主角该怎么登场？", "导演台下有人用灯光打暗号，要回应吗？" }, StartMorseGame());
+            Assert.True(Shown(Morse + "/Panel"));
+            CloseHelp();
+            Assert.False(Shown(Morse + "/Panel"));
+            Tap(0, 1);
+            Tap(1, 0, 0, 1);
+            Tap(1, 0, 1, 0, 1, 0);
+            Engine.Advance(1f);
+            Assert.Null(GameObject.Find(Morse));
+            Assert.Equal(new[] { "旁白暗号对上了！灯光为主角亮起。", "导演演得好！这才是主角。", "黑猫喵～谢谢大家。", "旁白掌声像雨点一样落下。" }, MovieLines());
+            Assert.Null(GameObject.Find(Movie));
+            Engine.Frames(15);
+            Assert.Equal("演得真好，掌声送给你。", Line());
+            StoryDataComponent record = GameData.GetData<StoryProcessData>().StoryDatas.Single();
+            Assert.Equal(("因为长得好所以当主角对话2", true), (record.storyName, record.result));
+        }
+
+        [Fact]
+        public void Morse_WrongTapIsForgivenAfterTheRedHint_TapsOutsideTheWatchAreSafe_TapWhileWatchedFailsToTheRetakeLines()
+        {
+            StartMorseGame();
+            CloseHelp();
+            Tap(1);
+            Assert.True(Shown(Morse + "/m_c_b/red"));
+            Engine.Advance(0.4f);
+            Tap(0, 1);
+            Assert.Equal(4, GameObject.Find(Morse + "/m_c_i/diolog/node").transform.childCount);
+
+            S5MovieHint hint = Watched();
+            hint.OnFailurePointCallback();
+            hint.OnEndCallback();
+            Assert.False(Shown(Morse + "/Role/warn") || Shown(Morse + "/Role/body"));
+            Tap(1, 0, 0, 1);
+
+            Watched().OnFailurePointCallback();
+            Tap(1);
+            Assert.True(Shown(Morse + "/Role/body2"));
+            Engine.Advance(1f);
+            List<string> lines = MovieLines();
+            Assert.Equal(("旁白暗号没有对上，灯光闪了闪就熄灭了。", "旁白这一幕就这样落下了。", 8), (lines[0], lines.Last(), lines.Count));
+            Assert.False(GameData.GetData<StoryProcessData>().StoryDatas.Single().result);
+        }
+
+        [Fact]
+        public void Proscenium_FixedFormOpensTheStage_SuspectPicked_StoryGoesOnAndSavesTheChoice()
+        {
+            StoryPrefabs();
+            Resources.Register("Story/CSV/案发现场", new TextAsset(",邮差,,,,,\n,,,,,detective:StageUIPanel,\n1,邮差,,凶手就在我们中间。,,,\n"));
+            PlainForm("StageUIPanel", typeof(StageUIPanel));
+            OpenFixedForm(10, 50);
+            StagePrefab();
+            GameData.GetData<PlayerData>().storyName = "案发现场";
+            LookPlot();
+            Armature("出场").DispatchFrameEvent("goin1");
+            Engine.Frame();
+
+            Live<FixedForm>("Canvas(Clone)/Fixed/FixedForm(Clone)").TextStage();
+            Engine.Frame();
+            const string stage = PopUp + "Proscenium(Clone)";
+            var form = Live<Proscenium>(stage);
+            Assert.True(Shown("Riddle(Clone)"));
+            Assert.False(Shown(PopUp + "StageUIPanel(Clone)"));
+            Assert.True(CameraShake.CameraShakeBool);
+            form.CharacterInformation(3);
+            Assert.Equal("烂苹果剧团演员", form.introduce.text);
+            Assert.Equal(new[] { "sprite14", "sprite17" }, new[] { form.name.sprite.name, form.Anim_Images[2].sprite.name });
+            form.EndStage();
+            Engine.Frame();
+            Assert.False(Shown(stage));
+            Assert.False(Shown("Riddle(Clone)"));
+            Assert.False(CameraShake.CameraShakeBool);
+            Assert.Equal("凶手就在我们中间。", Line());
+            Next();
+            PlayerData player = GameData.GetData<PlayerData>();
+            Assert.Equal(new[] { "李安娜", "案发现场" }, new[] { player.choose, player.lastStoryName });
+        }
+
+        [Fact]
+        public void StageMainCamera_OpensTheStage_ProfileStopsTheShake_LightSwitchesTheClock()
+        {
+            GameObject go = Prefab("UIPrefab/StageMainCamera", "StageMainCamera", typeof(StageMainCamera));
+            var form = go.GetComponent<StageMainCamera>();
+            form.figures = Sprites(3);
+            form.figureText = Child(go, "Text", typeof(Text)).GetComponent<Text>();
+            form.FigureImage = Child(go, "Figure", typeof(Image)).GetComponent<Image>();
+            form.characterInformationObj = Child(go, "Information");
+            form.sceneTimeImage = Enumerable.Range(0, 3).Select(i => Child(go, "Time" + i, typeof(Image)).GetComponent<Image>()).ToArray();
+            form.sceneTimeSprite = Sprites(6);
+            RayCamera.encompassmentBool = true;
+            UIManager.GetInstance().ShowUIForms("StageMainCamera");
+            Engine.Frame();
+            form = Live<StageMainCamera>(PopUp + "StageMainCamera(Clone)");
+            Assert.True(CameraShake.CameraShakeBool);
+            Assert.False(RayCamera.encompassmentBool);
+
+            form.CharacterInformation(2);
+            Assert.Equal(("暂时没有内容—2", "sprite1"), (form.figureText.text, form.FigureImage.sprite.name));
+            Assert.False(CameraShake.CameraShakeBool || StageMainCamera.characterInformationBool);
+            form.CloseCharacterInfromation();
+            Assert.True(CameraShake.CameraShakeBool && StageMainCamera.characterInformationBool && !form.characterInformationObj.activeSelf);
+            form.Scene(1);
+            Assert.Equal(new[] { "sprite3", "sprite4", "sprite5" }, form.sceneTimeImage.Select(i => i.sprite.name));
+            Assert.True(Lighting.StageLightingBool);
+        }
+
+        /// <summary>The crime-scene form as its prefab holds it (profile panel, portraits, lighting) and the riddle scene.</summary>
+        private static void StagePrefab()
+        {
+            GameObject go = Prefab("UIPrefab/Proscenium", "Proscenium", typeof(Proscenium));
+            var form = go.GetComponent<Proscenium>();
+            form.characterInvestigationAnim = Child(go, "Investigation", typeof(Animator)).GetComponent<Animator>();
+            form.sceneAnim = Child(go, "Scene", typeof(Animator)).GetComponent<Animator>();
+            form.characterInformationObj = Child(go, "Information");
+            form.figures = Sprites(19);
+            form.FigureImage = Child(form.characterInformationObj, "Figure", typeof(Image)).GetComponent<Image>();
+            form.introduce = Child(form.characterInformationObj, "Introduce", typeof(Text)).GetComponent<Text>();
+            form.figureText = Child(form.characterInformationObj, "FigureText", typeof(Text)).GetComponent<Text>();
+            form.name = Child(form.characterInformationObj, "Name", typeof(Image)).GetComponent<Image>();
+            form.btn = Child(form.characterInformationObj, "Confirm");
+            form.Anim_Images = Enumerable.Range(0, 7).Select(i => Child(go, "Portrait" + i, typeof(Image)).GetComponent<Image>()).ToArray();
+            form.cameraReturn = Child(go, "CameraReturn");
+            form.logo = Child(go, "Logo", typeof(Image)).GetComponent<Image>();
+            form.hint = Child(go, "Hint");
+            Prefab("Riddle", "Riddle");
+        }
+
+        // ---------- S5 movie scene ----------
+
+        private static void CloseHelp() => new[] { "t1", "t2", "t3" }.ToList().ForEach(t => Live<Button>(Morse + "/Panel/" + t + "/next").onClick.Invoke());
+
+        /// <summary>The watcher turns round (question, head, warning) within the round's time.</summary>
+        private static S5MovieHint Watched()
+        {
+            for (int i = 0; i < 100 && !Shown(Morse + "/Role/warn"); i++)
+            {
+                Engine.Frame();
+            }
+            Engine.Frame();
+            return Live<S5MovieHint>(Morse + "/Role/warn");
+        }
+
+        /// <summary>
+        /// The chapter plays up to its h:S5Movie event; in the movie the player walks on gracefully
+        /// (choice 1) and answers the signal (choice 0), which opens the Morse game. Returns the lines seen.
+        /// </summary>
+        private static List<string> StartMorseGame()
+        {
+            StoryPrefabs();
+            MoviePrefabs();
+            GameData.GetData<PlayerData>().storyName = "因为长得好所以当主角对话2";
+            LookPlot();
+            Armature("出场").DispatchFrameEvent("goin1");
+            Engine.Frame();
+            var lines = new List<string> { Line() };
+            Next();
+            Line();
+            Next();
+            Engine.Frames(15);
+            lines.Add(MovieLine());
+            MovieNext();
+            lines.Add(MovieLine());
+            Choose(1);
+            lines.Add(MovieLine());
+            Choose(0);
+            return lines;
+        }
+
+        /// <summary>The S5 movie (dialog box under Node), the Morse game and its dot and dash symbols.</summary>
+        private static void MoviePrefabs()
+        {
+            GameObject movie = Prefab("Story/Prefab/S5Movie", "S5Movie", typeof(S5Movie));
+            GameObject box = Child(Child(movie, "Node"), "DiologBox");
+            Child(box, "Next", typeof(Image), typeof(Button));
+            Child(box, "Quick", typeof(Image), typeof(Button));
+            Child(Child(box, "diolog"), "text", typeof(Text));
+
+            GameObject morse = Prefab("Story/Prefab/MorseCode", "MorseCode", typeof(StoryMorseCode));
+            Child(Child(Child(morse, "m_c_i"), "diolog"), "node");
+            GameObject keys = Child(morse, "m_c_b");
+            Child(keys, "InputBox");
+            Child(keys, "dot", typeof(Image), typeof(Button));
+            Child(keys, "dash", typeof(Image), typeof(Button));
+            Child(keys, "green", typeof(Animator)).SetActive(false);
+            Child(keys, "red", typeof(Animator)).SetActive(false);
+            Child(Child(morse, "Time"), "circle", typeof(Image));
+            GameObject role = Child(morse, "Role");
+            Child(role, "head");
+            foreach (string part in new[] { "head2", "body", "body2" })
+            {
+                Child(role, part).SetActive(false);
+            }
+            Child(role, "question", typeof(Animator)).SetActive(false);
+            Child(role, "warn", typeof(Animator), typeof(S5MovieHint)).SetActive(false);
+            Child(morse, "hand");
+            GameObject help = Child(morse, "Panel");
+            foreach (string t in new[] { "t1", "t2", "t3" })
+            {
+                Child(Child(help, t), "next", typeof(Image), typeof(Button));
+                help.transform.Find(t).gameObject.SetActive(t == "t1");
+            }
+            foreach (string symbol in new[] { "点", "线" })
+            {
+                Prefab("Story/Game/MorseCode/" + symbol, symbol, typeof(RectTransform), typeof(Image));
+            }
+        }
+
+        /// <summary>The player taps the box: Quick while the line types (its image takes taps only then).</summary>
+        private static string MovieLine()
+        {
+            if (Live<Image>(Movie + "/Node/DiologBox/Quick").raycastTarget)
+            {
+                Live<Button>(Movie + "/Node/DiologBox/Quick").onClick.Invoke();
+                Engine.Frame();
+            }
+            return Live<Text>(Movie + "/Node/DiologBox/diolog/text").text;
+        }
+
+        private static void MovieNext()
+        {
+            Live<Button>(Movie + "/Node/DiologBox/Next").onClick.Invoke();
+            Engine.Frame();
+        }
+
+        /// <summary>The movie's lines until it closes.</summary>
+        private static List<string> MovieLines()
+        {
+            var lines = new List<string>();
+            for (int i = 0; i < 20 && GameObject.Find(Movie) != null; i++)
+            {
+                lines.Add(MovieLine());
+                MovieNext();
+            }
+            return lines;
+        }
+
+        private static void Choose(int number)
+        {
+            Live<Button>(Movie + "/Node/choose(Clone)/Choose" + number).onClick.Invoke();
+            Engine.Frame();
+        }
+
+        /// <summary>Taps the Morse keys (0 dot, 1 dash), then the frame that starts the next round.</summary>
+        private static void Tap(params int[] keys)
+        {
+            foreach (int key in keys)
+            {
+                Live<Button>(Morse + "/m_c_b/" + (key == 0 ? "dot" : "dash")).onClick.Invoke();
+                Engine.Frame();
+            }
+        }
+
+        private static bool Value(object e) => ((RoomUnit.UnitEventClass<bool>)e).Value;
+    }
+}
