@@ -20,34 +20,9 @@ namespace Tests
         protected const string Fixed = "Canvas(Clone)/Fixed/FixedForm(Clone)";
         protected const string PopUp = "Canvas(Clone)/PopUp/";
 
-        protected static void Send(string type, object value)
-        {
-            MessageCenter.SendMessage(type, new KeyValuesUpdate(type, value));
-        }
-
-        protected static List<object> Listen(string type)
-        {
-            var got = new List<object>();
-            MessageCenter.AddMsgListener(type, p => got.Add(p.Values));
-            return got;
-        }
-
-        protected static List<object> ListenEvent(string name)
-        {
-            var got = new List<object>();
-            Singleton<EventManager>.Instance.AddEventListener(name, (n, o) => got.Add(o));
-            return got;
-        }
-
         protected static void Click(string path)
         {
             ExecuteEvents.Execute(GameObject.Find(path), new PointerEventData(), ExecuteEvents.pointerUpHandler);
-        }
-
-        protected static T Live<T>(string path) where T : Component
-        {
-            GameObject go = GameObject.Find(path);
-            return go == null ? null : go.GetComponent<T>();
         }
 
         protected static string Stamina => Live<FixedForm>(Fixed).pPText.text;
@@ -61,21 +36,7 @@ namespace Tests
             GameData.GetData<PlayerData>().outTime = DateTime.Now.AddMinutes(-minutesAway).Ticks;
             GameData.SaveData(typeof(PlayerData));
 
-            GameObject go = Prefab("UIPrefab/FixedForm", "FixedForm", typeof(FixedForm));
-            var form = go.GetComponent<FixedForm>();
-            Child(go, "btnPhysicalPower");
-            form.pPText = Child(go, "PhysicalPower", typeof(Text)).GetComponent<Text>();
-            form.pPSlider = Child(go, "PhysicalPowerSlider", typeof(Slider)).GetComponent<Slider>();
-            Child(Child(Child(go, "Money"), "BackGround"), "MonyText", typeof(Text));
-            GameObject plot = Child(go, "PlotValue");
-            Child(plot, "PlotSlot_1");
-            Child(plot, "PlotSlot_2");
-            Child(plot, "Scenario Panel Slider", typeof(Slider));
-            Child(plot, "Fanfanrunner");
-            form.dailyShareObj = Child(go, "DailyShare");
-            form.dailyShareBtn = Child(form.dailyShareObj, "DailyShareBtn");
-            form.dailyDB = Child(form.dailyShareObj, "DailyDB", typeof(DragonBones.UnityArmatureComponent))
-                .GetComponent<DragonBones.UnityArmatureComponent>();
+            FixedForm form = FixedFormPrefab();
 
             UIManager.GetInstance().ShowUIForms("FixedForm");
             Engine.Frame();

@@ -10,17 +10,6 @@ namespace Tests
     /// <summary>What the mini-game tests share: the scene objects the forms hide, form prefabs and presses.</summary>
     public abstract class MiniGameTest : GameTest
     {
-        protected MiniGameTest()
-        {
-            // Builds with another artifacts folder run from outside the repository.
-            if (Engine.ResourcesFolder == null)
-            {
-                Engine.ResourcesFolder = Path.Combine(Path.GetDirectoryName(Here()), "..", "002_DemoProject", "Resources");
-            }
-        }
-
-        private static string Here([CallerFilePath] string path = "") => path;
-
         /// <summary>The first scene's GameManager, run until the room has loaded and its listeners are on.</summary>
         protected static RoomUnit.GameManager Room()
         {

@@ -27,7 +27,6 @@ namespace Tests
 
         protected RoomScene()
         {
-            Engine.ResourcesFolder = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "002_DemoProject", "Resources"));
             Application.logMessageReceived += OnLog;
         }
 
@@ -44,8 +43,6 @@ namespace Tests
             Application.logMessageReceived -= OnLog;
             base.Dispose();
         }
-
-        private static string SourceFolder([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
         protected static void Send(string name, object value = null) => Singleton<EventManager>.Instance.DispatchEvent(name, value);
 
@@ -156,7 +153,7 @@ namespace Tests
             {
                 new GameObject(name).transform.SetParent(unitManager.transform, false);
             }
-            foreach (string name in new[] { "Room", "Collider2D", "ActionManager", "MiniGame" })
+            foreach (string name in new[] { "Room", "Collider2D", "ActionManager" })
             {
                 new GameObject(name).transform.SetParent(root.transform, false);
             }

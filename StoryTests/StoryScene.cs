@@ -20,39 +20,6 @@ namespace Tests
         protected const string Letters = PopUp + "LookAtTheLetterPanel(Clone)";
         protected const string Story = PopUp + "StoryWindow(Clone)";
 
-        protected StoryScene()
-        {
-            // The build output may sit outside the repository (--artifacts-path).
-            Engine.ResourcesFolder = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "002_DemoProject", "Resources"));
-        }
-
-        private static string SourceFolder([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
-
-        protected static void Send(string type, object value)
-        {
-            MessageCenter.SendMessage(type, new KeyValuesUpdate(type, value));
-        }
-
-        protected static List<object> Listen(string type)
-        {
-            var got = new List<object>();
-            MessageCenter.AddMsgListener(type, p => got.Add(p.Values));
-            return got;
-        }
-
-        protected static List<object> ListenEvent(string name)
-        {
-            var got = new List<object>();
-            Singleton<EventManager>.Instance.AddEventListener(name, (n, o) => got.Add(o));
-            return got;
-        }
-
-        protected static T Live<T>(string path) where T : Component
-        {
-            GameObject go = GameObject.Find(path);
-            return go == null ? null : go.GetComponent<T>();
-        }
-
         protected static bool Shown(string path)
         {
             GameObject go = GameObject.Find(path);
@@ -93,20 +60,7 @@ namespace Tests
             PlayerPrefs.SetFloat("PhysicalPower", power);
             PlayerPrefs.SetFloat("PhysicalPowerMax", max);
             GameData.GetData<PlayerData>().outTime = DateTime.Now.Ticks;
-            GameObject go = Prefab("UIPrefab/FixedForm", "FixedForm", typeof(FixedForm));
-            var form = go.GetComponent<FixedForm>();
-            Child(go, "btnPhysicalPower");
-            form.pPText = Child(go, "PhysicalPower", typeof(Text)).GetComponent<Text>();
-            form.pPSlider = Child(go, "PhysicalPowerSlider", typeof(Slider)).GetComponent<Slider>();
-            Child(Child(Child(go, "Money"), "BackGround"), "MonyText", typeof(Text));
-            GameObject plot = Child(go, "PlotValue");
-            Child(plot, "PlotSlot_1");
-            Child(plot, "PlotSlot_2");
-            Child(plot, "Scenario Panel Slider", typeof(Slider));
-            Child(plot, "Fanfanrunner");
-            form.dailyShareObj = Child(go, "DailyShare");
-            form.dailyShareBtn = Child(form.dailyShareObj, "DailyShareBtn");
-            form.dailyDB = Child(form.dailyShareObj, "DailyDB", typeof(UnityArmatureComponent)).GetComponent<UnityArmatureComponent>();
+            FixedFormPrefab();
             UIManager.GetInstance().ShowUIForms("FixedForm");
             Engine.Frame();
         }

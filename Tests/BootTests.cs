@@ -24,7 +24,6 @@ namespace Tests
 
         public BootTests()
         {
-            Engine.ResourcesFolder = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "002_DemoProject", "Resources"));
             Application.logMessageReceived += OnLog;
         }
 
@@ -38,8 +37,6 @@ namespace Tests
         {
             if (type == LogType.Error || type == LogType.Exception) errors.Add(condition + " " + stackTrace);
         }
-
-        private static string SourceFolder([CallerFilePath] string file = "") => Path.GetDirectoryName(file);
 
         private static bool Field(GameManager gm, string name) =>
             (bool)typeof(GameManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gm);
@@ -128,20 +125,7 @@ namespace Tests
             Prefab("UIPrefab/OpenAnimationPanel", "OpenAnimationPanel", typeof(OpenAnimationPanel));
             Child(Prefab("UIPrefab/MainMenuPanel", "MainMenuPanel", typeof(MainMenuPanel)), "Btn_Start");
 
-            GameObject go = Prefab("UIPrefab/FixedForm", "FixedForm", typeof(FixedForm));
-            var form = go.GetComponent<FixedForm>();
-            Child(go, "btnPhysicalPower");
-            form.pPText = Child(go, "PhysicalPower", typeof(Text)).GetComponent<Text>();
-            form.pPSlider = Child(go, "PhysicalPowerSlider", typeof(Slider)).GetComponent<Slider>();
-            Child(Child(Child(go, "Money"), "BackGround"), "MonyText", typeof(Text));
-            GameObject plot = Child(go, "PlotValue");
-            Child(plot, "PlotSlot_1");
-            Child(plot, "PlotSlot_2");
-            Child(plot, "Scenario Panel Slider", typeof(Slider));
-            Child(plot, "Fanfanrunner");
-            form.dailyShareObj = Child(go, "DailyShare");
-            form.dailyShareBtn = Child(form.dailyShareObj, "DailyShareBtn");
-            form.dailyDB = Child(form.dailyShareObj, "DailyDB", typeof(UnityArmatureComponent)).GetComponent<UnityArmatureComponent>();
+            FixedFormPrefab();
 
             GameObject menu = Prefab("UIPrefab/Menu Panel", "Menu Panel", typeof(MenuPanel), typeof(Animator));
             var panel = menu.GetComponent<MenuPanel>();

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using DemoProject;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Tests
 {
@@ -95,6 +97,53 @@ namespace Tests
             Resources.Register(path, go);
             UnityEngine.Object.Destroy(holder);
             return go;
+        }
+
+        /// <summary>The fixed bar (FixedForm with Money and Plot) as its prefab holds it.</summary>
+        protected static FixedForm FixedFormPrefab()
+        {
+            GameObject go = Prefab("UIPrefab/FixedForm", "FixedForm", typeof(FixedForm));
+            var form = go.GetComponent<FixedForm>();
+            Child(go, "btnPhysicalPower");
+            form.pPText = Child(go, "PhysicalPower", typeof(Text)).GetComponent<Text>();
+            form.pPSlider = Child(go, "PhysicalPowerSlider", typeof(Slider)).GetComponent<Slider>();
+            Child(Child(Child(go, "Money"), "BackGround"), "MonyText", typeof(Text));
+            GameObject plot = Child(go, "PlotValue");
+            Child(plot, "PlotSlot_1");
+            Child(plot, "PlotSlot_2");
+            Child(plot, "Scenario Panel Slider", typeof(Slider));
+            Child(plot, "Fanfanrunner");
+            form.dailyShareObj = Child(go, "DailyShare");
+            form.dailyShareBtn = Child(form.dailyShareObj, "DailyShareBtn");
+            form.dailyDB = Child(form.dailyShareObj, "DailyDB", typeof(DragonBones.UnityArmatureComponent))
+                .GetComponent<DragonBones.UnityArmatureComponent>();
+            return form;
+        }
+
+        /// <summary>A message as a form sends it (BaseUIForm.SendMessage).</summary>
+        protected static void Send(string type, object value)
+        {
+            MessageCenter.SendMessage(type, new KeyValuesUpdate(type, value));
+        }
+
+        protected static System.Collections.Generic.List<object> Listen(string type)
+        {
+            var got = new System.Collections.Generic.List<object>();
+            MessageCenter.AddMsgListener(type, p => got.Add(p.Values));
+            return got;
+        }
+
+        protected static System.Collections.Generic.List<object> ListenEvent(string name)
+        {
+            var got = new System.Collections.Generic.List<object>();
+            Singleton<EventManager>.Instance.AddEventListener(name, (n, o) => got.Add(o));
+            return got;
+        }
+
+        protected static T Live<T>(string path) where T : Component
+        {
+            GameObject go = GameObject.Find(path);
+            return go == null ? null : go.GetComponent<T>();
         }
 
         protected static GameObject Child(GameObject parent, string name, params Type[] components)
