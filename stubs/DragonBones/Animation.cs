@@ -3,8 +3,7 @@ namespace DragonBones
 {
     /// <summary>
     /// Plays one animation state at a time (no fading or layers). Each animation lasts
-    /// UnityArmatureComponent.placeholderDuration seconds unless a test sets a length for it in
-    /// UnityArmatureComponent.placeholderDurations; frames are counted at
+    /// UnityArmatureComponent.placeholderDuration seconds; frames are counted at
     /// UnityArmatureComponent.placeholderFrameRate. COMPLETE is sent when the plays end.
     /// </summary>
     public class Animation
@@ -96,7 +95,7 @@ namespace DragonBones
 
         private AnimationState Start(string animationName, float time, int playTimes, bool play)
         {
-            var duration = UnityArmatureComponent.PlaceholderDurationOf(_armature.name, animationName);
+            var duration = UnityArmatureComponent.placeholderDuration;
             if (time > duration)
             {
                 time = duration;

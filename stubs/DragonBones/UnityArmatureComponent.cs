@@ -1,5 +1,4 @@
 // Stand-in for the DragonBones Unity runtime: UnityArmatureComponent, the component holding a built armature.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace DragonBones
@@ -12,15 +11,9 @@ namespace DragonBones
     public class UnityArmatureComponent : DragonBoneEventDispatcher
     {
         /// <summary>
-        /// Stand-in only: length in seconds of an animation with no entry in placeholderDurations.
+        /// Stand-in only: length in seconds of every animation (the armature data is not shipped).
         /// </summary>
         public static float placeholderDuration = 1f;
-
-        /// <summary>
-        /// Stand-in only: animation lengths in seconds, keyed "armatureName/animationName" or just
-        /// "animationName" (the first wins).
-        /// </summary>
-        public static readonly Dictionary<string, float> placeholderDurations = new Dictionary<string, float>();
 
         /// <summary>
         /// Stand-in only: frames per second for GotoAndPlayByFrame/GotoAndStopByFrame.
@@ -102,20 +95,6 @@ namespace DragonBones
                 armature = armature,
                 animationState = armature.animation.GetState(armature.animation.lastAnimationName)
             });
-        }
-
-        internal static float PlaceholderDurationOf(string armatureName, string animationName)
-        {
-            float duration;
-            if (placeholderDurations.TryGetValue(armatureName + "/" + animationName, out duration))
-            {
-                return duration;
-            }
-            if (placeholderDurations.TryGetValue(animationName, out duration))
-            {
-                return duration;
-            }
-            return placeholderDuration;
         }
     }
 }

@@ -17,14 +17,8 @@ public class MobShare : MonoBehaviour
 
     private readonly List<string> _pending = new List<string>();
 
-    /// <summary>
-    /// Stand-in only: true once Init was called.
-    /// </summary>
-    public bool initialized;
-
     public void Init()
     {
-        initialized = true;
     }
 
     /// <summary>

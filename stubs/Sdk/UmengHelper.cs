@@ -4,18 +4,12 @@ using System.Collections.Generic;
 public static class UmengHelper
 {
     /// <summary>
-    /// Stand-in only: true once Init was called.
-    /// </summary>
-    public static bool initialized;
-
-    /// <summary>
     /// Stand-in only: every event id passed to SendEvent, in order.
     /// </summary>
     public static readonly List<string> sentEvents = new List<string>();
 
     public static void Init()
     {
-        initialized = true;
     }
 
     public static void SendEvent(string eventId)

@@ -1,37 +1,19 @@
-// Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass): there is no Java side; calls are recorded.
+// Stand-in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass): there is no Java side; calls reach nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     /// <summary>
-    /// A Java object reached by class name. Nothing runs: Call only records the call (so the ad
-    /// class gets GDTInit and has no ad to show), and a Java answer such as an ad error code is
-    /// given by calling the game's receiver (ADManager.OnADError) directly.
+    /// A Java object reached by class name. Nothing runs: the ad class gets GDTInit and has no ad
+    /// to show; a Java answer such as an ad error code is given by calling the game's receiver
+    /// (ADManager.OnADError) directly.
     /// </summary>
     public class AndroidJavaObject
     {
-        /// <summary>
-        /// Stand-in only: one Java method call.
-        /// </summary>
-        public struct JavaCall
-        {
-            public string className;
-            public string methodName;
-            public object[] args;
-        }
-
-        /// <summary>
-        /// Stand-in only: every call made through the bridge, in order.
-        /// </summary>
-        public static readonly List<JavaCall> calls = new List<JavaCall>();
-
         // Java static fields read so far, by "className.fieldName".
         private static readonly Dictionary<string, object> statics = new Dictionary<string, object>();
 
-        /// <summary>
-        /// Stand-in only: the Java class name.
-        /// </summary>
-        public readonly string className;
+        private readonly string className;
 
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -40,7 +22,6 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args)
         {
-            calls.Add(new JavaCall { className = className, methodName = methodName, args = args });
         }
 
         /// <summary>

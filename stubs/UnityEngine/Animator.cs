@@ -32,10 +32,6 @@ namespace UnityEngine
             m_Bools[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            return m_Bools.TryGetValue(name, out bool v) && v;
-        }
 
         // layer -1 means the first layer.
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)

@@ -64,7 +64,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_MethodName == methodName);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.m_Root == routine);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
         // ---- Invoke (scaled time; runs even while the object is inactive, as in Unity) ----
         public void Invoke(string methodName, float time) => Engine.s_Invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, due = Time.time + time });

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.Json;
 
@@ -17,14 +16,6 @@ namespace UnityEngine
         Warning = 2,
         Log = 3,
         Exception = 4
-    }
-
-    public enum RuntimePlatform
-    {
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        Android = 11,
-        LinuxPlayer = 13
     }
 
     /// <summary>Each call writes one line to the Console and raises Application.logMessageReceived.</summary>
@@ -61,26 +52,6 @@ namespace UnityEngine
         {
             try { logMessageReceived?.Invoke(condition, stackTrace, type); }
             catch (Exception e) { Console.WriteLine("Exception in logMessageReceived: " + e.Message); }
-        }
-
-        public static string persistentDataPath => Engine.DataFolder;
-
-        /// <summary>The game project folder (parent of Resources), else the data folder.</summary>
-        public static string dataPath => Engine.ResourcesFolder != null ? Path.GetDirectoryName(Engine.ResourcesFolder) : Engine.DataFolder;
-
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-
-        public static RuntimePlatform platform =>
-            RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
-            RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-
-        public static bool isMobilePlatform => false;
-
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static void Quit()
-        {
-            // No-op: the host program decides when to stop.
         }
     }
 

@@ -31,10 +31,6 @@ namespace UnityEngine.EventSystems
     {
         // Object under the pointer.
         public GameObject pointerEnter { get; set; }
-        // Object that received the press.
-        public GameObject pointerPress { get; set; }
-        // Screen position.
-        public Vector2 position { get; set; }
     }
 
     public static class ExecuteEvents

@@ -23,7 +23,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
@@ -40,7 +39,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
 
         // Mouse buttons are KeyCode.Mouse0.. as in Unity, so GetKey(KeyCode.Mouse0) follows button 0.
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);

@@ -148,11 +148,6 @@ namespace UnityEngine
             Engine.s_Destroys.Add((obj, t > 0 ? Time.time + t : -1f));
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            // There is one scene and it is never unloaded.
-        }
-
         /// <summary>First object of the type on an active object in the scene.</summary>
         public static T FindObjectOfType<T>() where T : Object
         {

@@ -100,18 +100,6 @@ namespace UnityEngine
             lock (s_Lock) return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            lock (s_Lock) Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            lock (s_Lock) Values.Clear();
-            Save();
-        }
-
         public static void SetInt(string key, int value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");

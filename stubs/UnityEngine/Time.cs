@@ -5,27 +5,21 @@ namespace UnityEngine
     {
         /// <summary>Scaled seconds of the current frame.</summary>
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         /// <summary>Scaled seconds since Engine.Reset.</summary>
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        /// <summary>Simulated: the unscaled time of the frame loop, not the wall clock.</summary>
-        public static float realtimeSinceStartup => unscaledTime;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
-            unscaledTime += dt;
             time += deltaTime;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            deltaTime = time = 0f;
             timeScale = 1f;
             frameCount = 0;
         }
