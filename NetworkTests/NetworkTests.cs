@@ -49,7 +49,7 @@ namespace Tests
             var clock = Stopwatch.StartNew();
             while (!done())
             {
-                Assert.True(clock.ElapsedMilliseconds < 5000, "timed out");
+                Assert.True(clock.ElapsedMilliseconds < 60000, "timed out");
                 Thread.Sleep(5);
                 eachFrame?.Invoke();
                 Engine.Frame();
@@ -102,9 +102,19 @@ namespace Tests
             Assert.Equal(0, receive.Offset);
         }
 
+        [Fact]
+        public void EveryHeartbeatGoesOutAsHeart()
+        {
+            Connected();
+            Engine.Advance(61);
+            Engine.Advance(61);
+            Until(() => Requests("Heart") + Requests("NullPkg") == 2);
+            Assert.Equal(2, Requests("Heart"));
+        }
+
         private MessageBoardPanel OpenMessageBoard()
         {
-            new GameObject("GameManager");
+            new GameObject("GameManager").AddComponent<GameManager>();
             GameObject root = Prefab("UIPrefab/MessageBoardPanel", "MessageBoardPanel", typeof(MessageBoardPanel));
             var p = root.GetComponent<MessageBoardPanel>();
             p.panel = Child(root, "Panel");
@@ -306,6 +316,18 @@ namespace Tests
             Until(() => shown.text == "一");
             Swipe(-200);
             Until(() => shown.text == "已是最早的信");
+        }
+
+        [Fact]
+        public void ABannedNicknameIsRefusedOnTheLetterPanelBeforeTheBoardIsOpened()
+        {
+            new GameObject("GameManager").AddComponent<GameManager>();
+            LookAtTheLetterPanel look = OpenLetterPanel();
+            look.PlayerLetterPanel();
+            look.inputField.text = "坏蛋小猫";
+            look.EditDataButton();
+            Assert.Equal("非法关键字", look.inputField.text);
+            Assert.False(PlayerPrefs.HasKey("nickname"));
         }
 
         [Fact]

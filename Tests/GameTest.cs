@@ -32,6 +32,7 @@ namespace Tests
         {
             Engine.Reset();
             ReloadStatics(typeof(RoomUnit.GameManager).Assembly);
+            ReloadStatics(typeof(FilterWord.FilterHandler).Assembly);
         }
 
         private static string SourceFolder([System.Runtime.CompilerServices.CallerFilePath] string file = "") => Path.GetDirectoryName(file);

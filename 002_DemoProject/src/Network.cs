@@ -229,6 +229,7 @@ public class Network : UnitySingleton<Network>
         if (_outTime > OUTTIME)
         {
             _outTime = 0;
+            _heartPkg.flag = ProtocolFlag.Heart;
             SendPkg(_heartPkg);
         }
     }

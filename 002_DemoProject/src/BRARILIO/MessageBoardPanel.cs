@@ -116,9 +116,6 @@ namespace BRARILIO
 
             _localMsgPkg = new MsgPkg();
 
-            //初始化
-            FilterHandler.LoadText(((TextAsset)(Resources.Load("屏蔽词库"))).text);
-
             //监听
             Singleton<EventManager>.Instance.AddEventListener("networkBreck", (T, S) =>
             {

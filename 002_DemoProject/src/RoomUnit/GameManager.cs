@@ -1,6 +1,7 @@
 using MiniGame;
 using System.Collections.Generic;
 using BRARILIO;
+using FilterWord;
 using UnityEngine;
 
 namespace RoomUnit
@@ -62,6 +63,7 @@ namespace RoomUnit
             UnitySingleton<MobShare>.Instance.Init();
             UmengHelper.Init();
             UnitySingleton<Network>.Instance.Init();
+            FilterHandler.LoadText(((TextAsset)(Resources.Load("屏蔽词库"))).text);
 
             playerData = GameData.GetData<PlayerData>();
         }
