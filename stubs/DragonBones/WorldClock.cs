@@ -27,11 +27,6 @@ namespace DragonBones
             }
         }
 
-        internal bool Contains(IAnimatable value)
-        {
-            return _animatables.Contains(value);
-        }
-
         internal void Add(IAnimatable value)
         {
             if (!_animatables.Contains(value))

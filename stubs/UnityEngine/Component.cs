@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour (coroutines, Invoke), yield instructions.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -17,10 +16,7 @@ namespace UnityEngine
             set => m_GameObject.tag = value;
         }
 
-        public bool CompareTag(string tag) => m_GameObject.tag == tag;
-
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
@@ -62,14 +58,10 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value) => Engine.StartCoroutine(this, methodName, true, value);
 
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_MethodName == methodName);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.m_Root == routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
 
         // ---- Invoke (scaled time; runs even while the object is inactive, as in Unity) ----
         public void Invoke(string methodName, float time) => Engine.s_Invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, due = Time.time + time });
-        public void CancelInvoke() => Engine.s_Invokes.RemoveAll(e => e.owner == this);
         public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(e => e.owner == this && e.method == methodName);
-        public bool IsInvoking() => Engine.s_Invokes.Exists(e => e.owner == this);
         public bool IsInvoking(string methodName) => Engine.s_Invokes.Exists(e => e.owner == this && e.method == methodName);
     }
 

@@ -43,9 +43,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } =
             (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
 
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } =
-            (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
-
         public static T ValidateEventData<T>(BaseEventData data) where T : class
         {
             if (!(data is T t))

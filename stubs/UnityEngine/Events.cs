@@ -25,11 +25,6 @@ namespace UnityEngine.Events
             }
         }
 
-        protected void RemoveCall(System.Delegate call)
-        {
-            calls.RemoveAll(c => c.Equals(call));
-        }
-
         // Snapshot, so listeners may add or remove listeners while the event runs.
         protected System.Delegate[] Snapshot()
         {
@@ -42,11 +37,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke()
@@ -63,11 +53,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
         }
 
         public void Invoke(T0 arg0)

@@ -78,8 +78,6 @@ namespace UnityEngine
             else if (was && !now) Engine.DeactivateTree(this);
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         // ---- components ----
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 

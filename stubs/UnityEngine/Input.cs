@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (state is set by tests through the stand-in setters; edges last one frame).
+// Stand-in for the Unity engine: Input (mouse and keys are set by tests through the stand-in setters; edges last one frame; no touches, axes read 0).
 using System;
 using System.Collections.Generic;
 
@@ -33,8 +33,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-        private static Touch[] s_Touches = new Touch[0];
+        private static readonly Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition { get; private set; }
 
@@ -46,11 +45,9 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
 
         public static int touchCount => s_Touches.Length;
-        public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static Touch GetTouch(int index) => s_Touches[index];
 
-        /// <summary>The value last given by SetAxis (0 if none); it stays until set again.</summary>
-        public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxis(string axisName) => 0f;
 
         // ---- stand-in only: input for the next frame ----
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
@@ -64,11 +61,6 @@ namespace UnityEngine
             else if (!down && s_Held.Remove(key)) s_Up.Add(key);
         }
 
-        /// <summary>The touches seen from now on (until set again).</summary>
-        public static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
-
-        public static void SetAxis(string name, float value) => s_Axes[name] = value;
-
         internal static void EndFrame()
         {
             s_Down.Clear();
@@ -79,8 +71,6 @@ namespace UnityEngine
         {
             s_Held.Clear();
             EndFrame();
-            s_Axes.Clear();
-            s_Touches = new Touch[0];
             mousePosition = default;
         }
     }

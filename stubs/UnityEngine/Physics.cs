@@ -34,11 +34,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -69,7 +64,7 @@ namespace UnityEngine
                 if (!Slab(origin.x, ux, x0, x1, ref tMin, ref tMax) || !Slab(origin.y, uy, y0, y1, ref tMin, ref tMax)) continue;
                 if (tMin > bestT) continue;
                 bestT = tMin;
-                best = new RaycastHit2D { collider = c, point = new Vector2(origin.x + ux * tMin, origin.y + uy * tMin), distance = tMin };
+                best = new RaycastHit2D { collider = c };
             }
             return best;
         }
@@ -145,7 +140,6 @@ namespace UnityEngine
             set => m_Mask = value;
         }
 
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
 
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_Names, layerName);

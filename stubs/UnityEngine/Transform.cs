@@ -80,12 +80,6 @@ namespace UnityEngine
             set { m_Rotation = value; m_Euler = value.eulerAngles; }
         }
 
-        public Quaternion localRotation
-        {
-            get => rotation;
-            set => rotation = value;
-        }
-
         public Vector3 eulerAngles
         {
             get => m_Euler;

@@ -134,19 +134,8 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        private float m_MinValue;
         private float m_MaxValue = 1f;
         private float m_Value;
-
-        public float minValue
-        {
-            get => m_MinValue;
-            set
-            {
-                m_MinValue = value;
-                this.value = m_Value;
-            }
-        }
 
         public float maxValue
         {
@@ -158,11 +147,11 @@ namespace UnityEngine.UI
             }
         }
 
-        // Clamped to [minValue, maxValue] as in Unity.
+        // Clamped between 0 (Unity's default minValue) and maxValue.
         public float value
         {
             get => m_Value;
-            set => m_Value = Math.Clamp(value, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
+            set => m_Value = Math.Clamp(value, Math.Min(0f, m_MaxValue), Math.Max(0f, m_MaxValue));
         }
     }
 

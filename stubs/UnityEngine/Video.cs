@@ -6,16 +6,8 @@ namespace UnityEngine.Video
 {
     public sealed class VideoClip : Object
     {
-        private double m_Length;
-
         // Placeholder clips from Resources have length 0.
-        public double length => m_Length;
-
-        /// <summary>Stand-in only: a clip of the given length in seconds.</summary>
-        public static VideoClip Create(string name, double length)
-        {
-            return new VideoClip { name = name, m_Length = length };
-        }
+        public double length => 0d;
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -53,10 +45,6 @@ namespace UnityEngine.Video
         // Set once the clip is prepared.
         public Texture texture => m_Texture;
 
-        public bool isPlaying => m_Playing && Running;
-
-        public double time => m_Elapsed;
-
         private bool Running => !m_Destroyed && m_Enabled && m_GameObject != null && m_GameObject.IsLive;
 
         // Preparation ends on the next frame (prepareCompleted), then the clip runs for its length in scaled time
@@ -74,11 +62,6 @@ namespace UnityEngine.Video
                 m_LastTickTime = Time.time;
             }
             StartTicking();
-        }
-
-        public void Pause()
-        {
-            m_Playing = false;
         }
 
         public void Stop()
