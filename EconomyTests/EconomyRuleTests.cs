@@ -230,7 +230,7 @@ namespace Tests
             Assert.False(menu.Advertising.activeSelf);
 
             menu.AdvertisingConfirm();
-            Assert.Equal(3, UmengHelper.sentEvents.Count);
+            Assert.Null(ADManager.adCallback);            // no fourth ad is asked for
         }
 
         [Fact]

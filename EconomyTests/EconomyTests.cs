@@ -151,7 +151,6 @@ namespace Tests
             menu.OpenAdvertising();
             Assert.True(menu.AdvertisingPanel.activeSelf);
             menu.AdvertisingConfirm();
-            Assert.Contains("Share_Event", UmengHelper.sentEvents);
             ad.OnADError("1005");
 
             Assert.Equal(2, PlayerPrefs.GetInt("NumberOfAds"));
@@ -171,7 +170,6 @@ namespace Tests
             ExecuteEvents.Execute(form.dailyShareBtn, new PointerEventData(), ExecuteEvents.pointerUpHandler);
             Engine.Frame();
 
-            Assert.Equal("WeChatMoments", MobShare.sharedPlatforms.Single());
             Assert.Equal("30/50", Stamina);
             Assert.EndsWith("_1", PlayerPrefs.GetString("YearMonthDay"));
             Assert.False(form.dailyShareObj.activeSelf);

@@ -186,10 +186,10 @@ namespace Tests
             Assert.False(room.IsTutorial);
 
             string lookPlot = null;
-            MessageCenter.AddMsgListener("LookPlot", kv => lookPlot = kv.Key);
+            MessageCenter.AddMsgListener("LookPlot", kv => lookPlot = (string)kv.Values);
             UI.ShowUIForms("BeginnerGuidance_Plot");
             Live<BeginnerGuidance_Plot>().OnPlot();
-            Assert.Equal("LOOK_PLOT", lookPlot);
+            Assert.Equal(string.Empty, lookPlot);
             Assert.False(Shown("BeginnerGuidance_Plot"));
         }
     }

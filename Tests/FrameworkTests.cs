@@ -28,7 +28,7 @@ namespace Tests
             awakes++;
             CurrentUIType.UIForms_Type = type;
             CurrentUIType.UIForms_ShowMode = mode;
-            handler = p => got.Add(p.Key + "=" + string.Join(",", (string[])p.Values));
+            handler = p => got.Add(string.Join(",", (string[])p.Values));
             ReceiveMessage("Ping", handler);
         }
 
@@ -104,19 +104,19 @@ namespace Tests
 
             a.Say("Ping", "PING", new[] { "x", "1" });
             Singleton<UnitUIManager>.Instance.SendMessage("Pong", "PONG", new[] { "y" });
-            Assert.Equal(new[] { "PING=x,1" }, a.got);
-            Assert.Equal(new[] { "PING=x,1" }, b.got);
+            Assert.Equal(new[] { "x,1" }, a.got);
+            Assert.Equal(new[] { "x,1" }, b.got);
 
             MessageCenter.RemoveMsgListener("Ping", a.handler);
             b.Say("Ping", "PING", new[] { "z" });
-            Assert.Equal(new[] { "PING=x,1" }, a.got);
-            Assert.Equal(new[] { "PING=x,1", "PING=z" }, b.got);
+            Assert.Equal(new[] { "x,1" }, a.got);
+            Assert.Equal(new[] { "x,1", "z" }, b.got);
         }
 
         [Fact]
         public void SavedDataIsReadBackAfterAFreshLoad()
         {
-            Assert.Equal(CollectionData.SLOT_COUNT, GameData.GetData<CollectionData>().collectionPropName.Length);
+            Assert.Equal(8, GameData.GetData<CollectionData>().collectionPropName.Length);
             PlayerData player = GameData.GetData<PlayerData>();
             player.isCatFortune = true;
             player.outTime = 637000000000000000;
@@ -133,7 +133,7 @@ namespace Tests
             PlayerData back = GameData.GetData<PlayerData>();
             Assert.Equal((true, 637000000000000000L, "S2"), (back.isCatFortune, back.outTime, back.storyName));
             string[] slots = GameData.GetData<CollectionData>().collectionPropName;
-            Assert.Equal((CollectionData.SLOT_COUNT, "猫粮"), (slots.Length, slots[3]));
+            Assert.Equal((8, "猫粮"), (slots.Length, slots[3]));
             StoryDataComponent story = Assert.Single(GameData.GetData<StoryProcessData>().StoryDatas);
             Assert.Equal(("S1", true), (story.storyName, story.result));
             Assert.False(GameData.GetData<TVData>().isBuyTv);

@@ -7,9 +7,7 @@ using System;
 public class CollectionData
 {
     /// <summary>
-    /// 卡槽数，与 CollectionUnit 的 8 个卡槽一致
+    /// 8 个卡槽，与 CollectionUnit 的卡槽一致
     /// </summary>
-    public const int SLOT_COUNT = 8;
-
-    public string[] collectionPropName = new string[SLOT_COUNT];
+    public string[] collectionPropName = new string[8];
 }

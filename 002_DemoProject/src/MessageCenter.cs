@@ -43,16 +43,14 @@ public static class MessageCenter
 }
 
 /// <summary>
-/// 消息内容：键（消息名）和值
+/// 消息内容：值（构造时传入的键即消息名，不保存）
 /// </summary>
 public class KeyValuesUpdate
 {
-    public string Key { get; private set; }
     public object Values { get; private set; }
 
     public KeyValuesUpdate(string key, object values)
     {
-        Key = key;
         Values = values;
     }
 }

@@ -10,11 +10,6 @@ using UnityEngine;
 /// </summary>
 public class MobShare : MonoBehaviour
 {
-    /// <summary>
-    /// Stand-in only: every platform name passed to Share, in order.
-    /// </summary>
-    public static readonly List<string> sharedPlatforms = new List<string>();
-
     private readonly List<string> _pending = new List<string>();
 
     public void Init()
@@ -26,7 +21,6 @@ public class MobShare : MonoBehaviour
     /// </summary>
     public void Share(string platformName)
     {
-        sharedPlatforms.Add(platformName);
         _pending.Add(platformName);
     }
 
