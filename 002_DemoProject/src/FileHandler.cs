@@ -21,7 +21,7 @@ public static class FileHandler
         }
 
         UnityJsonConfig<ExcelConfig> table = JsonUtility.FromJson<UnityJsonConfig<ExcelConfig>>(textAsset.text);
-        if (table == null || table.ConfigInfo == null)
+        if (table == null)
         {
             return new List<ExcelConfig>();
         }

@@ -172,7 +172,8 @@ namespace BRARILIO
 
         #region 私有方法
 
-        // 找到或创建画布及其 Normal / Fixed / PopUp 节点；画布被销毁后（如重置场景）清空所有记录重新开始
+        // 找到或创建画布及其 Normal / Fixed / PopUp 节点；画布被销毁后清空所有记录重新开始
+        // （MenuTests 的 Settings_VolumesAreSetOnCloseAndKeptAfterARestart 重开游戏后窗体靠这里重新加载）
         private void InitCanvas()
         {
             if (_traCanvas != null) return;
@@ -224,9 +225,6 @@ namespace BRARILIO
             _dicAllUIForms.TryGetValue(uiFormName, out baseUIForm);
             if (baseUIForm != null) return baseUIForm;
 
-            // 窗体物体已被销毁：从记录里去掉后重新加载
-            _dicAllUIForms.Remove(uiFormName);
-            _dicCurrentShowUIForms.Remove(uiFormName);
             return LoadUIForm(uiFormName);
         }
 
