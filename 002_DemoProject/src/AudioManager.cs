@@ -146,8 +146,7 @@ public class AudioManager : UnitySingleton<AudioManager> {
     /// <param name="audioName">音频文件名</param>
     /// <param name="isWindowOpen">特殊窗口是否开启</param>
     public void CheckBgm(string audioName, bool isWindowOpen) {
-        // Closing halves the volume and opening doubles it back; opening used to leave it halved,
-        // so each close compounded: 1.0, 0.5, 0.25.
+        // Closing the window halves the volume and opening it doubles the volume back.
         if (bgm_audio.clip.name.Equals(audioName)) {//当前播放的音频为传入的音频
             bgm_audio.volume = isWindowOpen ? bgm_audio.volume * 2 : bgm_audio.volume / 2;
         }

@@ -85,7 +85,7 @@ public class ReadContent : MonoBehaviour
                 return;
             }
             
-            // Page 0 is a page too: "> 0" here jumped from page 1 to the previous file.
+            // Steps back down to page 0 before moving to the previous file.
             if (_pageNnumber - 1 >= 0)
             {
                 _pageNnumber--;
@@ -190,9 +190,8 @@ public class ReadContent : MonoBehaviour
         {
             fileNumber = PlayerPrefs.GetInt("FileNumber");
             // If the saved file number no longer exists, search downward for the nearest file that
-            // does and start there at page 0. The loop tests i (testing fileNumber never ended with
-            // no file), and breaks rather than returns, so the page count, history and page are
-            // still set below (a return left them unset: a blank page, then "the end" on the next).
+            // does and start there at page 0; the page count, history and page below are then set
+            // for that file.
             contents = FileHandler.OnReadResExcel("web_content" + fileNumber.ToString());
             if(contents == null)
             {
@@ -276,8 +275,7 @@ public class ReadContent : MonoBehaviour
                 case "01": season = 3; break;
             }
             PlayerPrefs.SetInt("Season", season);
-            // Year comes from the page shown, like the month (the history index belongs to another
-            // file and gave a wrong year or an index out of range).
+            // Year comes from the page shown, like the month.
             PlayerPrefs.SetString("Year", contents[_pageNnumber].timer.Split('-')[0]);
             PlayerPrefs.SetString("Month", month);
             Singleton<EventManager>.Instance.DispatchEvent("season", new UnitEventClass<int>().SetValue(season));

@@ -29,7 +29,7 @@ namespace GameServer
                     name = name,
                     msg = msg,
                     number = _items.Count + 1,
-                    // Shown as text by LookAtTheLetterPanel.cs:84; same "year-month-..." form as the local letters.
+                    // Shown as text by LookAtTheLetterPanel; same "year-month-..." form as the local letters.
                     time = DateTime.Now.ToString("yyyy-MM-dd HH:mm")
                 };
                 _items.Add(item);

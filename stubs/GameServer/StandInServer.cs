@@ -13,22 +13,22 @@ namespace GameServer
     public class StandInServer
     {
         /// <summary>
-        /// 单帧 N 的上限，超过即断开该连接（客户端收包缓冲为 8192，ReceivePkg.cs:6）
+        /// 单帧 N 的上限，超过即断开该连接（客户端收包缓冲 ReceivePkg.Buffer 为 8192）
         /// </summary>
         private const int MaxFrameLength = 1024 * 1024;
 
         /// <summary>
-        /// 留言板为空或翻到头时的回复（MessageBoardPanel.cs:609）
+        /// 留言板为空或翻到头时的回复（MessageBoardPanel.ReceiveMsg）
         /// </summary>
         public const string NoMessage = "没有消息";
 
         /// <summary>
-        /// 信件向新翻过最新一封（ReadOtherPlayerLetter.cs:226）
+        /// 信件向新翻过最新一封（ReadOtherPlayerLetter.ReceiveMsg）
         /// </summary>
         public const string NoNewer = "无";
 
         /// <summary>
-        /// 信件向旧翻过最早一封（ReadOtherPlayerLetter.cs:238）
+        /// 信件向旧翻过最早一封（ReadOtherPlayerLetter.ReceiveMsg）
         /// </summary>
         public const string NoOlder = "底";
 
@@ -182,17 +182,17 @@ namespace GameServer
                     answer = AnswerLetter(request.cmd, request.pkg as MsgPkg ?? new MsgPkg());
                     break;
                 case ProtocolFlag.Gift:
-                    // GiftUnit.cs:124 reads the hour of these ticks as local time.
+                    // GiftUnit.ReceiveMsg reads the hour of these ticks as local time.
                     answer = new GiftPkg { ticks = Now().Ticks };
                     break;
                 default:
-                    // Heart, and NullPkg (every heartbeat after the first, Network.cs:186-187): no answer.
+                    // Heart, and NullPkg (the flag Network.SendPkg leaves on a sent package: every heartbeat after the first): no answer.
                     Log?.Invoke(flag + " " + request.cmd + " (no reply)");
                     return null;
             }
 
             Log?.Invoke(flag + " " + request.cmd + " " + Describe(request.pkg) + " -> " + Describe(answer));
-            // Replies are routed by flag only (Network.cs:216) and read cmd, so both are echoed.
+            // Replies are routed by flag only (Network.Update) and read cmd, so both are echoed.
             var reply = new ProtocolPkg { cmd = request.cmd, pkg = answer };
             byte[] replyBody = Serialize.SerializeToBinary(reply);
             byte[] frame = new byte[8 + replyBody.Length];
@@ -211,28 +211,28 @@ namespace GameServer
             switch (cmd)
             {
                 case "update":
-                    // MessageBoardPanel.cs:312 sends number 0; :629-637 shows the reply as the first row
-                    // and keeps its number as both ends of the list: the newest message.
+                    // MessageBoardPanel.MessageBoardButton sends number 0; ReceiveMsg shows the reply as the
+                    // first row and keeps its number as both ends of the list: the newest message.
                     found = Board.Get(Board.Newest);
                     break;
                 case "up":
-                    // :199 sends the oldest loaded number and :620-621 puts the reply on top: number - 1.
+                    // Update sends the oldest loaded number and ReceiveMsg puts the reply on top: number - 1.
                     found = Board.Get(req.number - 1);
                     break;
                 case "bouttom":
-                    // :247 sends the newest loaded number and :625-626 appends the reply: number + 1.
+                    // Update sends the newest loaded number and ReceiveMsg appends the reply: number + 1.
                     found = Board.Get(req.number + 1);
                     break;
                 case "upload":
-                    // :506-508 sends {name, msg, number}; the number is ignored, the message gets the next
-                    // one. The reply only clears the pending flag (:605), so the stored message is echoed.
+                    // OnTheInput sends {name, msg, number}; the number is ignored, the message gets the next
+                    // one. ReceiveMsg only clears the pending flag for it, so the stored message is echoed.
                     found = Board.Add(req.name, req.msg);
                     break;
                 default:
                     found = null;
                     break;
             }
-            // :609 treats "没有消息" as nothing to show.
+            // MessageBoardPanel.ReceiveMsg treats "没有消息" as nothing to show.
             return found ?? new MsgPkg { msg = NoMessage, number = req.number };
         }
 
@@ -245,31 +245,31 @@ namespace GameServer
             switch (cmd)
             {
                 case "update":
-                    // ReadOtherPlayerLetter.cs:115-120 sends it only before any letter is known; :249-251 and
-                    // :277-280 make the reply's number current: the newest letter. With none, msg null and
-                    // number 0: :213-220 shows "没有更多信使们的信" and the next request is "update" again.
+                    // ReadOtherPlayerLetter.SendMsg sends it only before any letter is known; ReceiveMsg makes
+                    // the reply's number current: the newest letter. With none, msg null and number 0:
+                    // ReceiveMsg shows "没有更多信使们的信" and the next request is "update" again.
                     found = Letters.Get(Letters.Newest) ?? new MsgPkg { number = 0 };
                     break;
                 case "up":
-                    // :127-131 sends current + 1 (already applied), or current again after "底": return that
-                    // letter itself. Past the newest, "无" (:226-230). Below 1 the oldest
-                    // letter is the next one up.
+                    // SendMsg sends current + 1 (already applied), or current again after "底": return that
+                    // letter itself. Past the newest, "无". Below 1 the oldest letter is the next one up.
                     found = req.number > Letters.Newest ? null : Letters.Get(Math.Max(req.number, 1));
                     found = found ?? new MsgPkg { msg = NoNewer, number = req.number };
                     break;
                 case "bouttom":
-                    // :133-137 sends current - 1 (already applied), or current again after "无": return that
-                    // letter itself. Below 1, "底" (:238-242). Above the newest (the store is smaller than
-                    // the client remembers) the newest is the next one down.
+                    // SendMsg sends current - 1 (already applied), or current again after "无": return that
+                    // letter itself. Below 1, "底". Above the newest (the store is smaller than the client
+                    // remembers) the newest is the next one down.
                     found = req.number < 1 ? null : Letters.Get(Math.Min(req.number, Letters.Newest));
                     found = found ?? new MsgPkg { msg = NoOlder, number = req.number };
                     break;
                 case "upload":
-                    // :167-172 sends {name, msg}; :256-265 reads the reply's number (current + 1 shows it).
+                    // SendMsg(name, content, writeCb) sends {name, msg}; ReceiveMsg reads the reply's number
+                    // (current + 1 shows it).
                     found = Letters.Add(req.name, req.msg);
                     break;
                 default:
-                    // :204-209: a null pkg is the error answer.
+                    // ReceiveMsg takes a null pkg as the error answer.
                     found = null;
                     break;
             }

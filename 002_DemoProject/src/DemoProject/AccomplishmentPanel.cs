@@ -77,7 +77,7 @@ namespace DemoProject
         private void InitAchievementMap()
         {
             // The values are zero-based row indices into buttonImages, texts and childTransform.
-            // Names with no key here get no row.
+            // Achievements with no key here (AchievementConst.STORY5) have no row.
             _achievementMap.Add("撸猫大师", 0);
             _achievementMap.Add("黄金手指", 1);
             _achievementMap.Add("你是职业邮差！", 2);
@@ -206,7 +206,7 @@ namespace DemoProject
             {
                 foreach (AchievementInfo achievementInfo in AchievementHelper.AchievementInfos)
                 {
-                    // A story achievement with no row here (AchievementConst.STORY5) is not listed.
+                    // Achievements with no row are not listed.
                     if (string.IsNullOrEmpty(achievementInfo.name) || !_achievementMap.ContainsKey(achievementInfo.name))
                     {
                         continue;

@@ -103,8 +103,7 @@ namespace DemoProject
             Sprite sprite = null;
             SpriteState spriteState;
             UnityEngine.Events.UnityAction action = null;
-            // The action goes with the sprite chosen by the pending flags: tied to the index, the
-            // bubble showing the touch count opened the feed panel whenever a teaser was owned.
+            // The action goes with the sprite chosen by the pending flags.
             if (_isTeaser)
             {
                 _isTeaser = false;

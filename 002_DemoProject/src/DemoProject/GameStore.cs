@@ -692,7 +692,7 @@ namespace DemoProject
 
                         _currentShelfCount++;
 
-                        // Only two shelves exist: a third has no tag, no goods and no buy case.
+                        // There are two shelves.
                         if (_currentShelfCount == 3 || showcase_1_Bool_J)   //判读货架数量是否达到上限，移动锁
                         {
                             _currentShelfCount--;

@@ -261,7 +261,7 @@ namespace DemoProject
                     if (PastRecordsBool)
                     {
                         // The page comes with FixedForm's "LookAtTheLetter_2" reply once the step is
-                        // paid, as for the skip button; making one here too turned two pages a swipe.
+                        // paid, as for the skip button.
                         SendMessage("LookAtTheLetter_1", "LOOKATTHELETTER_1", new[] { "LOOKATTHELETTER_1", "0" });
                     }
                     else

@@ -564,7 +564,7 @@ namespace DemoProject
 
         {
 
-            // A slot tapped without a drag carries nothing; its marks would empty it on the next drag.
+            // A tap released before the drag starts clears the slot's marks: only a drag empties it.
             if (longPressBool)
             {
                 abc = false;
@@ -657,8 +657,8 @@ namespace DemoProject
                 if (abc2)
                 {
                     abc2 = false;
-                    // An item dragged off its slot stayed saved there and on the room's shelf: the
-                    // slot is emptied first, and BoothName below puts the item where it lands.
+                    // The dragged item leaves its slot, saved and on the room's shelf; BoothName
+                    // below puts it where it lands.
                     PlayerPrefs.SetInt(stDragging[iabc - 1], -1);
                     Dragging();
                 }

@@ -345,8 +345,7 @@ namespace DemoProject
                 return;
             }
 
-            // The clear is scheduled once: scheduled every frame, the late calls wiped the taps
-            // made in the 0.35 s after the first one had cleared the input.
+            // After a wrong tap the input is cleared once, 0.35 s later.
             if (_isClickFaults) { if (!IsInvoking("InvokeClickFaults")) { Invoke("InvokeClickFaults", 0.35f); } return; }
 
             if (_isBeginTimd && !_isFailurePoint)

@@ -1018,7 +1018,7 @@ namespace DemoProject
             {
                 // This scans row i from slot i * 10. An empty slot jumps j to the row's end to
                 // stop the scan early. Reaching the last slot with every slot filled means the row
-                // is full. All 20 rows are scanned; stopping at 18 left a full top row 19 uncleared.
+                // is full. All 20 rows are scanned.
                 for (int j = i * 10; j < i * 10 + 10; j++)
                 {
                     if (gridObj[j] == null)

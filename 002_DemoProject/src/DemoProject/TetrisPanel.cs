@@ -144,7 +144,7 @@ namespace DemoProject
                 EndOfPopUps.SetActive(false);
             }
             TetrisMenu.SetActive(false);                       //菜单面板关闭
-            Time.timeScale = 1;                                // play again is also offered from pause, which froze time
+            Time.timeScale = 1;                                // play again is also on the pause menu, where time stands still
             tetrisScore = "0";
             tetrisSpeed = "1";                                 //得分设置为0，速度设置为1
             // The old board goes at the end of the frame, after Initialization has made the new one.
@@ -194,8 +194,8 @@ namespace DemoProject
             tetrisSpeed = "1";
             EndOfPopUps.SetActive(false);
             TetrisMenu.SetActive(false);
-            // The board just created spawns the piece: on play again the old board is destroyed
-            // only at the end of the frame, and a scene-wide search found its spawner instead.
+            // The board just created spawns the piece; on play again the old board stays until
+            // the end of the frame.
             TetrisGameObject.GetComponentInChildren<SpawnTetromino>().NewTetromino();
         }
         /// <summary>

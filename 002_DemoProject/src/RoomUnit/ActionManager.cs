@@ -182,8 +182,8 @@ namespace RoomUnit
                 // Marks this appearance as requested. Its callback then dispatches
                 // coquetrySound(false) instead of restarting the timer.
                 _isUseTouch = true;
-                // The bubble has already taken the touch off "RolledCatNumber"; after an earlier
-                // visit had cleared _isRoleInRoom, CoquetryInit showed nothing for it.
+                // The bubble has already taken the touch off "RolledCatNumber", so the cat comes
+                // whenever the character is in the room.
                 _isRoleInRoom = roleUnit.State == RoleState.Room;
                 CoquetryInit(CoquetryCallback);
             });

@@ -54,8 +54,7 @@ namespace RoomUnit
 		public void UnitUpdate()
 		{
 			// _isTouch latches so the animator setup and animation start run once per cycle, not
-			// every frame. TotalMinutes: the 0-59 Minutes part made a pause of over an hour (e.g.
-			// 62 min) read as 2 min and not ready.
+			// every frame. The wait counts all the minutes passed, hours included.
 			if (!_isTouch && (GameTimer.Timer(_lastTicks).TotalMinutes >= _timd || _isLongTime))
 			{
 				_isTouch = true;
