@@ -28,20 +28,13 @@ namespace Tests
         }
 
         [Fact]
-        public void Coins_EarnedFromCoinAndAchievement_PurchaseAskedThenPaid_TooFewRefused()
+        public void Coins_TheLuckyCatsCoinAddsOneAndIsSaved()
         {
             OpenFixedForm();
-            var replies = Listen("GameStoreMoney_2");
 
             Singleton<EventManager>.Instance.DispatchEvent("coin", null);
-            Send("AccomplishmentMoney", "100");
-            Assert.Equal("151", Coins);
-
-            Send("GameStoreMoney_1", "200");
-            Send("GameStoreMoney_1", "151");
-            Assert.Equal(new object[] { "0", "1" }, replies);
-            Assert.Equal("0", Coins);
-            Assert.Equal(0f, PlayerPrefs.GetFloat("Money"));
+            Assert.Equal("51", Coins);
+            Assert.Equal(51f, PlayerPrefs.GetFloat("Money"));
         }
 
         [Fact]

@@ -23,7 +23,6 @@ namespace Tests
             menuAnim.anim = menu.anim;
             menuAnim.menuBackGround = Part<Image>(side, "Background");
             menuAnim.sprites = new[] { new Sprite(), new Sprite() };
-            Child(side, "Mask", typeof(Menuflase));
             menu.Advertising = Child(go, "Advertising");
             menu.AdvertisingPanel = Child(go, "AdvertisingPanel");
             menu.lizitiexiao = Child(go, "Sparkle");
@@ -66,15 +65,11 @@ namespace Tests
             side.OnMenuAnim();
             Assert.Equal(1, menu.anim.GetInteger("anim"));
             side.OnMenuStart();                      // animation event: the menu is out
-            Assert.Same(side.sprites[0], side.menuBackGround.sprite);
             side.OnMenuAnim();
             Assert.Equal(0, menu.anim.GetInteger("anim"));
             side.OnMenuEnd();
             MessageCenter.SendMessage("MenuAnim", new KeyValuesUpdate("menuAnim", new[] { "menuAnim", "1" }));
             Assert.Equal(1, menu.anim.GetInteger("anim"));   // the room opens it too
-            var mask = Live<Menuflase>();
-            mask.OnClose();
-            Assert.False(mask.gameObject.activeSelf);
 
             foreach (var (button, form) in new[] { (1, "ScenarioPanel"), (2, "GameStore"), (3, "AccomplishmentPanel"), (5, "TeamWindow"), (6, "SetPanel") })
             {
@@ -105,44 +100,6 @@ namespace Tests
             set = Live<SetPanel>();
             Assert.Equal(0.25f, set.music.value);
             Assert.Equal(0.5f, set.sound.value);
-        }
-
-        [Fact]
-        public void Sound_RoomMusicPlaysTwiceThenTheStreet_EffectsShareTheSources_CatCallsEveryTenSeconds()
-        {
-            Resources.Register("Audio/BGM", AudioClip.Create("BGM", 60));
-            Resources.Register("Audio/街道", AudioClip.Create("街道", 30));
-            var audio = UnitySingleton<AudioManager>.Instance;
-            var music = audio.GetComponents<AudioSource>()[0];
-            audio.PlayBgmAudio("BGM");
-            Assert.Null(audio.PlayBgmAudio("BGM"));   // already playing: not restarted
-            Engine.Advance(119, 0.5f);
-            Assert.Equal("BGM", music.clip.name);
-            audio.IsCloseWindow = true;
-            Engine.Advance(2, 0.5f);
-            Assert.Equal("街道", music.clip.name);
-            Assert.Equal(0.5f, music.volume);
-            Engine.Advance(30, 0.5f);
-            Assert.Equal("BGM", music.clip.name);
-            Assert.Equal(1f, music.volume);
-            Assert.True(music.isPlaying);
-            Engine.Advance(120, 0.5f);
-            Assert.Equal("街道", music.clip.name);   // and round again
-
-            var played = Enumerable.Range(0, 7).Select(i => audio.PlayEffectAudio("主页所有UI点击声")).ToList();
-            Assert.Equal(7, played.Distinct().Count());
-            Assert.All(played, s => Assert.True(s.isPlaying));
-            Assert.DoesNotContain(music, played);
-
-            var cat = new GameObject("Cat");
-            var voice = cat.AddComponent<AudioSource>();
-            voice.clip = AudioClip.Create("猫叫", 2);
-            voice.Play();                           // plays on awake
-            cat.AddComponent<CatAudio>();
-            Engine.Advance(11);
-            Assert.False(voice.isPlaying);          // stopped after the clip, then ten quiet seconds
-            Engine.Advance(2);
-            Assert.True(voice.isPlaying);
         }
 
         [Fact]

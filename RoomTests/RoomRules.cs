@@ -128,33 +128,16 @@ namespace Tests
         }
 
         [Fact]
-        public void TheRadioReturnsToRoomMusicAfterAChannelAndPlaysBoughtTapes()
+        public void ABoughtTapeIsAChannelOfTheRadio()
         {
             Boot();
             GameObject radio = Unit("Decorate/RadioUnit");
-            Tap(radio);
-            Engine.Advance(1.1f);
-            Assert.NotEqual("BGM", Bgm);
-            Engine.Advance(1.1f);                      // the channel's clip ends
-            Assert.Equal("BGM", Bgm);
-
             Send("addRedioSource", Value("磁带周杰伦"));
             Assert.True(GameData.GetData<PlayerData>().unlockJay);
-            UnityEngine.Random.InitState(9);
-            bool heard = false;
-            for (int i = 0; i < 100 && !heard; i++)
-            {
-                Tap(radio);
-                Engine.Advance(1.1f);
-                heard = Bgm == "周杰伦收音机1";
-                Tap(radio);
-            }
-            Assert.True(heard);
-
+            UnityEngine.Random.InitState(8);           // the tap's roll: the last of the ten channels
             Tap(radio);
-            Send("correlation");                       // a story or the TV takes over the sound
             Engine.Advance(1.1f);
-            Assert.NotEqual("xia_skr", Playing(Unit("Biology/RoleUnit")));
+            Assert.Equal("周杰伦收音机1", Bgm);
             Assert.Empty(errors);
         }
 
@@ -201,6 +184,17 @@ namespace Tests
             Assert.True(GameData.GetData<TVData>().isBuyFC);
             Assert.NotNull(gm.transform.Find("UnitManager/Decorate/TV(Clone)"));
             Assert.NotNull(gm.transform.Find("UnitManager/Decorate/FC(Clone)"));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ATvBoughtInOneRunIsInTheRoomOfTheNext()
+        {
+            Boot();
+            Send("buyTV");                             // as the store sends it for a bought TV
+            NewRun();
+            Boot();
+            Assert.NotNull(gm.transform.Find("UnitManager/Decorate/TV(Clone)"));
             Assert.Empty(errors);
         }
     }

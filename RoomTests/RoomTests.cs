@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using DemoProject;
 using RoomUnit;
@@ -29,14 +30,16 @@ namespace Tests
         }
 
         [Fact]
-        public void TappingTheSleepingCatOpensItsBubblesAndWakesIt()
+        public void TappingTheDozingCatOpensItsBubblesAndItStaysToReact()
         {
             Boot();
             GameObject cat = Unit("Biology/CatIdle");
+            UnityEngine.Random.InitState(1);   // the tap's rolls: 0.25 (it stays), then the first reaction
             Tap(cat);
             Assert.True(Shown("CatBubblePanel"));
-            bool asleep = Unit("Biology/CatSleep").activeSelf;
-            Assert.True(asleep ? !cat.activeSelf : Array.IndexOf(new[] { "boom", "ha", "niu" }, Playing(cat)) >= 0);
+            Assert.True(cat.activeSelf);
+            Assert.False(Unit("Biology/CatSleep").activeSelf);
+            Assert.Equal("boom", Playing(cat));
             Assert.Empty(errors);
         }
 
@@ -243,6 +246,36 @@ namespace Tests
             Tap(window);
             Assert.False(UnitySingleton<AudioManager>.Instance.IsCloseWindow);
             Assert.Equal(full, music.volume);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TheRoomMusicPlaysTwiceThenTheStreetAtHalfWhileTheWindowIsShut()
+        {
+            Resources.Register("Audio/BGM", AudioClip.Create("BGM", 60));
+            Resources.Register("Audio/街道", AudioClip.Create("街道", 30));
+            Boot();
+            var audio = UnitySingleton<AudioManager>.Instance;
+            var music = audio.GetComponents<AudioSource>()[0];
+            Assert.Equal("BGM", music.clip.name);
+            Assert.Null(audio.PlayBgmAudio("BGM"));   // already playing: not restarted
+            Tap(Unit("Decorate/Season"));              // the window shuts
+            Engine.Advance(119, 0.5f);
+            Assert.Equal("BGM", music.clip.name);
+            Engine.Advance(2, 0.5f);
+            Assert.Equal("街道", music.clip.name);
+            Assert.Equal(0.5f, music.volume);
+            Engine.Advance(30, 0.5f);
+            Assert.Equal("BGM", music.clip.name);
+            Assert.Equal(1f, music.volume);
+            Assert.True(music.isPlaying);
+            Engine.Advance(120, 0.5f);
+            Assert.Equal("街道", music.clip.name);   // and round again
+
+            var played = Enumerable.Range(0, 7).Select(i => audio.PlayEffectAudio("主页所有UI点击声")).ToList();
+            Assert.Equal(7, played.Distinct().Count());
+            Assert.All(played, s => Assert.True(s.isPlaying));
+            Assert.DoesNotContain(music, played);
             Assert.Empty(errors);
         }
     }

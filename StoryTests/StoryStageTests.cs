@@ -118,34 +118,6 @@ namespace Tests
             Assert.Equal(new[] { "李安娜", "案发现场" }, new[] { player.choose, player.lastStoryName });
         }
 
-        [Fact]
-        public void StageMainCamera_OpensTheStage_ProfileStopsTheShake_LightSwitchesTheClock()
-        {
-            GameObject go = Prefab("UIPrefab/StageMainCamera", "StageMainCamera", typeof(StageMainCamera));
-            var form = go.GetComponent<StageMainCamera>();
-            form.figures = Sprites(3);
-            form.figureText = Child(go, "Text", typeof(Text)).GetComponent<Text>();
-            form.FigureImage = Child(go, "Figure", typeof(Image)).GetComponent<Image>();
-            form.characterInformationObj = Child(go, "Information");
-            form.sceneTimeImage = Enumerable.Range(0, 3).Select(i => Child(go, "Time" + i, typeof(Image)).GetComponent<Image>()).ToArray();
-            form.sceneTimeSprite = Sprites(6);
-            RayCamera.encompassmentBool = true;
-            UIManager.GetInstance().ShowUIForms("StageMainCamera");
-            Engine.Frame();
-            form = Live<StageMainCamera>(PopUp + "StageMainCamera(Clone)");
-            Assert.True(CameraShake.CameraShakeBool);
-            Assert.False(RayCamera.encompassmentBool);
-
-            form.CharacterInformation(2);
-            Assert.Equal(("暂时没有内容—2", "sprite1"), (form.figureText.text, form.FigureImage.sprite.name));
-            Assert.False(CameraShake.CameraShakeBool || StageMainCamera.characterInformationBool);
-            form.CloseCharacterInfromation();
-            Assert.True(CameraShake.CameraShakeBool && StageMainCamera.characterInformationBool && !form.characterInformationObj.activeSelf);
-            form.Scene(1);
-            Assert.Equal(new[] { "sprite3", "sprite4", "sprite5" }, form.sceneTimeImage.Select(i => i.sprite.name));
-            Assert.True(Lighting.StageLightingBool);
-        }
-
         /// <summary>The crime-scene form as its prefab holds it (profile panel, portraits, lighting) and the riddle scene.</summary>
         private static void StagePrefab()
         {

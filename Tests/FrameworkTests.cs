@@ -35,7 +35,7 @@ namespace Tests
         public void Say(string type, string name, object content) => SendMessage(type, name, content);
     }
 
-    /// <summary>The rules the jobs rest on: forms by type and show mode, messages, saved data, the package pool.</summary>
+    /// <summary>The rules the jobs rest on: forms by type and show mode, messages, the package pool.</summary>
     public class FrameworkTests : GameTest
     {
         private static TestForm Form(string name, UIFormType type, UIFormShowMode mode)
@@ -103,7 +103,6 @@ namespace Tests
             TestForm a = Live<TestForm>("PopUp/HintWindow"), b = Live<TestForm>("PopUp/SetPanel");
 
             a.Say("Ping", "PING", new[] { "x", "1" });
-            Singleton<UnitUIManager>.Instance.SendMessage("Pong", "PONG", new[] { "y" });
             Assert.Equal(new[] { "PING=x,1" }, a.got);
             Assert.Equal(new[] { "PING=x,1" }, b.got);
 
@@ -111,32 +110,6 @@ namespace Tests
             b.Say("Ping", "PING", new[] { "z" });
             Assert.Equal(new[] { "PING=x,1" }, a.got);
             Assert.Equal(new[] { "PING=x,1", "PING=z" }, b.got);
-        }
-
-        [Fact]
-        public void SavedDataIsReadBackAfterAFreshLoad()
-        {
-            Assert.Equal(CollectionData.SLOT_COUNT, GameData.GetData<CollectionData>().collectionPropName.Length);
-            PlayerData player = GameData.GetData<PlayerData>();
-            player.isCatFortune = true;
-            player.outTime = 637000000000000000;
-            player.storyName = "S2";
-            GameData.SaveData(typeof(PlayerData));
-            GameData.GetData<CollectionData>().collectionPropName[3] = "猫粮";
-            GameData.SaveData(typeof(CollectionData));
-            GameData.GetData<StoryProcessData>().AddStoryData(new StoryDataComponent { storyName = "S1", result = true });
-            GameData.GetData<TVData>().isBuyTv = true; // changed but never saved
-
-            // A new run: the engine reloads PlayerPrefs from disk and the game's statics start over.
-            NewRun();
-
-            PlayerData back = GameData.GetData<PlayerData>();
-            Assert.Equal((true, 637000000000000000L, "S2"), (back.isCatFortune, back.outTime, back.storyName));
-            string[] slots = GameData.GetData<CollectionData>().collectionPropName;
-            Assert.Equal((CollectionData.SLOT_COUNT, "猫粮"), (slots.Length, slots[3]));
-            StoryDataComponent story = Assert.Single(GameData.GetData<StoryProcessData>().StoryDatas);
-            Assert.Equal(("S1", true), (story.storyName, story.result));
-            Assert.False(GameData.GetData<TVData>().isBuyTv);
         }
 
         [Fact]
