@@ -17,9 +17,11 @@ namespace Tests
         /// the feeding form and the "MiniGame/Ammunition" prefab: the hand's food flies up at the cat,
         /// a wall behind the cat catches what misses.
         /// </summary>
+        private RoomUnit.GameManager gameManager;
+
         private void Open()
         {
-            Room();
+            gameManager = Room();
             RoomAndFixedForms();
 
             var ammo = Prefab("MiniGame/Ammunition", "Ammunition", typeof(Ammunition));
@@ -100,6 +102,7 @@ namespace Tests
             panel.Close();
             Engine.Frame();
             Assert.True(GameObject.Find("GameManager/Room").activeSelf);
+            Assert.False((bool)typeof(RoomUnit.ActionManager).GetField("_isUIOpen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gameManager.ActionManager)); // the cat may come again
             Assert.Null(Live<Ammunition>());
             Assert.Equal(0, PlayerPrefs.GetInt("RolledCatNumber"));
             Assert.True(PlayerPrefs.HasKey("FeedCatPanel_Tutorial"));

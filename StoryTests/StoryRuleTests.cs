@@ -79,28 +79,5 @@ namespace Tests
             Assert.True(Shown(PopUp + "ComingSoonPanel(Clone)"));
             Assert.Equal(new object[] { "50" }, money);
         }
-
-        [Fact]
-        public void Story_DetectiveEventOpensTheCrimeSceneEntrance_TheSealOpensTheStage()
-        {
-            StoryPrefabs();
-            Resources.Register("Story/CSV/案发现场", new TextAsset(",邮差,,,,,\n,,,,,detective:StageEntrancePanel,\n"));
-            GameObject go = Prefab("UIPrefab/StageEntrancePanel", "StageEntrancePanel", typeof(StageEntrancePanel));
-            go.GetComponent<StageEntrancePanel>().text = Child(go, "Text", typeof(Text)).GetComponent<Text>();
-            go.GetComponent<StageEntrancePanel>().seal = Child(go, "Seal");
-            PlainForm("StageUIPanel", typeof(StageUIPanel));
-            GameData.GetData<PlayerData>().storyName = "案发现场";
-
-            LookPlot();
-            Armature("出场").DispatchFrameEvent("goin1");
-            Engine.Frame();
-            Assert.False(Shown(Story));
-            var entrance = Live<StageEntrancePanel>(PopUp + "StageEntrancePanel(Clone)");
-            Assert.Equal("撕开封条进入案发现场！", entrance.text.text);
-
-            entrance.Seal();
-            Assert.Equal("传来尖叫声！！！", entrance.text.text);
-            Assert.True(Shown(PopUp + "StageUIPanel(Clone)"));
-        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using BRARILIO;
 using DemoProject;
@@ -180,6 +181,40 @@ namespace Tests
                 data.textureAtlas = new[] { new UnityDragonBonesData.TextureAtlas { uiMaterial = new Material() } };
                 Resources.Register("Story/DBData/" + role, data);
             }
+        }
+
+        /// <summary>The crime-scene entrance, its stage panel, the crime-scene form as its prefab holds it (profile panel, portraits,
+        /// lighting) and the riddle scene with a figure to tap.</summary>
+        protected static void StagePrefabs()
+        {
+            GameObject entrance = Prefab("UIPrefab/StageEntrancePanel", "StageEntrancePanel", typeof(StageEntrancePanel));
+            entrance.GetComponent<StageEntrancePanel>().text = Child(entrance, "Text", typeof(Text)).GetComponent<Text>();
+            entrance.GetComponent<StageEntrancePanel>().seal = Child(entrance, "Seal");
+            PlainForm("StageUIPanel", typeof(StageUIPanel));
+            GameObject go = Prefab("UIPrefab/Proscenium", "Proscenium", typeof(Proscenium));
+            var form = go.GetComponent<Proscenium>();
+            form.characterInvestigationAnim = Child(go, "Investigation", typeof(Animator)).GetComponent<Animator>();
+            form.sceneAnim = Child(go, "Scene", typeof(Animator)).GetComponent<Animator>();
+            form.characterInformationObj = Child(go, "Information");
+            form.figures = Sprites(19);
+            form.FigureImage = Child(form.characterInformationObj, "Figure", typeof(Image)).GetComponent<Image>();
+            form.introduce = Child(form.characterInformationObj, "Introduce", typeof(Text)).GetComponent<Text>();
+            form.figureText = Child(form.characterInformationObj, "FigureText", typeof(Text)).GetComponent<Text>();
+            form.name = Child(form.characterInformationObj, "Name", typeof(Image)).GetComponent<Image>();
+            form.btn = Child(form.characterInformationObj, "Confirm");
+            form.Anim_Images = Enumerable.Range(0, 7).Select(i => Child(go, "Portrait" + i, typeof(Image)).GetComponent<Image>()).ToArray();
+            form.cameraReturn = Child(go, "CameraReturn");
+            form.logo = Child(go, "Logo", typeof(Image)).GetComponent<Image>();
+            form.hint = Child(go, "Hint");
+            GameObject riddle = Prefab("Riddle", "Riddle", typeof(RayCamera));
+            var ray = riddle.GetComponent<RayCamera>();
+            ray.stageMainCamera = Child(riddle, "StageMainCamera", typeof(Camera));
+            ray.stageMainCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
+            ray.encompassmentCamera = Child(riddle, "EncompassmentCamera", typeof(Camera)).GetComponent<Camera>();
+            ray.anims = new[] { Child(riddle, "Green", typeof(Animator)).GetComponent<Animator>() };
+            ray.Ground = Child(riddle, "Ground");
+            ray.fi = Child(riddle, "fi");
+            Child(riddle, "Green_1", typeof(BoxCollider)).tag = "CameraTag";
         }
 
         /// <summary>What Plot.ConsumeStoryline and FixedForm do when a story slot is spent.</summary>

@@ -89,9 +89,8 @@ namespace Tests
         {
             StoryPrefabs();
             Resources.Register("Story/CSV/案发现场", new TextAsset(",邮差,,,,,\n,,,,,detective:StageUIPanel,\n1,邮差,,凶手就在我们中间。,,,\n"));
-            PlainForm("StageUIPanel", typeof(StageUIPanel));
             OpenFixedForm(10, 50);
-            StagePrefab();
+            StagePrefabs();
             GameData.GetData<PlayerData>().storyName = "案发现场";
             LookPlot();
             Armature("出场").DispatchFrameEvent("goin1");
@@ -104,6 +103,14 @@ namespace Tests
             Assert.True(Shown("Riddle(Clone)"));
             Assert.False(Shown(PopUp + "StageUIPanel(Clone)"));
             Assert.True(CameraShake.CameraShakeBool);
+            var riddle = Live<RayCamera>("Riddle(Clone)");
+            Camera stageCamera = riddle.stageMainCamera.GetComponent<Camera>();
+            Input.SetMousePosition(stageCamera.WorldToScreenPoint(GameObject.Find("Riddle(Clone)/Green_1").transform.position));
+            Input.SetMouseButton(0, true);
+            Engine.Frame();
+            Input.SetMouseButton(0, false);
+            Assert.True(riddle.encompassmentCamera.gameObject.activeSelf && !riddle.stageMainCamera.activeSelf && riddle.fi.activeSelf);
+            Assert.Equal(1, riddle.anims[0].GetInteger("anim"));
             form.CharacterInformation(3);
             Assert.Equal("烂苹果剧团演员", form.introduce.text);
             Assert.Equal(new[] { "sprite14", "sprite17" }, new[] { form.name.sprite.name, form.Anim_Images[2].sprite.name });
@@ -116,27 +123,6 @@ namespace Tests
             Next();
             PlayerData player = GameData.GetData<PlayerData>();
             Assert.Equal(new[] { "李安娜", "案发现场" }, new[] { player.choose, player.lastStoryName });
-        }
-
-        /// <summary>The crime-scene form as its prefab holds it (profile panel, portraits, lighting) and the riddle scene.</summary>
-        private static void StagePrefab()
-        {
-            GameObject go = Prefab("UIPrefab/Proscenium", "Proscenium", typeof(Proscenium));
-            var form = go.GetComponent<Proscenium>();
-            form.characterInvestigationAnim = Child(go, "Investigation", typeof(Animator)).GetComponent<Animator>();
-            form.sceneAnim = Child(go, "Scene", typeof(Animator)).GetComponent<Animator>();
-            form.characterInformationObj = Child(go, "Information");
-            form.figures = Sprites(19);
-            form.FigureImage = Child(form.characterInformationObj, "Figure", typeof(Image)).GetComponent<Image>();
-            form.introduce = Child(form.characterInformationObj, "Introduce", typeof(Text)).GetComponent<Text>();
-            form.figureText = Child(form.characterInformationObj, "FigureText", typeof(Text)).GetComponent<Text>();
-            form.name = Child(form.characterInformationObj, "Name", typeof(Image)).GetComponent<Image>();
-            form.btn = Child(form.characterInformationObj, "Confirm");
-            form.Anim_Images = Enumerable.Range(0, 7).Select(i => Child(go, "Portrait" + i, typeof(Image)).GetComponent<Image>()).ToArray();
-            form.cameraReturn = Child(go, "CameraReturn");
-            form.logo = Child(go, "Logo", typeof(Image)).GetComponent<Image>();
-            form.hint = Child(go, "Hint");
-            Prefab("Riddle", "Riddle");
         }
 
         // ---------- S5 movie scene ----------

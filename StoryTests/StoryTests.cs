@@ -107,9 +107,19 @@ namespace Tests
         public void Story_ChapterPlaysLetterAndChoice_BranchFinishesWithAchievement_NextChapterSaved()
         {
             StoryPrefabs();
+            StagePrefabs();
+            OpenFixedForm(10, 50);
             var plot2 = Listen("LookPlot_2");
             LookPlot();
             Armature("出场").DispatchFrameEvent("goin1");
+            Engine.Frame();
+            // The chapter opens on the crime scene; the stage's end brings the story back.
+            Assert.False(Shown(Story));
+            Live<StageEntrancePanel>(PopUp + "StageEntrancePanel(Clone)").Seal();
+            Live<StageUIPanel>(PopUp + "StageUIPanel(Clone)").Close();
+            Live<FixedForm>("Canvas(Clone)/Fixed/FixedForm(Clone)").TextStage();
+            Engine.Frame();
+            Live<Proscenium>(PopUp + "Proscenium(Clone)").EndStage();
             Engine.Frame();
             Assert.Equal("今天剧团寄来了一封信。", Line());
             Next();

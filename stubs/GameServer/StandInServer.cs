@@ -186,7 +186,7 @@ namespace GameServer
                     answer = new GiftPkg { ticks = Now().Ticks };
                     break;
                 default:
-                    // Heart, and NullPkg (the flag Network.SendPkg leaves on a sent package: every heartbeat after the first): no answer.
+                    // Heart, and any other flag: no answer.
                     Log?.Invoke(flag + " " + request.cmd + " (no reply)");
                     return null;
             }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: 2-D box colliders (Physics2D.Raycast, trigger messages), LayerMask; 3-D Physics.Raycast never hits (3-D picking is visual only).
+// Stand-in for the Unity engine: 2-D box colliders (Physics2D.Raycast, trigger messages), LayerMask; 3-D box colliders (Physics.Raycast).
 using System;
 using System.Collections.Generic;
 
@@ -69,7 +69,7 @@ namespace UnityEngine
             return best;
         }
 
-        private static bool Slab(float o, float u, float min, float max, ref float tMin, ref float tMax)
+        internal static bool Slab(float o, float u, float min, float max, ref float tMin, ref float tMax)
         {
             if (u == 0) return o >= min && o <= max;
             float t1 = (min - o) / u, t2 = (max - o) / u;
@@ -158,6 +158,13 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>World bounds: transform.position + center, size × lossyScale (rotation ignored).</summary>
+    public class BoxCollider : Behaviour
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = new Vector3(1f, 1f, 1f);
+    }
+
     public struct RaycastHit
     {
         public Transform transform { get; internal set; }
@@ -165,11 +172,27 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>3-D picking is visual only: never hits.</summary>
+        /// <summary>Nearest enabled box on an active scene object that the ray crosses ahead of its origin.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             hitInfo = default;
-            return false;
+            float bestT = float.MaxValue;
+            Vector3 o = ray.origin, d = ray.direction;
+            float len = MathF.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
+            foreach (var go in GameObject.ActiveInScene())
+                foreach (var c in go.m_Components)
+                {
+                    if (!(c is BoxCollider box) || !box.m_Enabled) continue;
+                    Vector3 p = box.transform.position, s = box.transform.lossyScale;
+                    float hx = Math.Abs(box.size.x * s.x) / 2f, hy = Math.Abs(box.size.y * s.y) / 2f, hz = Math.Abs(box.size.z * s.z) / 2f;
+                    float cx = p.x + box.center.x * s.x, cy = p.y + box.center.y * s.y, cz = p.z + box.center.z * s.z;
+                    float tMin = 0, tMax = float.PositiveInfinity;
+                    if (!Physics2D.Slab(o.x, d.x / len, cx - hx, cx + hx, ref tMin, ref tMax) || !Physics2D.Slab(o.y, d.y / len, cy - hy, cy + hy, ref tMin, ref tMax)
+                        || !Physics2D.Slab(o.z, d.z / len, cz - hz, cz + hz, ref tMin, ref tMax) || tMin >= bestT) continue;
+                    bestT = tMin;
+                    hitInfo = new RaycastHit { transform = box.transform };
+                }
+            return hitInfo.transform != null;
         }
     }
 }

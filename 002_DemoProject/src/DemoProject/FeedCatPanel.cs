@@ -301,7 +301,7 @@ namespace DemoProject
             _ammunition.Destory();
             _ammunition = null;
             UnitySingleton<AudioManager>.Instance.RePlayBgmAudio("BGM", true);
-            EventManager.Instance.DispatchEvent("coquetrySound", unitEvent.SetValue(true));
+            EventManager.Instance.DispatchEvent("coquetrySound", unitEvent.SetValue(false));
             DispatchEvent(true);
         }
 
