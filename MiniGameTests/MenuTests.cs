@@ -94,7 +94,7 @@ namespace Tests
             Assert.Equal(0.25f, sources[0].volume);
             Assert.All(sources.Skip(1), s => Assert.Equal(0.5f, s.volume));
 
-            Engine.Reset();                         // the game starts again
+            NewRun();                               // the game starts again
             SetPanelPrefab();
             UI.ShowUIForms("SetPanel");
             set = Live<SetPanel>();

@@ -172,15 +172,11 @@ namespace BRARILIO
 
         #region 私有方法
 
-        // 找到或创建画布及其 Normal / Fixed / PopUp 节点；画布被销毁后清空所有记录重新开始
-        // （MenuTests 的 Settings_VolumesAreSetOnCloseAndKeptAfterARestart 重开游戏后窗体靠这里重新加载）
+        // 找到或创建画布及其 Normal / Fixed / PopUp 节点
         private void InitCanvas()
         {
             if (_traCanvas != null) return;
 
-            _dicAllUIForms.Clear();
-            _dicCurrentShowUIForms.Clear();
-            _staCurrentUIForms.Clear();
             LoadFormsPaths();
 
             GameObject goCanvas = GameObject.Find(CanvasName);
