@@ -184,7 +184,7 @@ namespace Tests
         }
 
         /// <summary>The crime-scene entrance, its stage panel, the crime-scene form as its prefab holds it (profile panel, portraits,
-        /// lighting) and the riddle scene with a figure to tap.</summary>
+        /// lighting) and the riddle scene with a figure to tap and the stage that turns and scales.</summary>
         protected static void StagePrefabs()
         {
             GameObject entrance = Prefab("UIPrefab/StageEntrancePanel", "StageEntrancePanel", typeof(StageEntrancePanel));
@@ -211,10 +211,14 @@ namespace Tests
             ray.stageMainCamera = Child(riddle, "StageMainCamera", typeof(Camera));
             ray.stageMainCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
             ray.encompassmentCamera = Child(riddle, "EncompassmentCamera", typeof(Camera)).GetComponent<Camera>();
+            ray.encompassmentCamera.transform.localPosition = new Vector3(0f, 4.5f, -17f);
             ray.anims = new[] { Child(riddle, "Green", typeof(Animator)).GetComponent<Animator>() };
             ray.Ground = Child(riddle, "Ground");
             ray.fi = Child(riddle, "fi");
             Child(riddle, "Green_1", typeof(BoxCollider)).tag = "CameraTag";
+            GameObject stage = Child(riddle, "Stage", typeof(ScaleAndRotate));
+            stage.GetComponent<ScaleAndRotate>().gameObjects = Enumerable.Range(0, 3).Select(i => Child(stage, "Object" + i)).ToArray();
+            stage.GetComponent<ScaleAndRotate>().encompassmentCamera = ray.encompassmentCamera.gameObject;
         }
 
         /// <summary>What Plot.ConsumeStoryline and FixedForm do when a story slot is spent.</summary>

@@ -111,6 +111,16 @@ namespace Tests
             Input.SetMouseButton(0, false);
             Assert.True(riddle.encompassmentCamera.gameObject.activeSelf && !riddle.stageMainCamera.activeSelf && riddle.fi.activeSelf);
             Assert.Equal(1, riddle.anims[0].GetInteger("anim"));
+            Engine.Advance(2f);
+            Transform focus = riddle.encompassmentCamera.transform;
+            Vector3 figure = GameObject.Find("Riddle(Clone)/Green_1").transform.position;
+            Input.SetMouseButton(0, true);
+            Engine.Advance(0.2f);
+            Vector3 before = focus.position;
+            Input.SetMousePosition(Input.mousePosition + new Vector3(50f, 0f, 0f));
+            Engine.Frame();
+            Input.SetMouseButton(0, false);
+            Assert.True(Vector3.Distance(figure + Quaternion.AngleAxis(40f, Vector3.up) * (before - figure), focus.position) < 0.01f);
             form.CharacterInformation(3);
             Assert.Equal("烂苹果剧团演员", form.introduce.text);
             Assert.Equal(new[] { "sprite14", "sprite17" }, new[] { form.name.sprite.name, form.Anim_Images[2].sprite.name });
@@ -124,6 +134,36 @@ namespace Tests
             PlayerData player = GameData.GetData<PlayerData>();
             Assert.Equal(new[] { "李安娜", "案发现场" }, new[] { player.choose, player.lastStoryName });
         }
+
+        [Fact]
+        public void Stage_OneFingerDraggedSidewaysTurnsItToObject0_SpreadingFingersScaleItAfterAPauseBelow1Point5()
+        {
+            OpenFixedForm(10, 50);
+            StagePrefabs();
+            Live<FixedForm>("Canvas(Clone)/Fixed/FixedForm(Clone)").TextStage();
+            Engine.Frame();
+            var stage = Live<ScaleAndRotate>("Riddle(Clone)/Stage");
+            GameObject[] objects = stage.gameObjects;
+            Assert.Equal(new[] { false, true, true }, objects.Select(o => o.activeSelf));
+            Input.SetTouches(new Touch { deltaPosition = new Vector2(-10f, 0f), phase = TouchPhase.Moved });
+            Engine.Frames(10);
+            Input.SetTouches();
+            Engine.Frame();
+            Assert.Equal(new[] { true, false, false }, objects.Select(o => o.activeSelf));
+
+            Input.SetTouches(Finger(400f, TouchPhase.Moved), Finger(600f, TouchPhase.Began));
+            Engine.Frame();
+            Input.SetTouches(Finger(350f, TouchPhase.Moved), Finger(650f, TouchPhase.Moved));
+            Engine.Advance(0.1f);
+            Assert.Equal(1f, stage.transform.localScale.x);
+            Engine.Advance(0.2f);
+            Assert.Equal(1.2f, stage.transform.localScale.x, 3);
+            Input.SetTouches(Finger(250f, TouchPhase.Moved), Finger(750f, TouchPhase.Moved));
+            Engine.Frame();
+            Assert.Equal(1.2f, stage.transform.localScale.x, 3);
+        }
+
+        private static Touch Finger(float x, TouchPhase phase) => new Touch { position = new Vector2(x, 500f), phase = phase };
 
         // ---------- S5 movie scene ----------
 

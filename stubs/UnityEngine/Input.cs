@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input (mouse and keys are set by tests through the stand-in setters; edges last one frame; no touches, axes read 0).
+// Stand-in for the Unity engine: Input (mouse, keys and touches are set by tests through the stand-in setters; edges last one frame;
+// the "Mouse X" axis is the mouse's sideways move in the last frame times 0.1, as the engine's default axis; other axes read 0).
 using System;
 using System.Collections.Generic;
 
@@ -33,7 +34,8 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
-        private static readonly Touch[] s_Touches = new Touch[0];
+        private static Touch[] s_Touches = new Touch[0];
+        private static float s_LastMouseX;
 
         public static Vector3 mousePosition { get; private set; }
 
@@ -47,10 +49,13 @@ namespace UnityEngine
         public static int touchCount => s_Touches.Length;
         public static Touch GetTouch(int index) => s_Touches[index];
 
-        public static float GetAxis(string axisName) => 0f;
+        public static float GetAxis(string axisName) => axisName == "Mouse X" ? (mousePosition.x - s_LastMouseX) * 0.1f : 0f;
 
         // ---- stand-in only: input for the next frame ----
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
+
+        /// <summary>The fingers on the screen from the next frame on, until set again.</summary>
+        public static void SetTouches(params Touch[] touches) => s_Touches = touches;
 
         public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
 
@@ -65,13 +70,15 @@ namespace UnityEngine
         {
             s_Down.Clear();
             s_Up.Clear();
+            s_LastMouseX = mousePosition.x;
         }
 
         internal static void Reset()
         {
             s_Held.Clear();
-            EndFrame();
             mousePosition = default;
+            EndFrame();
+            s_Touches = new Touch[0];
         }
     }
 }
