@@ -177,8 +177,7 @@ namespace UnityEngine
         {
             hitInfo = default;
             float bestT = float.MaxValue;
-            Vector3 o = ray.origin, d = ray.direction;
-            float len = MathF.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
+            Vector3 o = ray.origin, d = ray.direction.normalized;
             foreach (var go in GameObject.ActiveInScene())
                 foreach (var c in go.m_Components)
                 {
@@ -187,8 +186,8 @@ namespace UnityEngine
                     float hx = Math.Abs(box.size.x * s.x) / 2f, hy = Math.Abs(box.size.y * s.y) / 2f, hz = Math.Abs(box.size.z * s.z) / 2f;
                     float cx = p.x + box.center.x * s.x, cy = p.y + box.center.y * s.y, cz = p.z + box.center.z * s.z;
                     float tMin = 0, tMax = float.PositiveInfinity;
-                    if (!Physics2D.Slab(o.x, d.x / len, cx - hx, cx + hx, ref tMin, ref tMax) || !Physics2D.Slab(o.y, d.y / len, cy - hy, cy + hy, ref tMin, ref tMax)
-                        || !Physics2D.Slab(o.z, d.z / len, cz - hz, cz + hz, ref tMin, ref tMax) || tMin >= bestT) continue;
+                    if (!Physics2D.Slab(o.x, d.x, cx - hx, cx + hx, ref tMin, ref tMax) || !Physics2D.Slab(o.y, d.y, cy - hy, cy + hy, ref tMin, ref tMax)
+                        || !Physics2D.Slab(o.z, d.z, cz - hz, cz + hz, ref tMin, ref tMax) || tMin >= bestT) continue;
                     bestT = tMin;
                     hitInfo = new RaycastHit { transform = box.transform };
                 }
