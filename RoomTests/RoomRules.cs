@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Threading;
 using DemoProject;
 using RoomUnit;
 using UnityEngine;
@@ -49,6 +50,7 @@ namespace Tests
             PlayerPrefs.SetString("逗猫棒", "1");
             Boot();
             GameObject cat = BeggingCat();
+            SetField(gm.ActionManager, "_millisecondsDelay", 60000);   // the next visit is a minute away
             EndBegging(cat, 2);                 // an earlier visit, left alone
             Engine.Advance(1f);
             Assert.False(cat.activeSelf);
@@ -70,6 +72,36 @@ namespace Tests
             Assert.Equal(1, PlayerPrefs.GetInt("RolledCatNumber"));
             Assert.True(cat.activeSelf);
             Assert.Equal("qiufuck", Playing(cat));
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ACatLeftAloneBegsAgainAfterTheNextWait()
+        {
+            PlayerPrefs.SetString("FTC", "");
+            Boot();
+            GameObject cat = BeggingCat();
+            EndBegging(cat, 2);
+            Assert.False(cat.activeSelf);
+            for (int i = 0; i < 400 && !cat.activeSelf; i++)
+            {
+                Thread.Sleep(5);
+                Engine.Frame();
+            }
+            Assert.True(cat.activeSelf);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void AStrokeUnderwayPlaysOutWhenTheBeggingEnds()
+        {
+            PlayerPrefs.SetString("FTC", "");
+            Boot();
+            GameObject cat = BeggingCat();
+            Tap(cat);
+            EndBegging(cat, 3);
+            Assert.Equal("xia_lu", Playing(Unit("Biology/RoleUnit")));
+            Assert.True(Unit("Biology/Hand").activeSelf);
             Assert.Empty(errors);
         }
 
@@ -183,7 +215,8 @@ namespace Tests
             Assert.Equal("龙珠", Unit("Decorate/CollectionUnit").GetComponent<CollectionUnit>().nodes[4].sprite.name);
             Assert.True(GameData.GetData<TVData>().isBuyFC);
             Assert.NotNull(gm.transform.Find("UnitManager/Decorate/TV(Clone)"));
-            Assert.NotNull(gm.transform.Find("UnitManager/Decorate/FC(Clone)"));
+            GameObject fan = gm.transform.Find("UnitManager/Decorate/FC(Clone)").gameObject;
+            Tap(fan);                                  // the fan answers no tap
             Assert.Empty(errors);
         }
 

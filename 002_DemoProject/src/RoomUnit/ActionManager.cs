@@ -237,7 +237,8 @@ namespace RoomUnit
                 return;
             }
             // Clearing the flag stops repeated showings. It also makes EnableCoquetry and any
-            // pending wait do nothing until RoleOpenCatCoquetry sets it again.
+            // pending wait do nothing until the appearance's callback or RoleOpenCatCoquetry sets
+            // it again.
             _isRoleInRoom = false;
             catIdle.HideUnit();
             catIdle.HideCatSleep();
@@ -270,6 +271,8 @@ namespace RoomUnit
             }
             catCoquetry.HideUnit();
             catIdle.ShowUnit();
+            // The appearance is over: the timer runs on while the character is still in the room.
+            _isRoleInRoom = roleUnit.State == RoleState.Room;
             //判断是否是click
             if (!_isUseTouch)
             {
@@ -317,7 +320,14 @@ namespace RoomUnit
             {
                 return;
             }
+            // The wait belongs to the source current when it starts. Once that source is cancelled
+            // this chain ends; EnableCoquetry starts a new one with a new source.
+            CancellationTokenSource cts = _cts;
             bool isReady = await WaiteCoquetryAsync();
+            if (cts.IsCancellationRequested)
+            {
+                return;
+            }
             if (isReady)
             {
                 // The roll only happens until the first appearance; after that every ready wait
@@ -357,7 +367,7 @@ namespace RoomUnit
         private async Task<bool> WaiteCoquetryAsync()
         {
             // The token is not passed to Task.Delay, so a cancel only takes effect after the full
-            // delay ends and the checks below run.
+            // delay ends and EnableCoquetryAsync checks the source this wait started with.
             await Task.Delay(_millisecondsDelay);
             if (!_cts.IsCancellationRequested && _isEnableJudge && _isRoleInRoom)
             {

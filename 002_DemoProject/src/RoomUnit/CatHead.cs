@@ -36,8 +36,8 @@ namespace RoomUnit
 		}
 
 		/// <summary>
-		/// Carries the current speed over to the new animation, starting at 0.3 before any
-		/// animation has played.
+		/// Carries the current speed over to the new animation, starting at 0.3 when none has
+		/// played since the head was last hidden.
 		/// </summary>
 		public void PlayAnimation(string name, int playTime = 1)
 		{
@@ -63,6 +63,7 @@ namespace RoomUnit
 			base.gameObject.SetActive(false);
 			armature.animation.GotoAndPlayByFrame("Supreme", 0u, 1);
 			armature.animation.Reset();
+			animationState = null;
 		}
 	}
 }

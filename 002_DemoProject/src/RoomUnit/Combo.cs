@@ -19,9 +19,12 @@ public class Combo : MonoBehaviour
 
     void AnimatorPlay(bool isPlayAnimator)
     {
-        // This always restarts "Combo" from the start of layer 0, even when called with false from
-        // the completion callback.
-        animator.Play("Combo", 0, 0f);
+        // Restarts "Combo" from the start of layer 0; the completion callback passes false and
+        // leaves the finished animation stopped.
+        if (isPlayAnimator)
+        {
+            animator.Play("Combo", 0, 0f);
+        }
         isPlay = isPlayAnimator;
     }
 

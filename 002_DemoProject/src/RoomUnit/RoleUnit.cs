@@ -208,7 +208,7 @@ namespace RoomUnit
             if (actionName == "lu") {
                 // While lu is still playing nothing happens. After it finishes, the role returns
                 // to idle and the hand is hidden.
-                if (!currentState.isPlaying) {
+                if (currentState.isPlaying) {
                     return;
                 }
                 PlayAnimation("gay", -1);

@@ -219,7 +219,8 @@ namespace RoomUnit
 
             this._componentNameMap.TryGetValue(name, out value);
 
-            return value;
+            // An object that is no registered unit (the fan) gives an empty name, which finds no unit.
+            return value ?? string.Empty;
         }
 
         //游戏数据兼容处理(转换之前保存方式)
