@@ -121,6 +121,11 @@ namespace Tests
             Tap(radio);
             Assert.Equal("BGM", Bgm);
             Assert.False(((UnitEventClass<bool>)talk[1]).Value);
+            Tap(radio);
+            Engine.Advance(2.2f);   // this channel plays to its end
+            Assert.Equal("BGM", Bgm);
+            Assert.False(((UnitEventClass<bool>)talk[3]).Value);
+            Assert.Equal("xia_gay", Playing(Unit("Biology/RoleUnit")));
             Assert.Empty(errors);
         }
 
@@ -246,6 +251,44 @@ namespace Tests
             Tap(window);
             Assert.False(UnitySingleton<AudioManager>.Instance.IsCloseWindow);
             Assert.Equal(full, music.volume);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void InSeasonOneItRainsForTwentySecondsAfterEveryDryMinute()
+        {
+            PlayerPrefs.SetInt("Tips", 1);   // the tips were seen in an earlier run
+            Boot();
+            GameObject rain = GameObject.Find("Rain(Clone)");
+            Send("season", Value(0));
+            Send("season", Value(1));
+            Engine.Advance(59f);
+            Assert.False(rain.activeSelf);
+            Engine.Advance(2f);
+            Assert.True(rain.activeSelf);
+            Engine.Advance(20f);
+            Assert.False(rain.activeSelf);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void APetalThatFadedOnTheSillFallsToItAgain()
+        {
+            Boot();
+            var sill = new GameObject("sill") { tag = "Windowsill" };
+            sill.AddComponent<BoxCollider2D>().isTrigger = true;
+            sill.GetComponent<BoxCollider2D>().size = new Vector2(40f, 1f);
+            sill.transform.position = new Vector3(0f, 2f, 0f);
+            var point = Unit("Decorate/SeasonGenericPoint").GetComponent<SeasonGenericPoint>();
+            point.obj.AddComponent<BoxCollider2D>();                    // the petal prefab's collider
+            point.transform.localPosition = new Vector3(-3f, 8f, 0f);   // above the window
+            Send("season", Value(0));
+            Engine.Frame();
+            Transform petal = point.flowerlist[0].transform;
+            for (int i = 0; i < 3000 && petal.position.y > 3.5f; i++) Engine.Frame();   // it lands on the sill
+            for (int i = 0; i < 3000 && petal.position.y < 7f; i++) Engine.Frame();     // rests, fades, starts again
+            for (int i = 0; i < 900 && petal.position.y > 3.5f; i++) Engine.Frame();
+            Assert.InRange(petal.position.y, 2f, 3.5f);
             Assert.Empty(errors);
         }
 

@@ -13,13 +13,21 @@ public class MenuAnim : MonoBehaviour
     private bool _uiTouchOff;
     private bool menuBool=true;
 
+    private EventManager.OnEventHandler _onUITouchOff;
+
     private void Awake()
     {
-        Singleton<EventManager>.Instance.AddEventListener("UITouchOff", delegate (string name, object obj)
+        _onUITouchOff = delegate (string name, object obj)
         {
             UnitEventClass<bool> _unitEvent = (UnitEventClass<bool>)obj;
             _uiTouchOff = _unitEvent.Value;
-        });
+        };
+        Singleton<EventManager>.Instance.AddEventListener("UITouchOff", _onUITouchOff);
+    }
+
+    private void OnDestroy()
+    {
+        Singleton<EventManager>.Instance.RemoveEventListener("UITouchOff", _onUITouchOff);
     }
 
     public void OnMenuStart()

@@ -151,6 +151,7 @@ public class Petal : MonoBehaviour {
                 sprite.sprite = petalsAtlas[spriteValue];
                 shadowSprite.sprite = petalsAtlas[spriteValue];
                 delayToStay = 0.1f;
+                delayTriggerBool = false;
             }
         }
         // While Season.colliderBool is set, every petal outside the recycle bin is kept falling.

@@ -141,62 +141,58 @@ public class Season : UnitComponent, IUnitAction
 
     void OnSwitchWindow()
     {
-        // Nothing here runs unless rainBool is already true, and every season branch except 1 sets
-        // it false, so once cleared this method does nothing more.
-        if (rainBool)
+        // Season 1 starts the rain cycle; the other seasons stop it.
+        if (season == 1)
         {
-            if (season == 1)
+            objs[15].SetActive(true);
+
+            rainBool = true;
+
+            OnRainTime();
+
+            objs[18].SetActive(false);
+            objs[19].SetActive(false);
+            objs[20].SetActive(false);
+        }
+
+        // Season 3 shows the object at 18 and its child, then picks one of the two objects at
+        // 19 and 20 to match the window state.
+        if (season == 3)
+        {
+
+            objs[18].SetActive(true);
+            objs[21].SetActive(true);
+            objs[15].SetActive(true);
+
+            if (switchWindow)
             {
-                objs[15].SetActive(true);
-
-                rainBool = true;
-
-                OnRainTime();
-
-                objs[18].SetActive(false);
-                objs[19].SetActive(false);
+                objs[19].SetActive(true);
                 objs[20].SetActive(false);
             }
-
-            // Season 3 shows the object at 18 and its child, then picks one of the two objects at
-            // 19 and 20 to match the window state.
-            if (season == 3)
+            else
             {
-
-                objs[18].SetActive(true);
-                objs[21].SetActive(true);
-                objs[15].SetActive(true);
-
-                if (switchWindow)
-                {
-                    objs[19].SetActive(true);
-                    objs[20].SetActive(false);
-                }
-                else
-                {
-                    objs[19].SetActive(false);
-                    objs[20].SetActive(true);
-                }
-                objs[16].SetActive(false);
-                objs[17].SetActive(false);
-
-                rainBool = false;
-            }
-
-            if (season == 0 || season == 2)
-            {
-                objs[18].SetActive(false);
                 objs[19].SetActive(false);
-                objs[20].SetActive(false);
-
-
-                objs[15].SetActive(false);
-                objs[16].SetActive(false);
-                objs[17].SetActive(false);
-                objs[21].SetActive(false);
-
-                rainBool = false;
+                objs[20].SetActive(true);
             }
+            objs[16].SetActive(false);
+            objs[17].SetActive(false);
+
+            rainBool = false;
+        }
+
+        if (season == 0 || season == 2)
+        {
+            objs[18].SetActive(false);
+            objs[19].SetActive(false);
+            objs[20].SetActive(false);
+
+
+            objs[15].SetActive(false);
+            objs[16].SetActive(false);
+            objs[17].SetActive(false);
+            objs[21].SetActive(false);
+
+            rainBool = false;
         }
     }
 
@@ -320,6 +316,7 @@ public class Season : UnitComponent, IUnitAction
                 colliderTime_1 = 5;
                 colliderTime_2 = 0;
                 colliderBool_1 = true;
+                colliderBool_2 = false;
 
 
                 switchWindow = true;
@@ -350,6 +347,7 @@ public class Season : UnitComponent, IUnitAction
                 colliderTime_1 = 0;
                 colliderTime_2 = 5;
                 colliderBool_2 = true;
+                colliderBool_1 = false;
 
 
                 switchWindow = false;

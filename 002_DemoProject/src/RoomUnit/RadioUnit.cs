@@ -88,6 +88,8 @@ namespace RoomUnit
                     if (clipName == string.Empty) {
                         isChangeAudio = false;
                         UnitySingleton<AudioManager>.Instance.PlayBgmAudio("BGM", true);
+                        radioAction.SetValue(false);
+                        Singleton<EventManager>.Instance.DispatchEvent(RoomObjectType.RADIO, radioAction);
                         armature.animation.Reset();
                         musicArmature.animation.Play(OtherAction.MUSICEND, 1);
                     } else {
