@@ -130,6 +130,13 @@ namespace Tests
 
             store.BtnFood();
             Engine.Frames(20);
+            Input.SetMousePosition(new Vector3(800, 900));   // a swipe left on the food shelf
+            Input.SetMouseButton(0, true);
+            Engine.Frame();
+            Input.SetMousePosition(new Vector3(200, 900));
+            Engine.Frame();
+            Input.SetMouseButton(0, false);
+            Engine.Frames(20);
             Send("GameStoreFood", string.Empty);      // HintWindow code 4 on a store left on shelf 2
             Engine.Frames(20);
             store.OnBuy(1);

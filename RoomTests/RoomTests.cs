@@ -180,23 +180,37 @@ namespace Tests
         }
 
         [Fact]
-        public void DraggingACollectedItemOntoTheShelfSavesItAndDraggingItOutClearsIt()
+        public void DraggingACollectedItemOntoTheShelfSavesIt_OutClearsIt_TapsAndEmptySlotsMoveNothing()
         {
             PlayerPrefs.SetString("龙珠", "1");
+            PlayerPrefs.SetString("精灵球", "1");
             Boot();
             var shelf = Unit("Decorate/CollectionUnit").GetComponent<CollectionUnit>();
             Tap(shelf.gameObject);
             GameObject form = GameObject.Find("Canvas(Clone)/PopUp/OtherShowcasePanel(Clone)");
             GameObject item = form.transform.Find("Scroll View/Content/龙珠").gameObject;
+            GameObject slot3 = form.transform.Find("_3").gameObject;
             Assert.True(item.activeSelf);
             Drag(form, item, new Vector3(-2.5f, 3.4f));   // slot "_3"
             Assert.Equal("龙珠", shelf.nodes[2].sprite.name);
             Assert.Equal("龙珠", GameData.GetData<CollectionData>().collectionPropName[2]);
             Assert.Contains("龙珠", PlayerPrefs.GetString("CollectionData"));
-            Drag(form, form.transform.Find("_3").gameObject, new Vector3(8f, 0f));   // off the shelf
+
+            // A short tap on "_3", then another item dragged to "_5": "_3" keeps its item.
+            ExecuteEvents.Execute(form, new PointerEventData { pointerEnter = slot3 }, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(form, new PointerEventData { pointerEnter = slot3 }, ExecuteEvents.pointerUpHandler);
+            Drag(form, form.transform.Find("Scroll View/Content/精灵球").gameObject, new Vector3(-2.5f, 0f));
+            Assert.Equal(1, PlayerPrefs.GetInt("_3"));
+            Assert.Equal(1f, slot3.GetComponent<Image>().color.a);
+            Drag(form, form.transform.Find("_7").gameObject, new Vector3(2.5f, 0f));   // empty "_7" to "_6"
+            Assert.Equal(-1, PlayerPrefs.GetInt("_6"));
+
+            Drag(form, slot3, new Vector3(8f, 0f));   // off the shelf
             Assert.Null(shelf.nodes[2].sprite);
             Assert.DoesNotContain("龙珠", PlayerPrefs.GetString("CollectionData"));
             Assert.Equal(-1, PlayerPrefs.GetInt("_3"));
+            Drag(form, slot3, new Vector3(2.5f, 0f));   // the emptied "_3" to "_6"
+            Assert.Equal(-1, PlayerPrefs.GetInt("_6"));
             Assert.Empty(errors);
         }
 

@@ -8,10 +8,9 @@ public class GameStoreControl : MonoBehaviour
 {
 
     /// <summary>
-    /// Field initializers run before Start; Start assigns this again so it reflects the screen
-    /// width at start-up. At 1080 px wide the threshold is 54 px.
+    /// Start sets this from the screen width: at 1080 px wide the threshold is 54 px.
     /// </summary>
-    private float fingerActionSensitivity = Screen.width * 0.05f;//划动敏感度
+    private float fingerActionSensitivity;//划动敏感度
     private float fingerBeginX;
     private float fingerBeginY;
     private float fingerCurrentX;

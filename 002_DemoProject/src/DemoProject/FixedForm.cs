@@ -135,10 +135,9 @@ namespace DemoProject
                     return;
                 }
                 IncreaseStrength(30);
-                // The key is year, month and day joined with no separators, plus "_1". For
-                // example, 2024-1-15 becomes "2024115_1". Initialize compares only the part before
-                // "_".
-                PlayerPrefs.SetString("YearMonthDay", System.DateTime.Now.Year + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day + "_1");
+                // The key is year, two-digit month and two-digit day, plus "_1". For example,
+                // 2024-1-15 becomes "20240115_1". Initialize compares only the part before "_".
+                PlayerPrefs.SetString("YearMonthDay", System.DateTime.Now.Year + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + "_1");
                 WeChatClose();
             });
 
@@ -544,12 +543,7 @@ namespace DemoProject
                 return false;
             }
             fPhysicalPower -= i;
-            // Stamina above 300 is not saved here, but the IncreaseStrength call inside Flush's
-            // path does not cover this case.
-            if (fPhysicalPower <= fPhysicalUpperLimit)
-            {
-                PlayerPrefs.SetFloat("PhysicalPower", fPhysicalPower);
-            }
+            PlayerPrefs.SetFloat("PhysicalPower", fPhysicalPower);
 
             Flush();
             if (LookAtTheLetterPanel.PastRecordsBool)
@@ -706,18 +700,18 @@ namespace DemoProject
             if (!PlayerPrefs.HasKey("YearMonthDay"))
             {
                 // The first run writes today's date with "_0", meaning not yet shared.
-                PlayerPrefs.SetString("YearMonthDay", System.DateTime.Now.Year + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day + "_0");
+                PlayerPrefs.SetString("YearMonthDay", System.DateTime.Now.Year + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + "_0");
             }
             dailyShareObj.SetActive(false);
             string DailyShareString = PlayerPrefs.GetString("YearMonthDay");
             String[] strArr = DailyShareString.Split('_');
-            var nowArr = System.DateTime.Now.Year + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day;
+            var nowArr = System.DateTime.Now.Year + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00");
             // A stored value without "_" throws here.
             dailyShare = strArr[1];
             // On a new day, a used share ("1") is reset to "0". A day-old "0" stays as it is.
             if ((strArr[0] != nowArr) && dailyShare == "1")
             {
-                PlayerPrefs.SetString("YearMonthDay", System.DateTime.Now.Year + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day + "_0");
+                PlayerPrefs.SetString("YearMonthDay", System.DateTime.Now.Year + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + "_0");
                 dailyShare = "0";
             }
 

@@ -9,10 +9,9 @@ namespace DemoProject
     {     
         #region 手指触屏事件数据区
         /// <summary>
-        /// Field initializer reads Screen.width before the scene is running; Start assigns it again
-        /// so the 5%-of-width swipe threshold uses the real screen size.
+        /// Start sets the swipe threshold to 5% of the screen width.
         /// </summary>
-        private float fingerActionSensitivity = Screen.width * 0.05f;   //手指拖动触发距离
+        private float fingerActionSensitivity;                          //手指拖动触发距离
         private float fingerBeginX = 0.0f;                              //开始触摸 X 坐标
         private float fingerBeginY = 0.0f;                              //开始触摸 Y 坐标
 

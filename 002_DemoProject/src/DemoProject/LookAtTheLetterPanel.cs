@@ -22,7 +22,7 @@ namespace DemoProject
         private bool Btn_LongPressBool = false; //关闭开启长按事件
         GameObject generateObject;
         public ReadContent readContent;
-        private float fingerActionSensitivity = Screen.width * 0.05f; //划动敏感度
+        private float fingerActionSensitivity; //划动敏感度
         private GenerateType generateType;
         private float loopGenerateTime = 0.3f;
 

@@ -311,8 +311,8 @@ namespace DemoProject
 
         /// <summary>
         /// Rebuilds all eight slot images from PlayerPrefs. A value of 0 or more picks a sprite. A
-        /// negative value hides the slot with alpha 0. A missing key is saved as -1 without sending
-        /// an event.
+        /// negative value hides the slot with alpha 0 and no sprite. A missing key is saved as -1
+        /// without sending an event.
         /// </summary>
         void Dragging()
 
@@ -339,6 +339,8 @@ namespace DemoProject
                     {
 
                         draggingImage[i].color = new Color(0, 0, 0, 0);
+
+                        draggingImage[i].sprite = null;
 
                         Singleton<EventManager>.Instance.DispatchEvent("CollectionUnit", new CollectionProp() { spriteName = null, nodeIndex = int.Parse(stDragging[i].Split('_')[1]) });
 
@@ -463,10 +465,12 @@ namespace DemoProject
 
                     longPressTime = 0.5f;
 
-                    // Stops before reading .name, which would throw on a null sprite.
+                    // An empty slot has no sprite: no drag starts, and .name is not read.
                     if (eventData.pointerEnter.GetComponent<Image>().sprite == null)
 
                     {
+
+                        longPressBool = false;
 
                         return;
 

@@ -16,7 +16,7 @@ namespace DemoProject
 
         #region Private Fields
         // 碰撞偏移量
-        private float fingerActionSensitivity = Screen.width * 0.05f;
+        private float fingerActionSensitivity;
 
         //手机动作参数设置
         private float fingerBeginX = 0;
