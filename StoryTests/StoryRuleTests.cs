@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using DemoProject;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,6 +64,8 @@ namespace Tests
         [Fact]
         public void Story_LastChapterEarnsItsAchievement_ThenComingSoonPaysInsteadOfAStory()
         {
+            // A branch entry, with no chapter name, follows the last chapter.
+            Resources.Register("Story/CSV/StoryConfig", new TextAsset("{\"ConfigInfo\":[{\"name\":\"偷窃更需要好运气\",\"finish\":\"1\",\"choose\":\"\"},{\"name\":\"\",\"finish\":\"1\",\"choose\":\"交给团长\"}]}"));
             StoryPrefabs();
             PlainForm("ComingSoonPanel", typeof(ComingSoonPanel));
             var money = Listen("AccomplishmentMoney");
@@ -78,6 +81,38 @@ namespace Tests
             Assert.False(Shown(Story));
             Assert.True(Shown(PopUp + "ComingSoonPanel(Clone)"));
             Assert.Equal(new object[] { "50" }, money);
+        }
+
+        [Fact]
+        public void Story_LastLineWithoutANewlineIsPlayed()
+        {
+            StoryPrefabs();
+            Resources.Register("Story/CSV/晚安", new TextAsset(",黑猫,,,,,\n0,黑猫,,喵～,,,\n0,黑猫,,晚安。,,,"));
+            GameData.GetData<PlayerData>().storyName = "晚安";
+            LookPlot();
+            Assert.Equal(new[] { "喵～", "晚安。" }, PlayThrough());
+        }
+
+        [Fact]
+        public void Story_RoleThatSteppedBackLeavesInTheReverseOutro_ThenTheWindowCloses()
+        {
+            StoryPrefabs();
+            Resources.Register("Story/CSV/后退", new TextAsset(",黑猫,,,,,\n0,黑猫,,喵～,,r:黑猫-进场1,\n0,黑猫,,我先退下了。,,r:黑猫-后退1,\n"));
+            GameData.GetData<PlayerData>().storyName = "后退";
+            LookPlot();
+            Armature("出场").DispatchFrameEvent("goin1");
+            Engine.Frame();
+            Line();
+            Next();
+            Line();
+            Next();
+
+            // The reverse outro passes goin3, where the roles leave, before goin1.
+            Assert.True(Task.Run(() => Armature("出场").DispatchFrameEvent("goin3")).Wait(5000));
+            Assert.Equal("后退1反出", Armature("StoryStage/黑猫").animation.lastAnimationName);
+            Armature("出场").DispatchFrameEvent("goin1");
+            Engine.Frame();
+            Assert.False(Shown(Story));
         }
     }
 }

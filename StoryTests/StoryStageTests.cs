@@ -157,8 +157,11 @@ namespace Tests
             Engine.Advance(0.1f);
             Assert.Equal(1f, stage.transform.localScale.x);
             Engine.Advance(0.2f);
+            Assert.Equal(1f, stage.transform.localScale.x);
+            Input.SetTouches(Finger(300f, TouchPhase.Moved), Finger(700f, TouchPhase.Moved));
+            Engine.Frame();
             Assert.Equal(1.2f, stage.transform.localScale.x, 3);
-            Input.SetTouches(Finger(250f, TouchPhase.Moved), Finger(750f, TouchPhase.Moved));
+            Input.SetTouches(Finger(200f, TouchPhase.Moved), Finger(800f, TouchPhase.Moved));
             Engine.Frame();
             Assert.Equal(1.2f, stage.transform.localScale.x, 3);
         }

@@ -21,8 +21,9 @@ namespace DemoProject
             List<StoryFormat> storyList = new List<StoryFormat>();
             TextAsset asset = (TextAsset)Resources.Load("Story/CSV/" + storyName);
             string[] lines = asset.text.Split('\n');
-            // Skips the last split piece, which is empty when the file ends with a newline.
-            for (int i = 0; i < lines.Length - 1; i++)
+            // Skips the last split piece when it is empty, as it is when the file ends with a
+            // newline.
+            for (int i = 0; i < lines.Length - (lines[lines.Length - 1].Length == 0 ? 1 : 0); i++)
             {
 
                 // Drops a trailing carriage return so CRLF files parse the same as LF files.

@@ -88,12 +88,13 @@ namespace DemoProject
 
                 Touch newTouch1 = Input.GetTouch(0);
                 Touch newTouch2 = Input.GetTouch(1);
-                // A new second finger only records start points, so the first pinch frame has no
-                // jump.
+                // A new second finger only records start points and starts the delay again, so the
+                // first pinch frame has no jump.
                 if (newTouch2.phase == TouchPhase.Began)
                 {
                     oldTouch2 = newTouch2;
                     oldTouch1 = newTouch1;
+                    ttime = 0.2f;
                     return;
                 }
 
@@ -103,12 +104,14 @@ namespace DemoProject
 
                 if (Input.touchCount >= 2)
                 {
-                    // Skips 0.2 s of two-finger input before scaling. The else branch that resets
-                    // this is never reached, since touchCount is already at least 2 here, so the
-                    // delay applies only once.
+                    // Skips 0.2 s of each pinch before scaling, following the fingers meanwhile so
+                    // the spread made during it is not applied. The else branch is never reached,
+                    // since touchCount is already at least 2 here.
                     if (ttime>0)
                     {
                         ttime -= Time.deltaTime;
+                        oldTouch1 = newTouch1;
+                        oldTouch2 = newTouch2;
                     }
                     else
                     {

@@ -85,7 +85,7 @@ namespace DemoProject
                     _chooses[i].rt.gameObject.SetActive(true);
                 }
             }
-            _pos = new Vector2(-25f, -50f);
+            _pos = new Vector2(-13f, 180f);
         }
 
         // 选项文字

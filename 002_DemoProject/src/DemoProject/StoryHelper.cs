@@ -113,10 +113,10 @@ namespace DemoProject
 
             var asset = ResourcesHelper.Load(StoryConst.CSV + storyName) as TextAsset;
 
-            // Rows split on '\n' with anything after '\r' dropped, which handles CRLF. The last
-            // piece is skipped, so the file must end with a newline: "a\nb\n" gives 2 rows.
+            // Rows split on '\n' with anything after '\r' dropped, which handles CRLF. An empty
+            // last piece is skipped, so "a\nb\n" and "a\nb" both give 2 rows.
             string[] datas = asset.text.Split('\n');
-            for (int i = 0; i < datas.Length - 1; i++)
+            for (int i = 0; i < datas.Length - (datas[datas.Length - 1].Length == 0 ? 1 : 0); i++)
             {
                 // Every row, including the first, is data and needs at least 7 comma fields. There
                 // is no quoting, so content cannot contain commas.

@@ -211,6 +211,7 @@ namespace DemoProject
                 _head2.SetActive(false);
                 _hintPanel.SetActive(false);
                 _isTutorials = false;
+                Invoke("Question", Random.Range(0f, 1f));
             });
         }
 

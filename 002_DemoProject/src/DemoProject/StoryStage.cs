@@ -292,6 +292,8 @@ namespace DemoProject
                             _hideCallback = null;
                         }
                     }
+
+                    _timer = 0;
                 }
             }
 
@@ -618,11 +620,11 @@ namespace DemoProject
                 case "goin3":
                     if (_isBackwards)
                     {
-                        // Each "反出" name contains "出", so AlterRoleStage removes the role at index
-                        // 0 and i stays at 0 until the list runs out.
-                        for (int i = 0; i < _stageInRoles.Count; i--, i++)
+                        // Every role plays its "反出" clip once, as an exit, even when the name also
+                        // holds "退"; the list is then cleared.
+                        for (int i = 0; i < _stageInRoles.Count; i++)
                         {
-                            AlterRoleStage(_stageInRoles[i], _stageInRoles[i].armature.animation.lastAnimationName.Substring(0, 3) + "反出");
+                            _stageInRoles[i].armature.animation.Play(_stageInRoles[i].armature.animation.lastAnimationName.Substring(0, 3) + "反出", 1);
                         }
                         _stageInRoles.Clear();
                     }

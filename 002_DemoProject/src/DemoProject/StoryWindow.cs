@@ -101,7 +101,7 @@ namespace DemoProject
 
                             if (playerData.finishStoryName == _storyConfigList[i].name)
                             {
-                                if (i + 1 < _storyConfigList.Count)
+                                if (_storyConfigList.FindIndex(i + 1, c => !string.IsNullOrEmpty(c.name)) > -1)
                                 {
                                     for (int j = i + 1; j < _storyConfigList.Count; j++)
                                     {
@@ -118,7 +118,7 @@ namespace DemoProject
                                 }
                                 else
                                 {
-                                    // There is no later chapter, so the window closes, the
+                                    // There is no later named chapter, so the window closes, the
                                     // coming-soon panel opens and the completion messages are
                                     // sent.
                                     CloseUIForm();
