@@ -136,6 +136,24 @@ namespace Tests
         }
 
         [Fact]
+        public void PieceStillAboveTheBoardDoesNotMoveThroughPlacedBlocks()
+        {
+            Build(iFirst: true);
+            // Column 5 filled from the bottom to row 19.
+            var grid = (GameObject[])typeof(TetrisBlock).GetField("gridObj", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            foreach (int i in Enumerable.Range(0, 20).Select(row => row * 10 + 5))
+            {
+                grid[i] = Child(Grid(), i.ToString());
+            }
+
+            Tap(buttons[2]);               // the I stands up in column 4, rows 19 to 22
+            Tap(buttons[1]);
+            Tap(buttons[1]);
+            Drop();
+            Assert.Equal(new[] { "4", "14", "24", "34" }, Cells().Where(c => int.Parse(c) % 10 == 4));
+        }
+
+        [Fact]
         public void GameOverAndPlayAgain_FromThePopupAndFromPause_StartALiveBoard()
         {
             Build(iFirst: false);
@@ -144,12 +162,19 @@ namespace Tests
             Assert.True(panel.EndOfPopUps.activeSelf);
             panel.BtnGameOver();
 
-            panel.BtnOnceMore();
+            PlayAgain();
             AssertFalling();
 
             panel.BtnPause();
-            panel.BtnOnceMore();
+            PlayAgain();
             AssertFalling();
+        }
+
+        /// <summary>Play again pressed during a frame, as the event system does: the old board goes at that frame's end.</summary>
+        private void PlayAgain()
+        {
+            panel.Invoke(nameof(TetrisPanel.BtnOnceMore), 0);
+            Engine.Frame();
         }
 
         private void AssertFalling()

@@ -29,11 +29,13 @@ namespace Tests
         [Fact]
         public void ShortBannedWordInsideALongerOneIsFound()
         {
-            FilterHandler.LoadText("jk、jkl、mn、mnop");
+            FilterHandler.LoadText("jk、jkl、mn、mnop、rs、r、t、tu");
             Assert.True(FilterHandler.Filter("jkd"));
             Assert.True(FilterHandler.Filter("jkl"));
             Assert.True(FilterHandler.Filter("mnox"));
             Assert.False(FilterHandler.Filter("jlk"));
+            Assert.True(FilterHandler.Filter("r"));
+            Assert.True(FilterHandler.Filter("at"));
         }
     }
 }

@@ -6,9 +6,14 @@ namespace FilterWord
     {
         /// <summary>
         /// Keyed by the first character of each banned word; each list holds the trees for the
-        /// second character onward. An empty list means the key alone is a banned word.
+        /// second character onward. A key in _singleWordSet is also a banned word alone.
         /// </summary>
         private static Dictionary<char, List<WordGroup>> _wordGroupDict = new Dictionary<char, List<WordGroup>>();
+
+        /// <summary>
+        /// The one-character banned words.
+        /// </summary>
+        private static HashSet<char> _singleWordSet = new HashSet<char>();
 
         /// <summary>
         /// Entries are split on both the enumeration comma and the ASCII comma and are not trimmed,
@@ -27,6 +32,10 @@ namespace FilterWord
                 {
                     continue;
                 }
+                if (w.Length == 1)
+                {
+                    _singleWordSet.Add(w[0]);
+                }
                 List<WordGroup> wordGroup;
                 if (!_wordGroupDict.TryGetValue(w[0], out wordGroup))
                 {
@@ -38,8 +47,7 @@ namespace FilterWord
                     }
                     else
                     {
-                        // A one-character word is stored with an empty list, which Filter reads as
-                        // "this character alone is banned".
+                        // A one-character word needs only its key; _singleWordSet marks it banned.
                         _wordGroupDict.Add(w[0], wordGroup);
                         continue;
                     }
@@ -147,9 +155,9 @@ namespace FilterWord
                 {
                     if (l.Equals(words[0]))
                     {
-                        // For a single-character text, it is banned only when its key has no
-                        // longer words under it.
-                        return _wordGroupDict[l].Count <= 0 ? true : false;
+                        // A single-character text is banned only when it is a one-character
+                        // banned word.
+                        return _singleWordSet.Contains(l);
                     }
 
                 }
@@ -166,7 +174,7 @@ namespace FilterWord
                     {
                         if (l.Equals(words[i]))
                         {
-                            if (_wordGroupDict[l].Count <= 0)
+                            if (_singleWordSet.Contains(l))
                             {
                                 words[i] = '*';
                                 return true;
@@ -184,7 +192,7 @@ namespace FilterWord
                     if (l.Equals(words[i]))
                     {
                         List<WordGroup> wordGroupList = _wordGroupDict[l];
-                        if (wordGroupList.Count <= 0)
+                        if (_singleWordSet.Contains(l))
                         {
                             return true;
                         }

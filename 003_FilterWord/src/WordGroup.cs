@@ -112,7 +112,7 @@ namespace FilterWord
             {
                 return null;
             }
-            if (Word.Equals(word))
+            if (!Word.Equals(word))
             {
                 return null;
             }

@@ -1207,6 +1207,15 @@ namespace DemoProject
                 return false;
             }
 
+            // Cells still above the board touch nothing; a cell inside it must be on an empty slot.
+            if ((memoryPoint_1.y < 20 && gridObj[memoryPoint_1.y * 10 + memoryPoint_1.x] != null) ||
+                (memoryPoint_2.y < 20 && gridObj[memoryPoint_2.y * 10 + memoryPoint_2.x] != null) ||
+                (memoryPoint_3.y < 20 && gridObj[memoryPoint_3.y * 10 + memoryPoint_3.x] != null) ||
+                (memoryPoint_4.y < 20 && gridObj[memoryPoint_4.y * 10 + memoryPoint_4.x] != null))
+            {
+                return false;
+            }
+
             #region 网格上方的特殊情况
             if ((memoryPoint_1.y * 10 > 199 && transform.name == "J(Clone)") ||
                 (memoryPoint_2.y * 10 > 199 && transform.name == "J(Clone)") ||
