@@ -228,6 +228,40 @@ namespace Tests
             Assert.False(p.MessageBoard.activeSelf);
         }
 
+        // A list's pull indicator parts (name, spring, loading, loaded) on a board 540 right of the canvas origin.
+        private static GameObject[] PullParts(out ScrollRect list)
+        {
+            var board = new GameObject("MessageBoard");
+            board.transform.localPosition = new Vector3(540, 0, 0);
+            list = Child(board, "Scroll View", typeof(ScrollRect)).GetComponent<ScrollRect>();
+            list.content = (RectTransform)Child(list.gameObject, "Content", typeof(RectTransform)).transform;
+            return new[] { Child(board, "name"), Child(board, "ExtensionSpring", typeof(RectTransform)), Child(board, "Loading"), Child(board, "Loaded") };
+        }
+
+        [Fact]
+        public void PullSpringsStretchOnlyForAPull_UnderTheList()
+        {
+            GameObject[] top = PullParts(out ScrollRect topList);
+            var up = topList.gameObject.AddComponent<RefreshUp>();
+            (up._name, up.extensionSpring, up.loading, up.loaded, up.scrollRect, up.Content) = (top[0], top[1], top[2], top[3], topList, topList.content);
+            GameObject[] bottom = PullParts(out ScrollRect bottomList);
+            var down = bottomList.gameObject.AddComponent<RefreshDown>();
+            (down._name, down.extensionSpring, down.loading, down.loaded, down.scrollRect, down.Content) = (bottom[0], bottom[1], bottom[2], bottom[3], bottomList, bottomList.content);
+            bottomList.content.sizeDelta = new Vector2(1022, 2000);
+            Engine.Frame();
+
+            // Scrolled on, the top list shows no spring; pulled down 200, its spring fills the gap.
+            Drag(topList.content, 300);
+            Assert.False(top[1].activeSelf);
+            Drag(topList.content, -100, -200);
+            var spring = (RectTransform)top[1].transform;
+            Assert.Equal((new Vector2(0, -100), 200f), (spring.anchoredPosition, spring.sizeDelta.y));
+            // No rows counted: the bottom is estimated at -1776, so -1600 is a pull of 176 past it.
+            Drag(bottomList.content, -1700, -1600);
+            spring = (RectTransform)bottom[1].transform;
+            Assert.Equal((new Vector2(0, 88), 176f), (spring.anchoredPosition, spring.sizeDelta.y));
+        }
+
         private LookAtTheLetterPanel OpenLetterPanel()
         {
             GameObject root = Prefab("UIPrefab/LookAtTheLetterPanel", "LookAtTheLetterPanel", typeof(LookAtTheLetterPanel));

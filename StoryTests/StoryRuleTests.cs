@@ -1,3 +1,4 @@
+using BRARILIO;
 using DemoProject;
 using UnityEngine;
 using UnityEngine.UI;
@@ -58,6 +59,43 @@ namespace Tests
             NextPage();
             Assert.Equal("乙", LetterName);
             Assert.Equal("2009/01/3", PlayerPrefs.GetString("Year") + "/" + PlayerPrefs.GetString("Month") + "/" + PlayerPrefs.GetInt("Season"));
+        }
+
+        /// <summary>The reading window as its prefab holds it: paper and flip-over texts, page and share buttons, the two sides.</summary>
+        private static ReadLetterWindow OpenReadLetterWindow()
+        {
+            PlayerPrefs.SetString("Tutorial_2", "1");
+            GameObject go = Prefab("UIPrefab/ReadLetterWindow", "ReadLetterWindow", typeof(ReadLetterWindow));
+            var w = go.GetComponent<ReadLetterWindow>();
+            Text[] texts = Texts(go, "Text", 6);
+            (w.LetterText, w.NameText, w.TimeText, w.flipOverLetterText, w.flipOverNameText, w.flipOverTimeText) = (texts[0], texts[1], texts[2], texts[3], texts[4], texts[5]);
+            w.nextPageButton = Child(go, "Next", typeof(Button)).GetComponent<Button>();
+            w.nextPageButton_2 = Child(go, "Next2", typeof(Button)).GetComponent<Button>();
+            (w.WeChatMoments, w.WeChat, w.Microblog) = (Child(go, "WeChatMoments"), Child(go, "WeChat"), Child(go, "Microblog"));
+            (w.PastRecords, w.PlayersLetters, w.flipOverObj, w.EditData) = (Child(go, "PastRecords"), Child(go, "PlayersLetters"), Child(go, "FlipOver"), Child(go, "EditData"));
+            w.pastImage = Child(go, "Past", typeof(Image)).GetComponent<Image>();
+            w.pastRecordsSprite = Sprites(2);
+            w.closedFunction = Sprites(4);
+            w.closedFunctionImages = new[] { Child(go, "Function0", typeof(Image)).GetComponent<Image>(), Child(go, "Function1", typeof(Image)).GetComponent<Image>() };
+            UIManager.GetInstance().ShowUIForms("ReadLetterWindow");
+            Engine.Frame();
+            return Live<ReadLetterWindow>(PopUp + "ReadLetterWindow(Clone)");
+        }
+
+        [Fact]
+        public void ReadingWindow_PastTheLastLetter_CloseStillSetsTheSeasonOfTheFurthestLetter()
+        {
+            PlayerPrefs.SetInt("FileNumber", 2);
+            PlayerPrefs.SetInt("_PageNnumber", 2);
+            PlayerPrefs.SetInt("_HistoryLargest_fileNumber", 2);
+            PlayerPrefs.SetInt("_HistoryLargest_pageNnumber", 2);
+            ReadLetterWindow window = OpenReadLetterWindow();
+            Assert.Equal("阿树", window.NameText.text);
+
+            Send("FlipConditions_5", null);
+            Assert.Equal("您已看完目前版本的全部信件，敬请期待后续！", window.LetterText.text);
+            window.Close();
+            Assert.Equal("2008/11/3", PlayerPrefs.GetString("Year") + "/" + PlayerPrefs.GetString("Month") + "/" + PlayerPrefs.GetInt("Season"));
         }
 
         [Fact]

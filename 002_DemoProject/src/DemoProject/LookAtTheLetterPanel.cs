@@ -393,12 +393,21 @@ namespace DemoProject
         }
         void OnButtonUP(GameObject go)
         {
+            // Releasing a button whose press was locked out by the other one ends nothing.
             if (go == BtnObjs[0])
             {
+                if (!btnBool_1)
+                {
+                    return;
+                }
                 btnBool_2 = true;
             }
             if (go == BtnObjs[1])
             {
+                if (!btnBool_2)
+                {
+                    return;
+                }
                 btnBool_1 = true;
             }
             if (go == BtnObjs[0] || go == BtnObjs[1] || go == BtnObjs[2])
@@ -591,11 +600,11 @@ namespace DemoProject
         public void EditDataButton()
         {
             UnitySingleton<AudioManager>.Instance.PlayEffectAudio("主页所有UI点击声");
-            if (inputField.text == string.Empty)
+            // The error text is written into the field itself; a press with that text is ignored.
+            if (inputField.text == string.Empty || inputField.text == "昵称过长" || inputField.text == "非法关键字")
             {
                 return;
             }
-            // The error text is written into the field itself, so the next press checks that text.
             if (inputField.text.Length > 10)
             {
                 Debug.Log("昵称过长");

@@ -107,6 +107,7 @@ namespace DemoProject
             CurrentUIType.UIForm_LucencyType = UIFormLucenyType.Lucency;
 
             PlayerPrefsReadLetter();                                            //读取本地数据
+            _readOtherPlayerLetter = Singleton<ReadOtherPlayerLetter>.Instance;
 
             // Forwards the second value from the child message under the FlipConditions_4 channel.
             // Only a[1] is used, so the payload must hold at least two strings.
@@ -143,10 +144,11 @@ namespace DemoProject
                         else                                        //当前版本已看完所有信件                      
                         {
                             LetterText.text = "您已看完目前版本的全部信件，敬请期待后续！";
-                            // No further file exists, so step back to the last file that loaded.
-                            // This keeps the saved FileNumber pointing at a readable spreadsheet.
-                            // The return also skips saving and HistoryLargest.
+                            // No further file exists, so step back to the last file that loaded
+                            // and load it again. This keeps the saved FileNumber pointing at a
+                            // readable spreadsheet. The return also skips saving and HistoryLargest.
                             fileNumber--;
+                            contents = FileHandler.OnReadResExcel("web_content" + fileNumber);
                             flipOverLetterText.text = string.Empty;
                             flipOverNameText.text = string.Empty;
                             flipOverTimeText.text = string.Empty;
@@ -676,6 +678,8 @@ namespace DemoProject
                         HistoryOrPresent(0);
                     }
                 }
+                // The file being read is loaded back, so paging after the next open goes on in it.
+                contents = FileHandler.OnReadResExcel("web_content" + fileNumber);
             }
             EventManager.Instance.DispatchEvent("coquetrySound", unitEvent.SetValue(false)); //打开信件窗口声音
         }
@@ -894,8 +898,8 @@ namespace DemoProject
         {
             UnitySingleton<AudioManager>.Instance.PlayEffectAudio("主页所有UI点击声");
             // Empty input is ignored. Input over 10 characters or matching the word filter is
-            // replaced by the error text, so pressing again re-checks that text.
-            if (inputField.text == string.Empty)
+            // replaced by the error text, and pressing again with that text is ignored too.
+            if (inputField.text == string.Empty || inputField.text == "昵称过长" || inputField.text == "非法关键字")
             {
                 return;
             }

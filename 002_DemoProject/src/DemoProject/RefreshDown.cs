@@ -127,7 +127,7 @@ namespace DemoProject
                             }
                             extensionSpring.SetActive(true);
                             rectExtensionSpring.sizeDelta = new Vector2(1022, Content.anchoredPosition.y - a);
-                            rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.position.x, (Content.anchoredPosition.y - a) / 2);
+                            rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.anchoredPosition.x, (Content.anchoredPosition.y - a) / 2);
                         }
                     }
                     else

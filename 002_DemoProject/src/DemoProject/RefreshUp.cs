@@ -102,15 +102,16 @@ namespace DemoProject
 
         private void ScrollRectChange(Vector2 T)
         {
-            // A pull down of up to 400 units stretches the spring. Pulling further arms a load,
-            // which starts once the content returns within 50 units.
+            // A pull down of up to 400 units stretches the spring; an anchored y of 0 or more (the
+            // list scrolled, not pulled) leaves it. Pulling further arms a load, which starts once
+            // the content returns within 50 units.
             if (Content.anchoredPosition.y > -400)
             {
                 if (!_name.activeInHierarchy || loading.activeInHierarchy || loaded.activeInHierarchy)
                 {
                     return;
                 }
-                else
+                else if (Content.anchoredPosition.y < 0)
                 {
                     if (!extensionSpring.activeInHierarchy)
                     {
@@ -119,7 +120,7 @@ namespace DemoProject
                     }
                     // E.g. anchored y -300 gives a spring 300 tall centred at y -150.
                     rectExtensionSpring.sizeDelta = new Vector2(1022, -Content.anchoredPosition.y);
-                    rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.position.x, Content.anchoredPosition.y / 2);
+                    rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.anchoredPosition.x, Content.anchoredPosition.y / 2);
                 }
             }
             else
