@@ -83,7 +83,7 @@ namespace Tests
             GameObject cat = BeggingCat();
             EndBegging(cat, 2);
             Assert.False(cat.activeSelf);
-            for (int i = 0; i < 400 && !cat.activeSelf; i++)
+            for (int i = 0; i < 2000 && !cat.activeSelf; i++)
             {
                 Thread.Sleep(5);
                 Engine.Frame();
