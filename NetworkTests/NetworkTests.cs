@@ -43,16 +43,22 @@ namespace Tests
             base.Dispose();
         }
 
-        /// <summary>Runs frames, with a little real time between them, until the condition holds.</summary>
+        /// <summary>
+        /// Runs frames until the condition holds, each as long as the real time since the last one, so that
+        /// the game's timeouts wait for the server as long as in play.
+        /// </summary>
         private static void Until(Func<bool> done, Action eachFrame = null)
         {
             var clock = Stopwatch.StartNew();
+            long last = 0;
             while (!done())
             {
                 Assert.True(clock.ElapsedMilliseconds < 60000, "timed out");
                 Thread.Sleep(5);
                 eachFrame?.Invoke();
-                Engine.Frame();
+                long now = clock.ElapsedMilliseconds;
+                Engine.Frame((now - last) / 1000f);
+                last = now;
             }
         }
 
@@ -70,11 +76,14 @@ namespace Tests
         }
 
         [Fact]
-        public void RepliesReachTheListenerOfTheirFlagOnTheFrame()
+        public void TheConnectCallbackAndRepliesRunOnTheFrame()
         {
-            Connected();
-            CmdPackge reply = null;
             int thread = 0;
+            network.ConnectServer(() => thread = Environment.CurrentManagedThreadId);
+            Until(() => thread != 0);
+            Assert.Equal(Environment.CurrentManagedThreadId, thread);
+            CmdPackge reply = null;
+            thread = 0;
             network.AddServiceListener(ProtocolFlag.MsgBoard, p => { reply = p; thread = Environment.CurrentManagedThreadId; });
             network.SendPkg(CmdPkgPool.GetCmdPkg(ProtocolFlag.MsgBoard, "upload", new MsgPkg { name = "猫", msg = "喵" }));
             Until(() => reply != null);
@@ -252,7 +261,9 @@ namespace Tests
             p.gallerys = new Sprite[5];
             p.closedFunctionImages = Enumerable.Range(0, 3).Select(i => Child(root, "Image" + i, typeof(Image)).GetComponent<Image>()).ToArray();
             p.contentTexts = Enumerable.Range(0, 3).Select(i => Child(root, "Text" + i, typeof(Text)).GetComponent<Text>()).ToArray();
-            Child(root, "LetterPaper");
+            GameObject paper = Child(root, "LetterPaper", typeof(ReadContent));
+            p.readContent = paper.GetComponent<ReadContent>();
+            p.readContent.contentTexts = Enumerable.Range(0, 3).Select(i => Child(paper, "Content" + i, typeof(Text)).GetComponent<Text>()).ToArray();
             Prefab("BRARILIO/LetterPaper", "LetterPaper");
 
             PlayerPrefs.SetString("Tutorial_2", "1");
@@ -350,6 +361,37 @@ namespace Tests
             Until(() => !write.gameObject.activeSelf);
             MsgPkg letter = server.Letters.Get(1);
             Assert.Equal(("小明", "亲爱的楼主：你好"), (letter.name, letter.msg));
+            UIManager.GetInstance().ShowUIForms("LookAtTheLetterPanel");
+            Engine.Advance(3.5f);
+            Assert.False(look.RefreshPlayerLetters.activeSelf); // the upload was answered: no error
+        }
+
+        [Fact]
+        public void ALetterThatTimedOutIsSentAgainWithItsTextByTheRefreshButton()
+        {
+            GameObject form = Prefab("UIPrefab/EpistolizePanel", "EpistolizePanel", typeof(EpistolizePanel));
+            form.GetComponent<EpistolizePanel>().inputField = Child(form, "InputField", typeof(InputField)).GetComponent<InputField>();
+            int replies = 0;
+            network.AddServiceListener(ProtocolFlag.MessageProtocol, _ => replies++);
+            LookAtTheLetterPanel look = OpenLetterPanel();
+            PlayerPrefs.SetString("nickname", "小明");
+            look.PlayerLetterPanel();
+            var write = GameObject.Find("Canvas(Clone)/PopUp/EpistolizePanel(Clone)").GetComponent<EpistolizePanel>();
+
+            network.Close(); // the connection drops: the letter does not go out
+            write.inputField.text = "亲爱的楼主：你好";
+            write.Send();
+            Engine.Advance(3.5f);
+            Assert.Equal(0, server.Letters.Newest);
+            write.Close();
+            UIManager.GetInstance().ShowUIForms("LookAtTheLetterPanel");
+            Until(() => look.RefreshPlayerLetters.activeSelf);
+            look.HistoryOrPresent(2);
+            Until(() => replies == 1);
+            MsgPkg letter = server.Letters.Get(1);
+            Assert.Equal(("小明", "亲爱的楼主：你好"), (letter.name, letter.msg));
+            Engine.Advance(3.5f);
+            Assert.False(look.RefreshPlayerLetters.activeSelf);
         }
 
         /// <summary>Sets the local time zone so that the local clock shows the given hour now.</summary>
@@ -380,6 +422,7 @@ namespace Tests
         {
             LocalHour(19);
             var (gift, units) = RoomWithGift();
+            GameData.GetData<PlayerData>().takeOutTimer = 0; // no gift yet
             float stamina = 0;
             MessageCenter.AddMsgListener("PhysicalPower", kv => stamina += float.Parse(((string[])kv.Values)[1]));
 

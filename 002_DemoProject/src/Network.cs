@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 
 public class Network : UnitySingleton<Network>
@@ -27,6 +28,8 @@ public class Network : UnitySingleton<Network>
     private Socket _clientSocket;
 
     private Action _connentCallback;
+
+    private Action _connectedCallback;  //连接成功后，由 Update 在主线程执行的回调
 
     #region 连接，重连，关闭
 
@@ -97,9 +100,10 @@ public class Network : UnitySingleton<Network>
             }
 
             _clientSocket.EndConnect(result);
+            _outCount = 0;
             if (_connentCallback != null)
             {
-                _connentCallback.Invoke();
+                _connectedCallback = _connentCallback;
                 _connentCallback = null;
             }
 
@@ -145,6 +149,7 @@ public class Network : UnitySingleton<Network>
             int receiveLen = _clientSocket.EndReceive(result);
             if (receiveLen <= 0)
             {
+                Close();
                 return;
             }
 
@@ -207,6 +212,8 @@ public class Network : UnitySingleton<Network>
 
     private void Update()
     {
+        Interlocked.Exchange(ref _connectedCallback, null)?.Invoke();
+
         if (_clientSocket != null && _clientSocket.Connected)
         {
             SendHeartbeat();

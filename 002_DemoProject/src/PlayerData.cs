@@ -32,8 +32,8 @@ public class PlayerData
     public long outTime;
 
     /// <summary>
-    /// 上次收到外卖礼物的时间，DateTime ticks。
-    /// GiftUnit 在它为 0 时不请求，且要距它满一天才请求，所以默认取一天前，让第一份礼物能来。
+    /// 上次收到外卖礼物的时间，DateTime ticks，0 为从未收到；默认取一天前。
+    /// GiftUnit 在它为 0 或距它满一天时请求。
     /// </summary>
     public long takeOutTimer = DateTime.Now.AddDays(-1).Ticks;
 

@@ -56,7 +56,7 @@ namespace GameServer
         public Action<string> Log;
 
         /// <summary>
-        /// 服务器的时钟（礼物回复的 ticks），测试可换成固定时刻
+        /// 服务器的时钟（礼物回复按客户端的时区给出它），测试可换成固定时刻
         /// </summary>
         public Func<DateTime> Now = () => DateTime.Now;
 
@@ -182,8 +182,11 @@ namespace GameServer
                     answer = AnswerLetter(request.cmd, request.pkg as MsgPkg ?? new MsgPkg());
                     break;
                 case ProtocolFlag.Gift:
-                    // GiftUnit.ReceiveMsg reads the hour of these ticks as local time.
-                    answer = new GiftPkg { ticks = Now().Ticks };
+                    // GiftUnit.ReceiveMsg reads the hour of these ticks as local time: the server's clock in
+                    // the client's zone, which is how far the ticks it sent are from UTC, to the quarter hour.
+                    long quarter = TimeSpan.TicksPerMinute * 15;
+                    long zone = ((request.pkg as GiftPkg)?.ticks ?? 0) - DateTime.UtcNow.Ticks;
+                    answer = new GiftPkg { ticks = Math.Max(0, Now().ToUniversalTime().Ticks + (long)Math.Round((double)zone / quarter) * quarter) };
                     break;
                 default:
                     // Heart, and any other flag: no answer.

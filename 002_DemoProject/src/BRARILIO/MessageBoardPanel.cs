@@ -196,6 +196,7 @@ namespace BRARILIO
                         msgPkg.number = _beginMsgPkg.number;
                         UnitySingleton<Network>.Instance.SendPkg(pkg);
                     }
+                    _isSending = true;
                 }
             }
 
@@ -244,6 +245,7 @@ namespace BRARILIO
                         msgPkg.number = _localMsgPkg.number;
                         UnitySingleton<Network>.Instance.SendPkg(pkg);
                     }
+                    _isSending = true;
                 }
             }
 
@@ -410,7 +412,7 @@ namespace BRARILIO
                     // Spring height equals the pull distance and its centre sits halfway, e.g. a
                     // pull of -120 gives height 120 at y -60.
                     rectExtensionSpring.sizeDelta = new Vector2(1022, -rectContent.anchoredPosition.y);
-                    rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.position.x, rectContent.anchoredPosition.y / 2);          
+                    rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.anchoredPosition.x, rectContent.anchoredPosition.y / 2);          
                 }
             }
             else
@@ -454,7 +456,7 @@ namespace BRARILIO
                             }
                             extensionSpringDown.SetActive(true);
                             rectExtensionSpringDown.sizeDelta = new Vector2(1022, rectContent.anchoredPosition.y - a);
-                            rectExtensionSpringDown.anchoredPosition = new Vector2(rectExtensionSpringDown.position.x, (rectContent.anchoredPosition.y - a) / 2 + 100);
+                            rectExtensionSpringDown.anchoredPosition = new Vector2(rectExtensionSpringDown.anchoredPosition.x, (rectContent.anchoredPosition.y - a) / 2 + 100);
                         }
                     }
                     else

@@ -23,6 +23,11 @@ namespace DemoProject
             _localMsgPkg = new MsgPkg();    
         }
 
+        private void OnDestroy()
+        {
+            UnitySingleton<Network>.Instance.RemoveServiceListener(ProtocolFlag.MsgBoard, ReceiveMsg);
+        }
+
         public void ReceiveMsg(CmdPackge package)
         {
            

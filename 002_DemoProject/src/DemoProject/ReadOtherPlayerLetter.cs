@@ -156,9 +156,8 @@ namespace DemoProject
             SendMessage(package);
             _lastCmdPkg.flag = ProtocolFlag.MessageProtocol;
             _lastCmdPkg.pkg.cmd = package.pkg.cmd;
-            // ReSendMsg replays this command name with _localMsgPkg as payload, so it carries the
-            // current number rather than msgPkg.
-            _lastCmdPkg.pkg.pkg = _localMsgPkg;
+            // ReSendMsg replays this command name with msgPkg, the number asked for.
+            _lastCmdPkg.pkg.pkg = msgPkg;
         }
 
         //投稿
@@ -176,7 +175,7 @@ namespace DemoProject
             _writeCb = writeCb;
             _lastCmdPkg.flag = ProtocolFlag.MessageProtocol;
             _lastCmdPkg.pkg.cmd = package.pkg.cmd;
-            _lastCmdPkg.pkg.pkg = _localMsgPkg;
+            _lastCmdPkg.pkg.pkg = msgPkg;
         }
 
         //再发送上次的请求
@@ -187,7 +186,8 @@ namespace DemoProject
             {
                 return;
             }
-            SendMessage(_lastCmdPkg);
+            // A pooled copy goes out: Network.SendPkg empties the package it sends.
+            SendMessage(CmdPkgPool.GetCmdPkg(_lastCmdPkg.flag, _lastCmdPkg.pkg.cmd, _lastCmdPkg.pkg.pkg));
         }
 
         //接受服务器返回的回调函数
@@ -254,17 +254,22 @@ namespace DemoProject
                     break;
                 case "upload":  //投稿
                     // For example, local 7 and upload reply 8 gives 1: the new letter is shown and
-                    // cached. Any other gap returns here, before the view callback and before the
-                    // pending flags are cleared.
+                    // cached. Any other gap clears the pending flags and returns here, before the
+                    // view callback.
                     int readSN = pkg.number - _localMsgPkg.number;
                     _writeTime = 0;
                     _isWriteSend = false;
                     _isWriteWait = false;
-                    _writeCb(0);    //写信回调
+                    if (_writeCb != null)
+                        _writeCb(0);    //写信回调
                     _writeCb = null;
                     //投稿直接跳转最新的信件
                     if (readSN != 1)
+                    {
+                        _isSending = false;
+                        _isWaitTime = false;
                         return;
+                    }
                     _letterIndex = 0;
                     break;
             }

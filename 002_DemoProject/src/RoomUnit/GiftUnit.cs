@@ -47,16 +47,16 @@ namespace RoomUnit
                 if (System.DateTime.Now.Hour == 12 || System.DateTime.Now.Hour >= 18 && System.DateTime.Now.Hour <= 20) {
                     TimeSpan timer = TimeSpan.FromTicks(DateTime.Now.Ticks - _playerData.takeOutTimer);
                     int day = timer.Days;
-                    // A zero timer means no gift was ever received, so no request is sent. At
-                    // least one full day must pass since the last gift.
-                    if (_playerData.takeOutTimer > 0 && day >= 1) {
+                    // A zero timer means no gift was ever received, so a request is sent. Otherwise
+                    // at least one full day must pass since the last gift.
+                    if (_playerData.takeOutTimer == 0 || day >= 1) {
                         _isGetGift = true;
                         UnitySingleton<Network>.Instance.ConnectServer(() =>
                         {
                             GiftPkg pkg = new GiftPkg();
                             CmdPackge msg = CmdPkgPool.GetCmdPkg(ProtocolFlag.Gift, pkg);
 
-                            pkg = new GiftPkg
+                            msg.pkg.pkg = new GiftPkg
                             {
                                 ticks = DateTime.Now.Ticks
                             };
