@@ -193,6 +193,8 @@ namespace Tests
             Assert.True(p.MessageBoard.activeSelf);
             Until(() => Rows(p).Length == 1);
             Assert.Equal(new[] { "三" }, Rows(p));
+            Drag(p.rectContent, 300);             // scrolled on, not pulled: no spring
+            Assert.False(p.extensionSpring.activeSelf);
 
             p.theInput.text = "你好";
             p.OnTheInput();

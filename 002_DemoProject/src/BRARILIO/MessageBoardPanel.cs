@@ -334,8 +334,9 @@ namespace BRARILIO
             if (value == 0)
             {
                 // An empty name is ignored. Names over 10 characters or containing a banned word
-                // are replaced by an error text in the field and not saved.
-                if (inputField.text == string.Empty)
+                // are replaced by an error text in the field and not saved; a press with that text
+                // is ignored too.
+                if (inputField.text == string.Empty || inputField.text == "昵称过长" || inputField.text == "非法关键字")
                 {
                     return;
                 }
@@ -395,15 +396,16 @@ namespace BRARILIO
         private void ScrollRectChange(Vector2 T)
         {
             // Top pull: while the content is pulled down less than 200 units, the spring stretches
-            // to fill the gap. Pulling past 200 arms a load, which starts once the content springs
-            // back within 50 units.
+            // to fill the gap; an anchored y of 0 or more (the list scrolled, not pulled) leaves it.
+            // Pulling past 200 arms a load, which starts once the content springs back within 50
+            // units.
             if (rectContent.anchoredPosition.y > -200)
             {
                 if (!(_name.activeInHierarchy && !loading.activeInHierarchy && !loaded.activeInHierarchy))
                 {
                     return;
                 }
-                else
+                else if (rectContent.anchoredPosition.y < 0)
                 {
                     if (!extensionSpring.activeInHierarchy)
                     {
