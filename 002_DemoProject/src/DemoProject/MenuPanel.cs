@@ -22,7 +22,7 @@ namespace DemoProject
         /// Cooldown minutes remaining. It is saved as "AdvertisingMinute" and replaced in Start.
         /// </summary>
         private float minute = 60;
-        private float advertisingTime = 0;
+        private float advertisingTime = 60;
         public GameObject lizitiexiao;
         public Image guanGaoImage;
         public Button gunaGaoButton;
@@ -281,6 +281,7 @@ namespace DemoProject
             PlayerPrefs.SetInt("AdvertisingBool", 1);
             advertisingBool = true;
             minute = 60f;
+            advertisingTime = abc;
             PlayerPrefs.SetFloat("AdvertisingMinute", minute);
             PlayerPrefs.SetString("OfflineAdvertisingTime", System.DateTime.Now.ToString());
             DispatchEvent(true);
