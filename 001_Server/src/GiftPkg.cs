@@ -3,7 +3,7 @@ using System;
 namespace Server
 {
     /// <summary>
-    /// 心跳包类
+    /// 礼物包类
     /// </summary>
     [Serializable]
     public class GiftPkg : BasePkg

@@ -13,7 +13,7 @@ namespace Server
         /// <summary>
         /// 二进制加密解密
         /// </summary>
-        private static readonly byte binary = 0x98;
+        private static readonly byte xorKey = 0x98;
 
         #region ProtocolPkg的Serialize和Deserialize
         /// <summary>
@@ -30,7 +30,7 @@ namespace Server
             memory.Close();
             // XOR with the same key is its own inverse, so this one routine both scrambles and
             // unscrambles.
-            BinaryCutEncrypt(data);
+            XorObfuscate(data);
             return data;
         }
 
@@ -43,14 +43,14 @@ namespace Server
         {
             // Descrambling happens in place, so the caller's buffer is changed and cannot be
             // reused as received data.
-            BinaryCutEncrypt(data);
+            XorObfuscate(data);
             MemoryStream memory = new MemoryStream();
             memory.Write(data, 0, data.Length);
             memory.Position = 0;
-            var binary = new BinaryFormatter();
+            var formatter = new BinaryFormatter();
             // Without this binder the formatter would create any type named in the stream.
-            binary.Binder = new ProtocolBinder();
-            object obj = binary.Deserialize(memory);
+            formatter.Binder = new ProtocolBinder();
+            object obj = formatter.Deserialize(memory);
             memory.Close();
             return obj;
         }
@@ -60,11 +60,11 @@ namespace Server
         /// 二进制异或混淆
         /// </summary>
         /// <param name="data">源数据</param>
-        private static void BinaryCutEncrypt(byte[] data)
+        private static void XorObfuscate(byte[] data)
         {
             for (int i = 0; i < data.Length; i++)
             {
-                data[i] = (byte)(data[i] ^ binary);
+                data[i] = (byte)(data[i] ^ xorKey);
             }
         }
 
