@@ -70,12 +70,10 @@ namespace FilterWord
                 {
                     // The first character is already a key, so the word is merged into the
                     // existing tree: walk down matching nodes and add new ones for the rest.
-                    WordGroup g = new WordGroup();
-                    WordGroup g2 = new WordGroup();
+                    WordGroup g;
+                    WordGroup g2 = null;
                     for (int i = 1; i < w.Length; i++)
                     {
-                        g = new WordGroup();
-                        g2 = new WordGroup();
                         // Only the second character is looked up among the top-level groups; after
                         // that the loop breaks, so the outer loop runs at most once.
                         bool isGroupEquals = false;
@@ -222,12 +220,10 @@ namespace FilterWord
         /// </summary>
         public static bool IsCHS(char character)
         {
-            int index = (int)character;
-
             // Covers the CJK Unified Ideographs block from '一' to '龥'. Characters outside this
             // range, such as those from extension blocks, count as symbols and are skipped during
             // matching.
-            if (index >= '一' && index <= '龥')
+            if (character >= '一' && character <= '龥')
             {
                 return true;
             }
@@ -236,9 +232,7 @@ namespace FilterWord
 
         public static bool IsNum(char character)
         {
-            int index = (int)character;
-
-            if (index >= '0' && index <= '9')
+            if (character >= '0' && character <= '9')
             {
                 return true;
             }
@@ -247,9 +241,7 @@ namespace FilterWord
 
         public static bool IsAlphabet(char character)
         {
-            int index = (int)character;
-
-            if ((index >= 'a' && index <= 'z' )|| (index >= 'A' && index <= 'Z'))
+            if ((character >= 'a' && character <= 'z' )|| (character >= 'A' && character <= 'Z'))
             {
                 return true;
             }
