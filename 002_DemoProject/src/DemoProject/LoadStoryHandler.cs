@@ -27,21 +27,21 @@ namespace DemoProject
             {
 
                 // Drops a trailing carriage return so CRLF files parse the same as LF files.
-                string line0 = lines[i].Split('\r')[0];
-                string[] line = line0.Split(',');
+                string line = lines[i].Split('\r')[0];
+                string[] columns = line.Split(',');
                 StoryFormat form = new StoryFormat()
                 {
-                    dir = line[0],
-                    name = line[1],
-                    fontColor = line[2],
-                    content = line[3],
-                    action = line[4],
+                    dir = columns[0],
+                    name = columns[1],
+                    fontColor = columns[2],
+                    content = columns[3],
+                    action = columns[4],
                 };
                 // Empty event columns leave the arrays unset rather than holding one empty entry.
-                if (!string.IsNullOrEmpty(line[5]))
-                    form.beginEvts = line[5].Split('|');
-                if (!string.IsNullOrEmpty(line[6]))
-                    form.finishEvts = line[6].Split('|');
+                if (!string.IsNullOrEmpty(columns[5]))
+                    form.beginEvts = columns[5].Split('|');
+                if (!string.IsNullOrEmpty(columns[6]))
+                    form.finishEvts = columns[6].Split('|');
                 storyList.Add(form);
             }
             return storyList;
@@ -51,14 +51,12 @@ namespace DemoProject
         {
             TextAsset asset = (TextAsset)Resources.Load("Story/CSV/allStory");
             // Story names are one comma-separated list, not one per line.
-            string[] lines = asset.text.Split(',');
-            return lines;
+            return asset.text.Split(',');
         }
 
         public List<StoryConfig> StoryConfigs()
         {
-            UnityJsonConfig<StoryConfig> storyConfigs = UnityJsonHelper.LoadConfig<UnityJsonConfig<StoryConfig>>("Story/CSV/StoryConfig");
-            return storyConfigs.ConfigInfo;
+            return UnityJsonHelper.LoadConfig<UnityJsonConfig<StoryConfig>>("Story/CSV/StoryConfig").ConfigInfo;
         }
 
     }

@@ -57,8 +57,8 @@ namespace DemoProject
         /// Lflot counts down and Lbool is reset to true; nothing else in this class reads them.
         /// </summary>
         private float Lflot = 0.2f;
-        private bool btnBool_1 = true;
-        private bool btnBool_2 = true;
+        private bool skipEnabled = true;
+        private bool sendEnabled = true;
         private ReadOtherPlayerLetter _readOtherPlayerLetter;
 
         public GameObject RefreshThe;
@@ -170,8 +170,8 @@ namespace DemoProject
 
                 if (fingerTouchState == FINGER_STATE_TOUCH)
                 {
-                    float ff = fingerSegmentX * fingerSegmentX + fingerSegmentY * fingerSegmentY;
-                    if (ff > fingerActionSensitivity * fingerActionSensitivity)
+                    float distanceSquared = fingerSegmentX * fingerSegmentX + fingerSegmentY * fingerSegmentY;
+                    if (distanceSquared > fingerActionSensitivity * fingerActionSensitivity)
                     {
                         // Swipes do nothing while the nickname editor or the guidance panel is
                         // open.
@@ -267,7 +267,7 @@ namespace DemoProject
                     else
                     {
                         GenerateObject();
-                        playexinx();
+                        RequestEarlierLetter();
                     }
                     RefreshPlayerLetters.SetActive(false);
                     RefreshThe.SetActive(false);
@@ -279,7 +279,7 @@ namespace DemoProject
         /// Clears the generate type before asking for the bottom message, so any later
         /// GenerateObject call does nothing.
         /// </summary>
-        private void playexinx()
+        private void RequestEarlierLetter()
         {
             generateType = GenerateType.Null;
             Singleton<ReadOtherPlayerLetter>.Instance.SendMsg("bouttom");
@@ -338,20 +338,20 @@ namespace DemoProject
         {
             if (go == BtnObjs[0])
             {
-                if (btnBool_1)
+                if (skipEnabled)
                 {
 
-                    // Holding skip locks the send button (btnBool_2) until skip is released, so
+                    // Holding skip locks the send button (sendEnabled) until skip is released, so
                     // only one repeat runs.
                     Btn_LongPressBool = true;
                     generateType = GenerateType.JumpOver;
-                    btnBool_2 = false;
+                    sendEnabled = false;
                 }
             }
 
             if (go == BtnObjs[1])
             {
-                if (btnBool_2)
+                if (sendEnabled)
                 {
                     // Before the "Tutorial_2" key exists, pressing send opens the next guidance
                     // step and sends one message, without starting a long-press repeat.
@@ -366,7 +366,7 @@ namespace DemoProject
                         Btn_LongPressBool = true;
                     }
                     generateType = GenerateType.DeliverLetters;
-                    btnBool_1 = false;
+                    skipEnabled = false;
                 }
             }
             if (go == BtnObjs[2])
@@ -396,19 +396,19 @@ namespace DemoProject
             // Releasing a button whose press was locked out by the other one ends nothing.
             if (go == BtnObjs[0])
             {
-                if (!btnBool_1)
+                if (!skipEnabled)
                 {
                     return;
                 }
-                btnBool_2 = true;
+                sendEnabled = true;
             }
             if (go == BtnObjs[1])
             {
-                if (!btnBool_2)
+                if (!sendEnabled)
                 {
                     return;
                 }
-                btnBool_1 = true;
+                skipEnabled = true;
             }
             if (go == BtnObjs[0] || go == BtnObjs[1] || go == BtnObjs[2])
             {

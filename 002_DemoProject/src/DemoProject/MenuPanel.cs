@@ -17,7 +17,7 @@ namespace DemoProject
         /// <summary>
         /// Seconds in one minute of the cooldown.
         /// </summary>
-        private float abc = 60; 
+        private float secondsPerMinute = 60; 
         /// <summary>
         /// Cooldown minutes remaining. It is saved as "AdvertisingMinute" and replaced in Start.
         /// </summary>
@@ -49,7 +49,7 @@ namespace DemoProject
         {
             if (StartProject.iPhoneX)
             {
-                RectTransform rectTransform = base.gameObject.GetComponent<RectTransform>();
+                RectTransform rectTransform = gameObject.GetComponent<RectTransform>();
                 rectTransform = rectTransform.transform as RectTransform;
                 rectTransform.sizeDelta = new Vector2(0, -80);
                 rectTransform.anchoredPosition = new Vector2(0, -40);
@@ -119,15 +119,15 @@ namespace DemoProject
                     return;
                 }
                 System.DateTime time = System.DateTime.Now;
-                string time1 = PlayerPrefs.GetString("OfflineAdvertisingTime");
+                string savedTimeText = PlayerPrefs.GetString("OfflineAdvertisingTime");
 
-                System.DateTime time2 = System.Convert.ToDateTime(time1);
-                System.DateTime time3 = System.Convert.ToDateTime(time);
-                System.TimeSpan timeSpan2 = new System.TimeSpan(time2.Ticks);
-                System.TimeSpan timeSpan3 = new System.TimeSpan(time3.Ticks);
+                System.DateTime savedTime = System.Convert.ToDateTime(savedTimeText);
+                System.DateTime currentTime = System.Convert.ToDateTime(time);
+                System.TimeSpan savedSpan = new System.TimeSpan(savedTime.Ticks);
+                System.TimeSpan currentSpan = new System.TimeSpan(currentTime.Ticks);
                 // Offline whole minutes are subtracted from the saved cooldown; e.g. 60 saved with
                 // 25 minutes away leaves 35.
-                minute -= (int)timeSpan3.Subtract(timeSpan2).TotalMinutes;
+                minute -= (int)currentSpan.Subtract(savedSpan).TotalMinutes;
 
             }
 
@@ -176,7 +176,7 @@ namespace DemoProject
                     }
                     else
                     {
-                        advertisingTime = abc;
+                        advertisingTime = secondsPerMinute;
                         minute--;
                         PlayerPrefs.SetFloat("AdvertisingMinute", minute);
                         PlayerPrefs.SetString("OfflineAdvertisingTime", System.DateTime.Now.ToString());
@@ -281,7 +281,7 @@ namespace DemoProject
             PlayerPrefs.SetInt("AdvertisingBool", 1);
             advertisingBool = true;
             minute = 60f;
-            advertisingTime = abc;
+            advertisingTime = secondsPerMinute;
             PlayerPrefs.SetFloat("AdvertisingMinute", minute);
             PlayerPrefs.SetString("OfflineAdvertisingTime", System.DateTime.Now.ToString());
             DispatchEvent(true);

@@ -180,9 +180,9 @@ namespace DemoProject
 
             {
 
-                string[] noName = name.Split('_');
+                string[] nameParts = name.Split('_');
 
-                int numName = int.Parse(noName[1]);
+                int slotNumber = int.Parse(nameParts[1]);
 
 
 
@@ -206,9 +206,9 @@ namespace DemoProject
 
 
 
-                        draggingImage[numName - 1].sprite = draggingSprite[temporaryImage];
+                        draggingImage[slotNumber - 1].sprite = draggingSprite[temporaryImage];
 
-                        draggingImage[numName - 1].color = new Color(1, 1, 1, 1);
+                        draggingImage[slotNumber - 1].color = new Color(1, 1, 1, 1);
 
 
 
@@ -217,7 +217,7 @@ namespace DemoProject
 
 
                         // nodeIndex is the 1-based slot number. For example, "_3" sends 3.
-                        Singleton<EventManager>.Instance.DispatchEvent("CollectionUnit", new CollectionProp() { spriteName = draggingSprite[temporaryImage].name, nodeIndex = numName });
+                        Singleton<EventManager>.Instance.DispatchEvent("CollectionUnit", new CollectionProp() { spriteName = draggingSprite[temporaryImage].name, nodeIndex = slotNumber });
 
                         return;
 
@@ -229,15 +229,15 @@ namespace DemoProject
 
                 // The item was not on the shelf yet. Whatever the target slot held is simply
                 // replaced.
-                draggingImage[numName - 1].sprite = draggingSprite[temporaryImage];
+                draggingImage[slotNumber - 1].sprite = draggingSprite[temporaryImage];
 
-                draggingImage[numName - 1].color = new Color(1, 1, 1, 1);
+                draggingImage[slotNumber - 1].color = new Color(1, 1, 1, 1);
 
 
 
                 PlayerPrefs.SetInt(name, temporaryImage);
 
-                Singleton<EventManager>.Instance.DispatchEvent("CollectionUnit", new CollectionProp() { spriteName = draggingSprite[temporaryImage].name, nodeIndex = numName });
+                Singleton<EventManager>.Instance.DispatchEvent("CollectionUnit", new CollectionProp() { spriteName = draggingSprite[temporaryImage].name, nodeIndex = slotNumber });
 
             }
 
@@ -295,13 +295,13 @@ namespace DemoProject
             if (StartProject.iPhoneX)
             {
 
-                RectTransform noName = base.gameObject.GetComponent<RectTransform>();
+                RectTransform rectTransform = gameObject.GetComponent<RectTransform>();
 
-                noName = noName.transform as RectTransform;
+                rectTransform = rectTransform.transform as RectTransform;
 
-                noName.sizeDelta = new Vector2(0, -80f);
+                rectTransform.sizeDelta = new Vector2(0, -80f);
 
-                noName.anchoredPosition = new Vector2(0, -40f);
+                rectTransform.anchoredPosition = new Vector2(0, -40f);
 
             }
 
@@ -544,13 +544,13 @@ namespace DemoProject
 
                     // Slot objects are named like "_3". The number lets Update hide that slot once
                     // the press matures.
-                    string[] noName = eventData.pointerEnter.gameObject.name.Split('_');
+                    string[] nameParts = eventData.pointerEnter.gameObject.name.Split('_');
 
-                    iabc = int.Parse(noName[1]);
+                    pressedSlotNumber = int.Parse(nameParts[1]);
 
-                    abc = true;
+                    hidePressedSlot = true;
 
-                    abc2 = true;
+                    clearPressedSlot = true;
 
                 }
 
@@ -571,8 +571,8 @@ namespace DemoProject
             // A tap released before the drag starts clears the slot's marks: only a drag empties it.
             if (longPressBool)
             {
-                abc = false;
-                abc2 = false;
+                hidePressedSlot = false;
+                clearPressedSlot = false;
             }
             longPressBool = false;
 
@@ -580,11 +580,11 @@ namespace DemoProject
 
 
 
-        bool abc;
+        bool hidePressedSlot;
 
-        int iabc;
+        int pressedSlotNumber;
 
-        bool abc2;
+        bool clearPressedSlot;
 
         public Image[] draggingImage;
 
@@ -624,12 +624,12 @@ namespace DemoProject
                 }
                 else
                 {
-                    if (abc)
+                    if (hidePressedSlot)
                     {
                         // Only alpha changes, so the slot looks empty while its item is carried.
                         // PlayerPrefs is left as it is until the drop.
-                        draggingImage[iabc - 1].color = new Color(1, 1, 1, 0);
-                        abc = false;
+                        draggingImage[pressedSlotNumber - 1].color = new Color(1, 1, 1, 0);
+                        hidePressedSlot = false;
                     }
                     longPressBool = false;
                     // Scrolling is turned off so that pointer movement drags the item instead of
@@ -658,12 +658,12 @@ namespace DemoProject
 
             {
 
-                if (abc2)
+                if (clearPressedSlot)
                 {
-                    abc2 = false;
+                    clearPressedSlot = false;
                     // The dragged item leaves its slot, saved and on the room's shelf; BoothName
                     // below puts it where it lands.
-                    PlayerPrefs.SetInt(stDragging[iabc - 1], -1);
+                    PlayerPrefs.SetInt(stDragging[pressedSlotNumber - 1], -1);
                     Dragging();
                 }
 

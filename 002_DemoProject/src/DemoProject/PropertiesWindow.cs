@@ -26,9 +26,9 @@ namespace DemoProject
         private float physicalPowerMax;
 
         /// <summary>
-        /// 记录剩余个数
+        /// 记录选中的道具序号
         /// </summary>
-        private int number;
+        private int chosenItem;
 
         /// <summary>
         /// 记录体力需求
@@ -86,25 +86,25 @@ namespace DemoProject
             ReceiveMessage(ProConst.PROPERTIESWINDOWPHYSICALPOWER2, p =>
             {
                 // 按位取，切割字符串
-                string index_name = (p.Values as string);
-                string[] st = index_name.Split('_');
+                string currentAndMax = (p.Values as string);
+                string[] st = currentAndMax.Split('_');
                 physicalPower = float.Parse(st[0]);
                 physicalPowerMax = float.Parse(st[1]);
             });
 
 
 
-            // Spends one of the item last chosen in Grid (number) and resends the request saved
+            // Spends one of the item last chosen in Grid (chosenItem) and resends the request saved
             // there in mandatoryUsage.
             ReceiveMessage(ProConst.PROPERTIESWINDOWPHYSICALPOWER3, p =>
             {
-                AfterUsingProps(number);
-                if (PlayerPrefs.GetString(_showcase_2_CommodityName[number]) == string.Empty)
+                AfterUsingProps(chosenItem);
+                if (PlayerPrefs.GetString(_showcase_2_CommodityName[chosenItem]) == string.Empty)
                 {
-                    _showcaseText[number].text = "x" + "0";
+                    _showcaseText[chosenItem].text = "x" + "0";
                 }
                 else
-                    _showcaseText[number].text = "x" + PlayerPrefs.GetString(_showcase_2_CommodityName[number]);
+                    _showcaseText[chosenItem].text = "x" + PlayerPrefs.GetString(_showcase_2_CommodityName[chosenItem]);
 
 
 
@@ -125,7 +125,7 @@ namespace DemoProject
 
             if (StartProject.iPhoneX)
             {
-                RectTransform gameObjectRect = base.gameObject.GetComponent<RectTransform>();
+                RectTransform gameObjectRect = gameObject.GetComponent<RectTransform>();
                 gameObjectRect = gameObjectRect.transform as RectTransform;
                 gameObjectRect.sizeDelta = new Vector2(0, -80f);
                 gameObjectRect.anchoredPosition = new Vector2(0, -40f);
@@ -178,7 +178,7 @@ namespace DemoProject
 
 
 
-            number = value;
+            chosenItem = value;
 
             if (int.Parse(_showcase[value]) > 0)
             {

@@ -255,10 +255,9 @@ namespace DemoProject
                     break;
             }
             OpenUIForm("StoryWindow");
-            string _methodName = "ChooseResult";
             ChooseContent _content = new ChooseContent();
             _content.chooseContent = name;
-            SendMessage(_methodName, null, _content);
+            SendMessage("ChooseResult", null, _content);
             // Hides the riddle object spawned in Display; the lookup depends on the instance
             // keeping Unity's default "(Clone)" name.
             GameObject.Find("Riddle(Clone)").SetActive(false);
