@@ -54,15 +54,15 @@ public class Season : UnitComponent, IUnitAction
         {
             // Looks under Room first and falls back to a scene-wide search; a name found in
             // neither adds null, keeping the indexes aligned.
-            Transform Down = Room.Find(name);
+            Transform child = Room.Find(name);
             GameObject obj = null;
-            if (Down == null)
+            if (child == null)
             {
                 obj = GameObject.Find(name);
             }
             else
             {
-                obj = Down.gameObject;
+                obj = child.gameObject;
             }
             objs.Add(obj);
         }

@@ -36,7 +36,7 @@ public class SeasonGenericPoint : UnitComponent, IUnitAction
         seasonGenericPoint = gameObject;
     }
 
-    bool L = true;
+    bool isMovingLeft = true;
 
     public void UnitUpdate()
     {
@@ -68,21 +68,21 @@ public class SeasonGenericPoint : UnitComponent, IUnitAction
             }
 
             //阴影移动
-            if (gameObject.transform.localPosition.x > -5.5f && L)
+            if (gameObject.transform.localPosition.x > -5.5f && isMovingLeft)
             {
                 transform.localPosition = new Vector3(gameObject.transform.localPosition.x - 1f * Time.deltaTime, 8, 0);
             }
             else if (gameObject.transform.localPosition.x < -5.5f)
             {
-                L = false;
+                isMovingLeft = false;
             }
-            if (gameObject.transform.localPosition.x < -0.5f && !L)
+            if (gameObject.transform.localPosition.x < -0.5f && !isMovingLeft)
             {
                 transform.localPosition = new Vector3(gameObject.transform.localPosition.x + 1f * Time.deltaTime, 8, 0);
             }
             else if (gameObject.transform.localPosition.x > -0.5f)
             {
-                L = true;
+                isMovingLeft = true;
             }
 
 
@@ -102,14 +102,14 @@ public class SeasonGenericPoint : UnitComponent, IUnitAction
     {
         OnRandomTime();
 
-        GameObject obj1 = Instantiate(obj, transform.localPosition, transform.rotation);
-        obj1.gameObject.transform.SetParent(Room.transform, false);
+        GameObject flower = Instantiate(obj, transform.localPosition, transform.rotation);
+        flower.gameObject.transform.SetParent(Room.transform, false);
 
         // The name is the list index, so whatever fills the shared queue can map a petal back to
         // flowerlist.
-        obj1.name = flowerlistCountName.ToString();
+        flower.name = flowerlistCountName.ToString();
         flowerlistCountName += 1;
-        flowerlist.Add(obj1);
+        flowerlist.Add(flower);
     }
 
     void OnRandomTime()

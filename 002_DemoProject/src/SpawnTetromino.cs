@@ -35,7 +35,7 @@ public class SpawnTetromino : MonoBehaviour
     public void NewTetromino()
     {
         GameObject gameO =
-            (GameObject)Instantiate(gameObjects[TetrisNext], tage.transform.position, tage.transform.rotation);
+            Instantiate(gameObjects[TetrisNext], tage.transform.position, tage.transform.rotation);
         // Parented to the board and scaled like the spawn marker so it matches the adapted board
         // size.
         gameO.transform.parent = gameParent.transform;
@@ -51,7 +51,7 @@ public class SpawnTetromino : MonoBehaviour
         // Rows without an effect anchor are skipped.
         if (i <= specialEffects.Length - 1)
         {
-            GameObject sE = (GameObject)Instantiate(specialE,
+            GameObject sE = Instantiate(specialE,
                 new Vector3(specialEffects[i].transform.localPosition.x, specialEffects[i].transform.position.y,
                     specialEffects[i].transform.position.z), specialEffects[i].transform.rotation);
             sE.transform.parent = gameObject.transform;

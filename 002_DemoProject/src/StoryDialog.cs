@@ -23,7 +23,7 @@ public class StoryDialog : BaseDiolog
     /// <summary>
     /// 对话框状态
     /// </summary>
-    public int TestBox => _dialogAnimation.GetInteger("state");
+    public int DialogBoxState => _dialogAnimation.GetInteger("state");
 
     /// <summary>
     /// 播放动画

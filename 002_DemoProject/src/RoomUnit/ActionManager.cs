@@ -27,7 +27,7 @@ namespace RoomUnit
         private bool isTenMinutes;
         private bool _isFiveMinutes;
         private float _time;
-        private int _mTime;
+        private int _longDelay;
         private bool _isUICb;
         private bool _isFirstTouch;
         private bool _isUseTouch;
@@ -39,10 +39,10 @@ namespace RoomUnit
         {
             _gameManager = gameManager;
             _cts = new CancellationTokenSource();
-            // The first waits are one minute long. _mTime (30 minutes) replaces this once the cat
+            // The first waits are one minute long. _longDelay (30 minutes) replaces this once the cat
             // has appeared through the roll and been touched.
             _millisecondsDelay = (int) TimeSpan.FromMinutes(1).TotalMilliseconds;
-            _mTime = (int)TimeSpan.FromMinutes(30).TotalMilliseconds;
+            _longDelay = (int)TimeSpan.FromMinutes(30).TotalMilliseconds;
         }
 
         public void AddActionObj(Transform transform)
@@ -115,7 +115,7 @@ namespace RoomUnit
                 }
             });
             Singleton<EventManager>.Instance.AddEventListener("DoorUnit", (name, obj)=> {
-                if (roleUnit.IsHide)
+                if (roleUnit.IsShown)
                 {
                     roleUnit.HideUnit();
                     SwitchWork();
@@ -126,7 +126,7 @@ namespace RoomUnit
                     catIdle.RoleOut(false);
                     RoleOpenCatCoquetry();
                 }
-                _gameManager.UnitManager.GetUnitComponents<WorkbenchUnit>().unitEvent.SetValue(roleUnit.IsHide);
+                _gameManager.UnitManager.GetUnitComponents<WorkbenchUnit>().unitEvent.SetValue(roleUnit.IsShown);
             });
             // When the UI closes and an appearance was held back while it was open, the cat is
             // shown now with sound. coquetryNoSound does the same but muted.
@@ -200,12 +200,12 @@ namespace RoomUnit
 
         private void SwitchIdle()
         {
-            if (catWork.IsHide)
+            if (catWork.IsShown)
             {
                 catWork.HideUnit();
             }
 
-            if (catCoquetry.IsHide)
+            if (catCoquetry.IsShown)
             {
                 catCoquetry.HideUnit();
             }
@@ -297,7 +297,7 @@ namespace RoomUnit
                 // Once the delay switches to 30 minutes it stays there; nothing here sets it back.
                 if (_isRandom && _isFirstTouch)
                 {
-                    _millisecondsDelay = _mTime;
+                    _millisecondsDelay = _longDelay;
                 }
 
                 // A cancelled source cannot be reused, so a fresh one is made before waiting.

@@ -31,19 +31,19 @@ namespace RoomUnit
 			if (month.Length >= 2 && currentMonth != month)
 			{
 				currentMonth = month;
-				char[] array = month.ToCharArray();
-				if (lastFirstNumber != array[0])
+				char[] digits = month.ToCharArray();
+				if (lastFirstNumber != digits[0])
 				{
 					// A digit indexes numbers directly, so the array needs a sprite for each digit
 					// 0 to 9.
-					firstNumber.sprite = numbers[int.Parse(array[0].ToString())];
+					firstNumber.sprite = numbers[int.Parse(digits[0].ToString())];
 				}
-				if (lastSecondNumber != array[1])
+				if (lastSecondNumber != digits[1])
 				{
-					secondNumber.sprite = numbers[int.Parse(array[1].ToString())];
+					secondNumber.sprite = numbers[int.Parse(digits[1].ToString())];
 				}
-				lastFirstNumber = array[0];
-				lastSecondNumber = array[1];
+				lastFirstNumber = digits[0];
+				lastSecondNumber = digits[1];
 			}
 		}
 

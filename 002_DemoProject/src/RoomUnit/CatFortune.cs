@@ -11,7 +11,7 @@ namespace RoomUnit
 	/// </summary>
 	public class CatFortune : UnitDragonBones, IUnitHandler, IUnitAction
 	{
-		private long _lastTicks = 0L;
+		private long _lastTicks = 0;
 
 		private bool _isTouch;
 
@@ -31,11 +31,11 @@ namespace RoomUnit
 
 		private List<AwardCoin> _coinList = new List<AwardCoin>();
 
-		public bool IsHide
+		public bool IsShown
 		{
 			get
 			{
-				return base.gameObject.activeSelf;
+				return gameObject.activeSelf;
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace RoomUnit
 				_isTouch = true;
 				if (_coinAnimator == null)
 				{
-					_coinAnimator = UnityEngine.Object.Instantiate((GameObject)ResourcesHelper.Load(_prefabName1), base.transform, false).GetComponent<Animator>();
+					_coinAnimator = Instantiate((GameObject)ResourcesHelper.Load(_prefabName1), transform, false).GetComponent<Animator>();
 				}
 				_coinAnimator.gameObject.SetActive(true);
 				_coinAnimator.SetBool("isPlay", true);
@@ -74,24 +74,24 @@ namespace RoomUnit
 		/// </summary>
 		private void GetCoin()
 		{
-			int num = 1;
+			int coinCount = 1;
 			if (_isLongTime)
 			{
 				_isLongTime = false;
-				num = 20;
+				coinCount = 20;
 			}
 			else
 			{
-				num = UnityEngine.Random.Range(1, 11);
+				coinCount = UnityEngine.Random.Range(1, 11);
 			}
-			StartCoroutine(_createCoin, num);
+			StartCoroutine(_createCoin, coinCount);
 			_isTouch = false;
 			// Resetting the ticks restarts the idle wait, so the next payout needs another _timd
 			// minutes.
 			_lastTicks = DateTime.Now.Ticks;
 			_coinAnimator.SetBool("isPlay", false);
 			_coinAnimator.gameObject.SetActive(false);
-			armature.animation.GotoAndStopByFrame("skrrr", 1u);
+			armature.animation.GotoAndStopByFrame("skrrr", 1);
 		}
 
 		/// <summary>
@@ -112,8 +112,7 @@ namespace RoomUnit
 			}
 			while (coinCount > 0)
 			{
-				AwardCoin award = null;
-				award = UnityEngine.Object.Instantiate(_dbCoin, base.transform.parent).GetComponent<AwardCoin>();
+				AwardCoin award = Instantiate(_dbCoin, transform.parent).GetComponent<AwardCoin>();
 				_coinList.Add(award);
 				coinCount--;
 				yield return wait;
@@ -123,7 +122,7 @@ namespace RoomUnit
 
 		public void ShowUnit()
 		{
-			armature = BuildDragonBone("招财猫", base.gameObject, false);
+			armature = BuildDragonBone("招财猫", gameObject, false);
 			armature.sortingOrder = 4;
 			armature.armature.flipX = true;
 			Singleton<EventManager>.Instance.RemoveEventListener("showCatFortune");
@@ -131,7 +130,7 @@ namespace RoomUnit
 
 		public void HideUnit()
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 
 		public override void MouseUp()

@@ -6,21 +6,21 @@ namespace RoomUnit
 	{
 		private DragonBones.AnimationState animationState;
 
-		public bool IsHide
+		public bool IsShown
 		{
 			get
 			{
-				return base.gameObject.activeSelf;
+				return gameObject.activeSelf;
 			}
 		}
 
 		public override void Init(UnitManager manager)
 		{
 			base.Init(manager);
-			armature = BuildDragonBone(ArmatureName.CATHEAD, base.gameObject, false);
+			armature = BuildDragonBone(ArmatureName.CATHEAD, gameObject, false);
 			armature.sortingOrder = 12;
 			armature.animation.timeScale = 0.3f;
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace RoomUnit
 
 		public void ShowUnit()
 		{
-			base.gameObject.SetActive(true);
+			gameObject.SetActive(true);
 		}
 
 		/// <summary>
@@ -60,8 +60,8 @@ namespace RoomUnit
 		/// </summary>
 		public void HideUnit()
 		{
-			base.gameObject.SetActive(false);
-			armature.animation.GotoAndPlayByFrame("Supreme", 0u, 1);
+			gameObject.SetActive(false);
+			armature.animation.GotoAndPlayByFrame("Supreme", 0, 1);
 			armature.animation.Reset();
 			animationState = null;
 		}

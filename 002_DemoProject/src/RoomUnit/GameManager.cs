@@ -211,12 +211,12 @@ namespace RoomUnit
                 {
                     if (!string.IsNullOrEmpty(item.name))
                     {
-                        StoryDataComponent poolguide = new StoryDataComponent()
+                        StoryDataComponent storyData = new StoryDataComponent()
                         {
                             storyName = item.name,
                             result = true,//反正进度凑不，默认完成吧
                         };
-                        GameData.GetData<StoryProcessData>().AddStoryData(poolguide);
+                        GameData.GetData<StoryProcessData>().AddStoryData(storyData);
                     }
                 }
             }

@@ -57,9 +57,9 @@ namespace RoomUnit
 	internal interface IUnitHandler
 	{
 		/// <summary>
-		/// 隐藏中类型
+		/// 是否显示中
 		/// </summary>
-		bool IsHide { get; }
+		bool IsShown { get; }
 
 		/// <summary>
 		/// 显示单位

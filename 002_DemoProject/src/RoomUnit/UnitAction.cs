@@ -11,8 +11,8 @@ namespace RoomUnit
         {
         }
 
-        //是否隐藏
-        public bool IsHide
+        //是否显示
+        public bool IsShown
         {
             // True while the GameObject is active.
             get { return this.gameObject.activeSelf; }
