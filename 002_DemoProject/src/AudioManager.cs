@@ -35,7 +35,7 @@ public class AudioManager : UnitySingleton<AudioManager> {
             audioClip = audioDic[audioName];
         } else {
             // Only clips that load are cached, so a missing name is looked up again on every call.
-            audioClip = (AudioClip)(object)ResourcesHelper.Load("Audio/" + audioName);
+            audioClip = (AudioClip)ResourcesHelper.Load("Audio/" + audioName);
             if (audioClip != null) {
                 audioDic.Add(audioName, audioClip);
             }

@@ -8,7 +8,7 @@ public class AwardCoin : UnitDragonBones
 	{
 		get
 		{
-			return base.gameObject.activeSelf;
+			return gameObject.activeSelf;
 		}
 	}
 
@@ -41,7 +41,7 @@ public class AwardCoin : UnitDragonBones
 		}
 		else if (eventObject.name == "money3")
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 	}
 
@@ -50,7 +50,7 @@ public class AwardCoin : UnitDragonBones
 	/// </summary>
 	public void SetCoin()
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		if (!DemoProject.StartProject.iPhoneX)
 		{
 			armature.animation.Play("money", 1);

@@ -117,7 +117,7 @@ namespace BRARILIO
             _localMsgPkg = new MsgPkg();
 
             //监听
-            Singleton<EventManager>.Instance.AddEventListener("networkBreck", (T, S) =>
+            Singleton<EventManager>.Instance.AddEventListener("networkBreck", (name, obj) =>
             {
                 // A broken connection shows the error animation from its first frame, replaying it
                 // if the text is already visible.
@@ -138,7 +138,6 @@ namespace BRARILIO
             scrollRect.onValueChanged.AddListener(ScrollRectChange);
 
             //顶部刷新
-            rectExtensionSpring = extensionSpring.GetComponent<RectTransform>();
             rectExtensionSpring = extensionSpring.transform as RectTransform;
             rectContent = rectContent.transform as RectTransform;
 
@@ -148,7 +147,6 @@ namespace BRARILIO
             extensionSpring.SetActive(false);
 
             //底部刷新
-            rectExtensionSpringDown = extensionSpringDown.GetComponent<RectTransform>();
             rectExtensionSpringDown = extensionSpringDown.transform as RectTransform;
             rectContent = rectContent.transform as RectTransform;
             loadingDown.SetActive(false);
@@ -393,7 +391,7 @@ namespace BRARILIO
             g.transform.SetSiblingIndex(instanceValue - 1);
         }
 
-        private void ScrollRectChange(Vector2 T)
+        private void ScrollRectChange(Vector2 position)
         {
             // Top pull: while the content is pulled down less than 200 units, the spring stretches
             // to fill the gap; an anchored y of 0 or more (the list scrolled, not pulled) leaves it.
@@ -441,10 +439,10 @@ namespace BRARILIO
             {
                 // Estimated scroll offset of the list bottom, assuming rows 480 tall and 4
                 // visible. E.g. instanceValue 6 gives (6-4)*480+244 = 1204.
-                int a = (instanceValue - 4) * 480 + 144 + 100;
-                if (a < rectContent.anchoredPosition.y)
+                int bottomOffset = (instanceValue - 4) * 480 + 144 + 100;
+                if (bottomOffset < rectContent.anchoredPosition.y)
                 {
-                    if (rectContent.anchoredPosition.y - a < 50)
+                    if (rectContent.anchoredPosition.y - bottomOffset < 50)
                     {
                         if (!(_nameDown.activeInHierarchy && !loadingDown.activeInHierarchy && !loadedDown.activeInHierarchy))
                         {
@@ -457,8 +455,8 @@ namespace BRARILIO
                                 extensionSpringDown.SetActive(true);
                             }
                             extensionSpringDown.SetActive(true);
-                            rectExtensionSpringDown.sizeDelta = new Vector2(1022, rectContent.anchoredPosition.y - a);
-                            rectExtensionSpringDown.anchoredPosition = new Vector2(rectExtensionSpringDown.anchoredPosition.x, (rectContent.anchoredPosition.y - a) / 2 + 100);
+                            rectExtensionSpringDown.sizeDelta = new Vector2(1022, rectContent.anchoredPosition.y - bottomOffset);
+                            rectExtensionSpringDown.anchoredPosition = new Vector2(rectExtensionSpringDown.anchoredPosition.x, (rectContent.anchoredPosition.y - bottomOffset) / 2 + 100);
                         }
                     }
                     else
@@ -474,7 +472,7 @@ namespace BRARILIO
 
                     if (loadingBoolDown)
                     {
-                        if (rectContent.anchoredPosition.y - a < 50)
+                        if (rectContent.anchoredPosition.y - bottomOffset < 50)
                         {
                             extensionSpringDown.SetActive(false); 
                             loadingDown.SetActive(true);

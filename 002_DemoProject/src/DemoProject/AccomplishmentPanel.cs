@@ -243,8 +243,7 @@ namespace DemoProject
             }
             while (coinCount > 0)
             {
-                UIAwardCoin award = null;
-                award = Instantiate(coin, transform).GetComponent<UIAwardCoin>();
+                UIAwardCoin award = Instantiate(coin, transform).GetComponent<UIAwardCoin>();
                 award.SetPos(transform);
                 coins.Add(award);
                 coinCount--;

@@ -140,8 +140,8 @@ namespace DemoProject
             TextAsset ta = (TextAsset) ResourcesHelper.Load("TV/Config/" + newsTitle);
             // The config lists audio clip names split by commas, played in order; e.g. "a,b" plays
             // a then b.
-            string[] array = ta.text.Split(new char[] {','});
-            foreach (string item in array)
+            string[] clipNames = ta.text.Split(new char[] {','});
+            foreach (string item in clipNames)
             {
                 _newsQueue.Enqueue(item);
             }
@@ -194,12 +194,12 @@ namespace DemoProject
                                         //循环播放
                                         if (keys2[1].Equals("play"))
                                         {
-                                            var atcpd = UnitySingleton<AudioManager>.Instance.PlayEffectAudio(keys2[0]);
+                                            var effectSource = UnitySingleton<AudioManager>.Instance.PlayEffectAudio(keys2[0]);
                                             // Effects are recorded once so CloseNews can stop and
                                             // unload them.
                                             if (!objDict.ContainsKey(keys2[0]))
                                             {
-                                                objDict.Add(keys2[0], atcpd.clip);
+                                                objDict.Add(keys2[0], effectSource.clip);
                                             }
                                         }
                                         else

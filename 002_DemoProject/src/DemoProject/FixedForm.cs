@@ -410,10 +410,10 @@ namespace DemoProject
         /// </summary>
         void CheckPhysicalPower()
         {
-            bool temp = fPhysicalPower < fPhysicalPowerMAX/2;
-            if (temp != isOpenCatCoquetry){
-                Singleton<EventManager>.Instance.DispatchEvent("qiufuck", unitEvent.SetValue(temp));
-                isOpenCatCoquetry = temp;
+            bool belowHalf = fPhysicalPower < fPhysicalPowerMAX/2;
+            if (belowHalf != isOpenCatCoquetry){
+                Singleton<EventManager>.Instance.DispatchEvent("qiufuck", unitEvent.SetValue(belowHalf));
+                isOpenCatCoquetry = belowHalf;
             }
             if (fPhysicalPower == 0)
             {
@@ -533,16 +533,16 @@ namespace DemoProject
         /// <summary>
         /// 消耗体力
         /// </summary>
-        bool ConsumeStrength(int i)
+        bool ConsumeStrength(int cost)
         {
             // Fails without spending when stamina is below the cost, and opens the low-stamina
             // hint.
-            if ((fPhysicalPower < 0) || (fPhysicalPower < i))
+            if ((fPhysicalPower < 0) || (fPhysicalPower < cost))
             {
                 Hyposthenia();
                 return false;
             }
-            fPhysicalPower -= i;
+            fPhysicalPower -= cost;
             PlayerPrefs.SetFloat("PhysicalPower", fPhysicalPower);
 
             Flush();
@@ -705,11 +705,11 @@ namespace DemoProject
             dailyShareObj.SetActive(false);
             string DailyShareString = PlayerPrefs.GetString("YearMonthDay");
             String[] strArr = DailyShareString.Split('_');
-            var nowArr = System.DateTime.Now.Year + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00");
+            var today = System.DateTime.Now.Year + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00");
             // A stored value without "_" throws here.
             dailyShare = strArr[1];
             // On a new day, a used share ("1") is reset to "0". A day-old "0" stays as it is.
-            if ((strArr[0] != nowArr) && dailyShare == "1")
+            if ((strArr[0] != today) && dailyShare == "1")
             {
                 PlayerPrefs.SetString("YearMonthDay", System.DateTime.Now.Year + System.DateTime.Now.Month.ToString("00") + System.DateTime.Now.Day.ToString("00") + "_0");
                 dailyShare = "0";
@@ -724,8 +724,7 @@ namespace DemoProject
 
             if (StartProject.iPhoneX)
             {
-                RectTransform basic = this.gameObject.GetComponent<RectTransform>();
-                basic = this.transform as RectTransform;
+                RectTransform basic = this.transform as RectTransform;
                 // On iPhone X the bar is 80 units tall and moved down 80 units.
                 basic.sizeDelta = new Vector2(0, 80);
                 basic.anchoredPosition = new Vector2(0, -80);

@@ -110,9 +110,9 @@ namespace DemoProject
 
         public Text moneyText;
 
-        private bool fPbool = false;
+        private bool forceSwipe = false;
 
-        private bool pFbool = false;
+        private bool openFoodShelf = false;
 
         private GameObject _gameManager;
 
@@ -144,7 +144,7 @@ namespace DemoProject
                             Acquire.SetActive(true);
                             // Shelf 1 holds one-off items. A success shows the acquire panel,
                             // marks the slot sold out and stores "1" under the item name, which is
-                            // what Test_1 and btnBuy later check.
+                            // what FillShowcase_1 and btnBuy later check.
                             acquireShowImage.sprite = commodity_1_Image[whichCommodity - 1];
                             
                             acquireCongratulationText.text = "恭喜获得：" + _showcase_1_CommodityName[whichCommodity - 1];
@@ -243,10 +243,10 @@ namespace DemoProject
             SendMessage("UpdateMoney", "UPDATE_MONEY", string.Empty);
 
             // Another form can ask to open the food shelf. The switch is done on the next Update
-            // through pFbool, not inside this callback.
+            // through openFoodShelf, not inside this callback.
             ReceiveMessage("GameStoreFood", delegate (KeyValuesUpdate p)
             {
-                pFbool = true;
+                openFoodShelf = true;
             });
         }
 
@@ -316,7 +316,7 @@ namespace DemoProject
 
             // _currentShelfCount is 1 here, so this fills the first showcase with shelf 1 items
             // before any panels are hidden.
-            Test_1();
+            FillShowcase_1();
 
             Buy.SetActive(false);
             Inquiry.SetActive(false);
@@ -345,7 +345,7 @@ namespace DemoProject
         #region 检测
 
         //测试信息   检测  _showcase_1
-        private void Test_1()
+        private void FillShowcase_1()
         {
             switch (_currentShelfCount)
             {
@@ -403,7 +403,7 @@ namespace DemoProject
         }
 
         //测试信息2  检测  _showcase_2
-        private void Test_2()
+        private void FillShowcase_2()
         {
             switch (_currentShelfCount)
             {
@@ -462,11 +462,11 @@ namespace DemoProject
         {
             // Handles the food-shelf request from the "GameStoreFood" message here on the main
             // loop, then clears the flag so it runs only once.
-            if (pFbool)
+            if (openFoodShelf)
             {
                 BtnFood();
 
-                pFbool = false;
+                openFoodShelf = false;
             }
 
             #region 手指触屏事件
@@ -530,7 +530,7 @@ namespace DemoProject
                     // not change while visible.
                     showcase_1_Bool_C = false;
 
-                    Test_1();
+                    FillShowcase_1();
                 }
 
                 rectShowcase_1.anchoredPosition = new Vector2(_showcaseValue_1, 0);
@@ -576,7 +576,7 @@ namespace DemoProject
                 {
                     showcase_2_Bool_C = false;
 
-                    Test_2();
+                    FillShowcase_2();
                 }
 
                 rectShowcase_2.anchoredPosition = new Vector2(_showcaseValue_2, 0);
@@ -608,7 +608,7 @@ namespace DemoProject
         {
             foodOrPlayBool = true;
 
-            fPbool = true;
+            forceSwipe = true;
 
             toAddFingerAction2();
 
@@ -620,7 +620,7 @@ namespace DemoProject
         {
             foodOrPlayBool = false;
 
-            fPbool = true;
+            forceSwipe = true;
 
             toAddFingerAction2();
 
@@ -683,7 +683,7 @@ namespace DemoProject
 
                         showcase_2_Bool_C = true;    //货架_2可使用
 
-                        Test_1();
+                        FillShowcase_1();
                     }
                     else //← 滑
                     {
@@ -707,7 +707,7 @@ namespace DemoProject
 
                         showcase_2_Bool_J = true;   //货架_2可使用
 
-                        Test_2();
+                        FillShowcase_2();
                     }
 
                     Showcase.animBool = false;
@@ -718,12 +718,12 @@ namespace DemoProject
         }
 
         //货架切换标签控制
-        private void IconInTheControl(bool isBool)
+        private void IconInTheControl(bool show)
         {
             // Shows or hides the tag for the current shelf. Only tags 1 and 2 are brought back;
             // shelf 3 or higher would leave every tag hidden. Hiding uses the current index
             // directly, so shelfTags must cover it.
-            if (isBool)
+            if (show)
             {
                 if (_currentShelfCount <= 2) //判断多少原件
                 {
@@ -754,7 +754,7 @@ namespace DemoProject
 
             // The forced direction replaces whatever stroke values were left from an earlier
             // swipe.
-            if (fPbool)
+            if (forceSwipe)
             {                
                 if (foodOrPlayBool)
                 {
@@ -767,7 +767,7 @@ namespace DemoProject
                     fingerSegmentX = -1;
                 }
 
-                fPbool = false;
+                forceSwipe = false;
             }
 
             if (fingerSegmentX == 0)  //移动竖着的
@@ -806,7 +806,7 @@ namespace DemoProject
 
                         showcase_2_Bool_C = true;    //货架_2可使用
 
-                        Test_1();
+                        FillShowcase_1();
                     }
                     else //← 滑
                     {
@@ -829,12 +829,12 @@ namespace DemoProject
 
                         showcase_2_Bool_J = true;   //货架_2可使用
 
-                        Test_2();
+                        FillShowcase_2();
                     }
 
                     Showcase.animBool = false;
 
-                    fingerTouchState = 0;
+                    fingerTouchState = FINGER_STATE_NULL;
                 }
             }
         }
@@ -1023,9 +1023,9 @@ namespace DemoProject
             switch (_currentShelfCount)
             {
                 case 2:
-                    float fuckYou = float.Parse(PlayerPrefs.GetString(_showcase_2_CommodityName[whichCommodity - 1]));
+                    float ownedCount = float.Parse(PlayerPrefs.GetString(_showcase_2_CommodityName[whichCommodity - 1]));
 
-                    if ((fuckYou + this.number) <= 99)
+                    if ((ownedCount + this.number) <= 99)
                     {
                         // Example: 3 of an item priced "140" sends "420".
                         SendMessage("GameStoreMoney_1", "GAME_STORE_MONEY_1", (float.Parse(_showcase_2[_showcase_2_CommodityName[whichCommodity - 1]]) * this.number).ToString());
