@@ -79,10 +79,10 @@ public class GameStoreControl : MonoBehaviour
 
         if (fingerTouchState == FINGER_STATE_TOUCH)
         {
-            float ff = fingerSegmentX * fingerSegmentX + fingerSegmentY * fingerSegmentY;
+            float distanceSquared = fingerSegmentX * fingerSegmentX + fingerSegmentY * fingerSegmentY;
             // Squared distance is compared with the squared threshold to avoid a square root; a 54
             // px threshold means more than 2916 squared px.
-            if (ff > fingerActionSensitivity * fingerActionSensitivity)
+            if (distanceSquared > fingerActionSensitivity * fingerActionSensitivity)
             {
                 // This sets the state to ADD, so each drag triggers at most one flip.
                 toAddFingerAction();//判断外观框移动方向，并移动

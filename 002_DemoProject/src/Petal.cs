@@ -26,18 +26,18 @@ public class Petal : MonoBehaviour {
     private SpriteRenderer sprite;
     private SpriteRenderer shadowSprite;
     public GameObject petalShadow;
-    private GameObject instance;
-    private float screenLocal;
+    private GameObject shadow;
+    private float screenScale;
     public bool RecycleBinBool;
 
     private void Start()
     {
         // Speeds scale with screen height. 1920 px gives 1.0, and 1080 px gives 0.5625.
-        screenLocal = Screen.height / 100f / 19.2f;
-        dynamicSpeed = dynamicSpeed * screenLocal;
-        speedChangesTime = speedChangesTime * screenLocal;
-        windChangesTime = windChangesTime * screenLocal;
-        windSpeed = windSpeed * screenLocal;
+        screenScale = Screen.height / 100f / 19.2f;
+        dynamicSpeed = dynamicSpeed * screenScale;
+        speedChangesTime = speedChangesTime * screenScale;
+        windChangesTime = windChangesTime * screenScale;
+        windSpeed = windSpeed * screenScale;
 
         transform.localScale = new Vector3(Random.Range(0.5f, 1.1f), Random.Range(0.5f, 1.1f), Random.Range(0.5f, 1.1f));
         sprite = gameObject.GetComponent<SpriteRenderer>();
@@ -89,8 +89,8 @@ public class Petal : MonoBehaviour {
             }
             if (windChangesTime <= 0)
             {
-                windSpeed = Random.Range(-0.5f, 0.6f) * screenLocal;
-                windChangesTime = Random.Range(0.8f, 1.8f) * screenLocal;
+                windSpeed = Random.Range(-0.5f, 0.6f) * screenScale;
+                windChangesTime = Random.Range(0.8f, 1.8f) * screenScale;
             }
             else
             {
@@ -102,8 +102,8 @@ public class Petal : MonoBehaviour {
             }
             transform.Translate(new Vector3(windSpeed, -1 * dynamicSpeed, 0) * Time.deltaTime);
             // The shadow stays 0.4 right of the petal and rises at a rate scaled by
-            // 1/(1.1·screenLocal), so the two converge as the petal falls.
-            instance.transform.localPosition = new Vector3(transform.localPosition.x + 0.4f, instance.transform.localPosition.y + 1f*dynamicSpeed*Time.deltaTime/(1.1f*screenLocal), instance.transform.localPosition.z);
+            // 1/(1.1·screenScale), so the two converge as the petal falls.
+            shadow.transform.localPosition = new Vector3(transform.localPosition.x + 0.4f, shadow.transform.localPosition.y + 1f*dynamicSpeed*Time.deltaTime/(1.1f*screenScale), shadow.transform.localPosition.z);
 
         }
         // Resting time runs only after falling has stopped.
@@ -130,7 +130,7 @@ public class Petal : MonoBehaviour {
                 // Fully faded: the petal respawns at the shared start point with reset colours and
                 // a new sprite, then falls again.
                 gameObject.transform.localPosition = SeasonGenericPoint.seasonGenericPoint.transform.localPosition;
-                instance.transform.localPosition = SeasonGenericPoint.ShadowPoint.transform.localPosition;
+                shadow.transform.localPosition = SeasonGenericPoint.ShadowPoint.transform.localPosition;
                 sprite_Color_A = 0.83f;
                 shadowSprite_Color_A = 0.29f;
                 sprite.color = new Color(1f, 1f, 1f, 1f);
@@ -163,17 +163,17 @@ public class Petal : MonoBehaviour {
         // Seasons 1 and 3 have no petals, so the petal and its shadow are destroyed.
         if (Season.season == 1 || Season.season == 3)
         {
-            Destroy(instance.gameObject);
+            Destroy(shadow.gameObject);
             Destroy(gameObject);
         }
 
     }
     private void OnPetal()
     {
-        speedChangesTime = Random.Range(0.2f, 1f) * screenLocal;
+        speedChangesTime = Random.Range(0.2f, 1f) * screenScale;
         // The new speed varies around initialVelocity, from 0.5 below to 0.6 above, scaled to the
         // screen.
-        dynamicSpeed = Random.Range(initialVelocity - 0.5f, initialVelocity + 0.6f) * screenLocal;
+        dynamicSpeed = Random.Range(initialVelocity - 0.5f, initialVelocity + 0.6f) * screenScale;
     }
     private void OnTriggerEnter2D(Collider2D collision)
     {
@@ -202,11 +202,11 @@ public class Petal : MonoBehaviour {
                 // right.
                 if (transform.localPosition.x < -3)
                 {
-                    windSpeed = -1 * screenLocal;
+                    windSpeed = -1 * screenScale;
                 }
                 else
                 {
-                    windSpeed = 0.5f * screenLocal;
+                    windSpeed = 0.5f * screenScale;
                 }
             }
             if (collision.tag == "Windowsill")
@@ -261,7 +261,7 @@ public class Petal : MonoBehaviour {
         // Leaving the bin resets the shadow and restarts the fall.
         if (collision.tag == "RecycleBin")
         {
-            instance.transform.localPosition = SeasonGenericPoint.ShadowPoint.transform.localPosition;
+            shadow.transform.localPosition = SeasonGenericPoint.ShadowPoint.transform.localPosition;
             RecycleBinBool = false;
 
             delayToStay = 0.1f;
@@ -271,12 +271,12 @@ public class Petal : MonoBehaviour {
     {
         // The shadow is parented under the room and starts at the shared shadow point, not at the
         // petal.
-        instance = GameObject.Instantiate(petalShadow, transform.localPosition, transform.rotation);
-        instance.transform.localScale = transform.localScale;
+        shadow = GameObject.Instantiate(petalShadow, transform.localPosition, transform.rotation);
+        shadow.transform.localScale = transform.localScale;
 
-        shadowSprite = instance.gameObject.GetComponent<SpriteRenderer>();
+        shadowSprite = shadow.gameObject.GetComponent<SpriteRenderer>();
         shadowSprite.sprite = petalsAtlas[spriteValue];
-        instance.gameObject.transform.SetParent(SeasonGenericPoint.Room.gameObject.transform, false);
-        instance.transform.localPosition = SeasonGenericPoint.ShadowPoint.transform.localPosition;
+        shadow.gameObject.transform.SetParent(SeasonGenericPoint.Room.gameObject.transform, false);
+        shadow.transform.localPosition = SeasonGenericPoint.ShadowPoint.transform.localPosition;
     }
 }

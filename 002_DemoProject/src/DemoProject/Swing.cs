@@ -9,10 +9,10 @@ namespace DemoProject
     public class Swing : MonoBehaviour
     {
 
-        bool fBool;
-        bool gBool = true;
+        bool rotatingUp;
+        bool rotatingDown = true;
 
-        float rotation_currentItems;
+        float currentAngle;
 
         void Start()
         {
@@ -26,33 +26,33 @@ namespace DemoProject
         {
             if (OtherShowcasePanel.shakeBool)
             {
-                if (fBool == true)
+                if (rotatingUp == true)
                 {
-                    if (rotation_currentItems < 10f)
+                    if (currentAngle < 10f)
                     {
-                        rotation_currentItems += Time.deltaTime * 80f;
+                        currentAngle += Time.deltaTime * 80f;
                     }
                     else
                     {
-                        gBool = true;
-                        fBool = false;
+                        rotatingDown = true;
+                        rotatingUp = false;
                     }
                 }
 
-                if (gBool == true)
+                if (rotatingDown == true)
                 {
-                    if (rotation_currentItems > -10f)
+                    if (currentAngle > -10f)
                     {
-                        rotation_currentItems -= Time.deltaTime * 80f;
+                        currentAngle -= Time.deltaTime * 80f;
                     }
                     else
                     {
-                        fBool = true;
-                        gBool = false;
+                        rotatingUp = true;
+                        rotatingDown = false;
                     }
                 }
 
-                transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, 0, rotation_currentItems);
+                transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, 0, currentAngle);
 
             }
             else

@@ -107,7 +107,7 @@ namespace DemoProject
             IsDiologActive = false;
             _isDBPlay = false;
             // Jumps to the first frame before Reset so the character is left on its opening pose.
-            _menber.animation.GotoAndPlayByFrame("Supreme", 0u, 1);
+            _menber.animation.GotoAndPlayByFrame("Supreme", 0, 1);
             _menber.animation.Reset();
         }
     }

@@ -59,31 +59,31 @@ namespace DemoProject
 
 
             //分数大于一定值,方块下降速度变快
-            int xinxi = int.Parse(TetrisPanel.tetrisScore);
+            int score = int.Parse(TetrisPanel.tetrisScore);
             // The fall interval is chosen once at spawn from the current score, so a score change
             // only affects the next piece. A score of 55 gives 0.4 s per row and speed level 3.
             // int.Parse throws if tetrisScore is not numeric.
-            if (xinxi < 20)
+            if (score < 20)
             {
                 fallTime = 0.8f;
                 TetrisPanel.tetrisSpeed = "1";
             }
-            else if (xinxi >= 20 && xinxi < 50)
+            else if (score >= 20 && score < 50)
             {
                 fallTime = 0.6f;
                 TetrisPanel.tetrisSpeed = "2";
             }
-            else if (xinxi >= 50 && xinxi < 80)
+            else if (score >= 50 && score < 80)
             {
                 fallTime = 0.4f;
                 TetrisPanel.tetrisSpeed = "3";
             }
-            else if (xinxi >= 80 && xinxi < 100)
+            else if (score >= 80 && score < 100)
             {
                 fallTime = 0.3f;
                 TetrisPanel.tetrisSpeed = "4";
             }
-            else if (xinxi >= 100)
+            else if (score >= 100)
             {
                 fallTime = 0.2f;
                 TetrisPanel.tetrisSpeed = "5";
@@ -1052,10 +1052,10 @@ namespace DemoProject
             {
                 // Split leaves an empty string after the trailing "_", so the loop stops at Length
                 // - 1. For the entry "30", 30 / 10 - 1 gives row 2, the row that was just cleared.
-                string[] f = UnderMigration.Split('_');
-                for (int g = 0; g < f.Length - 1; g++)
+                string[] entries = UnderMigration.Split('_');
+                for (int g = 0; g < entries.Length - 1; g++)
                 {
-                    FindObjectOfType<SpawnTetromino>().SpecialEffect(int.Parse(f[g]) / 10 - 1);
+                    FindObjectOfType<SpawnTetromino>().SpecialEffect(int.Parse(entries[g]) / 10 - 1);
                 }
                 // Setting this flag defers the row shift and the next spawn. Update freezes
                 // falling while the flag is set and calls RowDown once dengdaiTime runs out.
@@ -1085,30 +1085,30 @@ namespace DemoProject
         /// <summary>
         /// 一行下移
         /// </summary>
-        /// <param name="i">数据的字符串</param>
-        void RowDown(string i)
+        /// <param name="pendingRows">数据的字符串</param>
+        void RowDown(string pendingRows)
         {
-            string[] f = i.Split('_');
-            int a = int.Parse(TetrisPanel.tetrisScore);
+            string[] entries = pendingRows.Split('_');
+            int score = int.Parse(TetrisPanel.tetrisScore);
             // The entry count is Length - 1 because of the trailing "_". Points double with each
             // extra row: 1, 2, 4 and 8 for one to four rows. Any other count leaves the score as
             // it is and plays no sound.
-            switch (f.Length - 1)
+            switch (entries.Length - 1)
             {
                 case 1:
-                    TetrisPanel.tetrisScore = ($"{a + 1}");
+                    TetrisPanel.tetrisScore = ($"{score + 1}");
                     UnitySingleton<AudioManager>.Instance.PlayEffectAudio("俄罗斯方块-单排");
                     break;
                 case 2:
-                    TetrisPanel.tetrisScore = ($"{a + 2}");
+                    TetrisPanel.tetrisScore = ($"{score + 2}");
                     UnitySingleton<AudioManager>.Instance.PlayEffectAudio("俄罗斯方块-多排");
                     break;
                 case 3:
-                    TetrisPanel.tetrisScore = ($"{a + 4}");
+                    TetrisPanel.tetrisScore = ($"{score + 4}");
                     UnitySingleton<AudioManager>.Instance.PlayEffectAudio("俄罗斯方块-多排");
                     break;
                 case 4:
-                    TetrisPanel.tetrisScore = ($"{a + 8}");
+                    TetrisPanel.tetrisScore = ($"{score + 8}");
                     UnitySingleton<AudioManager>.Instance.PlayEffectAudio("俄罗斯方块-多排");
                     break;
             }
@@ -1122,12 +1122,12 @@ namespace DemoProject
             }
 
             //所有对象下移
-            for (int g = f.Length - 2; g > -1; g--)
+            for (int g = entries.Length - 2; g > -1; g--)
             {
                 // For the entry "30" the loop starts at slot 30 and moves it to 20, the first slot
                 // of cleared row 2. It scans upward, so a cell is moved into a slot that has
                 // already been emptied.
-                for (int s = int.Parse(f[g]); s < 200; s++)
+                for (int s = int.Parse(entries[g]); s < 200; s++)
                 {
                     if (gridObj[s] != null)
                     {

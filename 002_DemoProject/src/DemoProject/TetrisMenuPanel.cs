@@ -21,10 +21,9 @@ namespace DemoProject
             // Same notch adjustment as the game panel: 200 off the height, moved down 100.
             if (StartProject.iPhoneX)
             {
-                RectTransform f = this.gameObject.GetComponent<RectTransform>();
-                f = this.transform as RectTransform;
-                f.sizeDelta = new Vector2(0, -200);
-                f.anchoredPosition = new Vector2(0, -100);   //通过这样设置让俄罗斯方块适配齐刘海屏手机
+                RectTransform rectTransform = this.transform as RectTransform;
+                rectTransform.sizeDelta = new Vector2(0, -200);
+                rectTransform.anchoredPosition = new Vector2(0, -100);   //通过这样设置让俄罗斯方块适配齐刘海屏手机
             }
             // Also called from Display, so the score refreshes each time the panel is shown, not
             // only on first start.

@@ -31,7 +31,7 @@ namespace DemoProject
         /// <summary>
         /// Set true when returning to the menu so the next piece may be spawned again.
         /// </summary>
-        public static bool LLLLL;              //阻止玩家没有关闭游戏就乱点
+        public static bool canSpawnNext;       //阻止玩家没有关闭游戏就乱点
 
         void Awake()
         {
@@ -46,10 +46,9 @@ namespace DemoProject
             // from top and bottom alike.
             if (StartProject.iPhoneX)
             {
-                RectTransform f = this.gameObject.GetComponent<RectTransform>();
-                f = this.transform as RectTransform;
-                f.sizeDelta = new Vector2(0, -200);
-                f.anchoredPosition=new Vector2(0,-100);   //通过这样设置让俄罗斯方块适配齐刘海屏手机
+                RectTransform rectTransform = this.transform as RectTransform;
+                rectTransform.sizeDelta = new Vector2(0, -200);
+                rectTransform.anchoredPosition=new Vector2(0,-100);   //通过这样设置让俄罗斯方块适配齐刘海屏手机
             }
         }
 
@@ -134,7 +133,7 @@ namespace DemoProject
             OpenUIForm("TetrisMenuPanel");                     //打开俄罗斯选关界面
             Time.timeScale = 1;                                //时间恢复为1
             UnitySingleton<AudioManager>.Instance.PlayEffectAudio("俄罗斯方块-变形");
-            LLLLL = true;                                      //下个方块可以生成
+            canSpawnNext = true;                               //下个方块可以生成
         }
 
         public void BtnOnceMore()                              //当面板的重新游戏按键点击后

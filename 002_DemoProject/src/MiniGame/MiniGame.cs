@@ -13,7 +13,7 @@ namespace MiniGame
 
         public void Destory()
         {
-            UnityEngine.Object.Destroy(gameObject);
+            Destroy(gameObject);
             MiniGameType = null;
         }
     }

@@ -2,14 +2,14 @@ using UnityEngine;
 
 namespace MiniGame
 {
-    public class MiniGameManager : UnityEngine.MonoBehaviour
+    public class MiniGameManager : MonoBehaviour
     {
         Transform _miniGameParentNode;
 
         void Awake()
         {
-            _miniGameParentNode = new UnityEngine.GameObject("MiniGame").transform;
-            _miniGameParentNode.SetParent(GetComponent<UnityEngine.Transform>(), false);
+            _miniGameParentNode = new GameObject("MiniGame").transform;
+            _miniGameParentNode.SetParent(GetComponent<Transform>(), false);
         }
 
         void Update()
