@@ -51,7 +51,7 @@ namespace DemoProject
 
         bool vMouseButton = true;
 
-        float timettt = 0.15f;
+        float rotateDelay = 0.15f;
 
         public static bool stopScene = true;
         void Update()
@@ -138,9 +138,9 @@ namespace DemoProject
                 {
                     // Waits 0.15 s of holding before rotating, so a tap does not spin the view;
                     // the wait resets on release.
-                    if (timettt > 0)
+                    if (rotateDelay > 0)
                     {
-                        timettt -= Time.deltaTime;
+                        rotateDelay -= Time.deltaTime;
                     }
                     else
                     {
@@ -150,7 +150,7 @@ namespace DemoProject
                 }
                 else
                 {
-                    timettt = 0.15f;
+                    rotateDelay = 0.15f;
                 }
                 encompassmentCamera.transform.LookAt(_recordPosition);
             }

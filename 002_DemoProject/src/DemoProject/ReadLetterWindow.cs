@@ -79,7 +79,7 @@ namespace DemoProject
         public Image pastImage;
 
         public GameObject flipOverObj;                                          //背面条件物体
-        private string[] strarray = { "FlipAnimation", "0" };                   //条件
+        private string[] flipConditions = { "FlipAnimation", "0" };             //条件
 
         public GameObject EditData, EditDataObject, EditDataObjectText, EditDataText;       //编辑玩家昵称的名称
         public UnityEngine.UI.InputField inputField;                                        //玩家使用的昵称
@@ -114,8 +114,8 @@ namespace DemoProject
             ReceiveMessage("FlipConditions_2", p =>    //监听子类发来的信息
             {
                 string[] a = (string[])p.Values;
-                strarray = new string[] { "FLIP_CONDITIONS_4", a[1] };
-                SendMessage("FlipConditions_4", "FLIP_CONDITIONS_4", strarray);     //更改新内容后默认给人物说话
+                flipConditions = new string[] { "FLIP_CONDITIONS_4", a[1] };
+                SendMessage("FlipConditions_4", "FLIP_CONDITIONS_4", flipConditions);     //更改新内容后默认给人物说话
 
             });
 
@@ -584,8 +584,8 @@ namespace DemoProject
         /// <param name="value"></param>
         private void Send(string value)
         {
-            strarray = new string[] { "FLIP_CONDITIONS_1", value };
-            SendMessage("FlipConditions_1", "FLIP_CONDITIONS_1", strarray);
+            flipConditions = new string[] { "FLIP_CONDITIONS_1", value };
+            SendMessage("FlipConditions_1", "FLIP_CONDITIONS_1", flipConditions);
         }
         /// <summary>
         /// 按键关闭书信面板

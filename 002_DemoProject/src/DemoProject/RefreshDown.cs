@@ -36,8 +36,6 @@ namespace DemoProject
             #region 受控对象
 
             //下拉刷新的受控对象
-            rectExtensionSpring = extensionSpring.GetComponent<RectTransform>();
-
             rectExtensionSpring = extensionSpring.transform as RectTransform;
 
             //滑动区域的受控对象
@@ -100,19 +98,19 @@ namespace DemoProject
             }
         }
 
-        private void ScrollRectChange(Vector2 T)
+        private void ScrollRectChange(Vector2 position)
         {
             // Same bottom estimate as MessageBoardPanel without the extra 100. It reads the
             // panel's static instanceValue, which is 0 until rows exist.
-            int a = (MessageBoardPanel.instanceValue - 4) * 480 + 144;
+            int bottomOffset = (MessageBoardPanel.instanceValue - 4) * 480 + 144;
 
             if (Content.sizeDelta.y > 1710)
             {
-                if (a < Content.anchoredPosition.y)
+                if (bottomOffset < Content.anchoredPosition.y)
                 {
                     // Within 400 units of the bottom the spring tracks the drag. Beyond that a
                     // load is armed, which starts once the gap drops under 50.
-                    if (Content.anchoredPosition.y - a < 400)
+                    if (Content.anchoredPosition.y - bottomOffset < 400)
                     {
                         if (!_name.activeInHierarchy || loading.activeInHierarchy || loaded.activeInHierarchy)
                         {
@@ -126,8 +124,8 @@ namespace DemoProject
                                 extensionSpring.SetActive(true);
                             }
                             extensionSpring.SetActive(true);
-                            rectExtensionSpring.sizeDelta = new Vector2(1022, Content.anchoredPosition.y - a);
-                            rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.anchoredPosition.x, (Content.anchoredPosition.y - a) / 2);
+                            rectExtensionSpring.sizeDelta = new Vector2(1022, Content.anchoredPosition.y - bottomOffset);
+                            rectExtensionSpring.anchoredPosition = new Vector2(rectExtensionSpring.anchoredPosition.x, (Content.anchoredPosition.y - bottomOffset) / 2);
                         }
                     }
                     else
@@ -142,7 +140,7 @@ namespace DemoProject
 
                     if (loadingBool)
                     {
-                        if (Content.anchoredPosition.y - a < 50)
+                        if (Content.anchoredPosition.y - bottomOffset < 50)
                         {
                             extensionSpring.SetActive(false);
                             loading.SetActive(true);

@@ -35,8 +35,6 @@ namespace DemoProject
             #region 受控对象
 
             //下拉刷新的受控对象
-            rectExtensionSpring = extensionSpring.GetComponent<RectTransform>();
-
             rectExtensionSpring = extensionSpring.transform as RectTransform;
 
             //滑动区域的受控对象
@@ -100,7 +98,7 @@ namespace DemoProject
             }
         }
 
-        private void ScrollRectChange(Vector2 T)
+        private void ScrollRectChange(Vector2 position)
         {
             // A pull down of up to 400 units stretches the spring; an anchored y of 0 or more (the
             // list scrolled, not pulled) leaves it. Pulling further arms a load, which starts once

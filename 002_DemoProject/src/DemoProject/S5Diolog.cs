@@ -16,7 +16,7 @@ namespace DemoProject
         {
             next = transform.Find("DiologBox/Next").GetComponent<Image>();
             quick = transform.Find("DiologBox/Quick").GetComponent<Image>();
-            dialogText = transform.transform.Find("DiologBox/diolog/text").GetComponent<Text>();
+            dialogText = transform.Find("DiologBox/diolog/text").GetComponent<Text>();
             nextButton = next.GetComponent<Button>();
             quickButton = quick.GetComponent<Button>();
             IsQuickRaycastTarget = false;

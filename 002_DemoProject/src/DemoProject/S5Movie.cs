@@ -26,7 +26,7 @@ namespace DemoProject
         private void Awake()
         {
             _node = transform.Find("Node");
-            _s5Diolog = new S5Diolog(_node.transform);
+            _s5Diolog = new S5Diolog(_node);
             _s5Diolog.InitDialogButton(Next, Quick);
 
             // The script has to load after the dialog buttons are wired, because LoadStory ends by
@@ -56,12 +56,12 @@ namespace DemoProject
                 }, DialogFinish);
             }
 
-            List<StoryFormat> temp = StoryHelper.LoadStory(storyName);
+            List<StoryFormat> storyFormats = StoryHelper.LoadStory(storyName);
             // The first entry of the loaded list is dropped, and the rest are handed on as the
             // sentences.
-            temp.RemoveAt(0);
+            storyFormats.RemoveAt(0);
 
-            _storyContent.Init(temp);
+            _storyContent.Init(storyFormats);
             Next();
         }
 

@@ -14,7 +14,7 @@ namespace DemoProject
         public GameObject[] gameObjects;
 
         public GameObject encompassmentCamera;
-        private float ttime = 0.2f;
+        private float pinchDelay = 0.2f;
         void Start()
         {
             for (int i = 0; i < gameObjects.Length; i++)
@@ -94,7 +94,7 @@ namespace DemoProject
                 {
                     oldTouch2 = newTouch2;
                     oldTouch1 = newTouch1;
-                    ttime = 0.2f;
+                    pinchDelay = 0.2f;
                     return;
                 }
 
@@ -107,9 +107,9 @@ namespace DemoProject
                     // Skips 0.2 s of each pinch before scaling, following the fingers meanwhile so
                     // the spread made during it is not applied. The else branch is never reached,
                     // since touchCount is already at least 2 here.
-                    if (ttime>0)
+                    if (pinchDelay>0)
                     {
-                        ttime -= Time.deltaTime;
+                        pinchDelay -= Time.deltaTime;
                         oldTouch1 = newTouch1;
                         oldTouch2 = newTouch2;
                     }
@@ -125,15 +125,15 @@ namespace DemoProject
                         // 500 pixels of spread add 1 to scale; 100 pixels add 0.2.
                         float deltaz = offset / 500;
 
-                        Vector3 vector3 = transform.localScale;
-                        Vector3 remove = new Vector3(vector3.x + deltaz, vector3.y + deltaz, vector3.z + deltaz);
+                        Vector3 scale = transform.localScale;
+                        Vector3 newScale = new Vector3(scale.x + deltaz, scale.y + deltaz, scale.z + deltaz);
                         float small = 1f;
                         float big = 1.5f;
                         // Limits are exclusive, so a change that would reach exactly 1 or 1.5 is
                         // rejected and the scale stays where it is.
-                        if (remove.x > small && remove.y > small && remove.z > small && remove.x < big && remove.y < big && remove.z < big)
+                        if (newScale.x > small && newScale.y > small && newScale.z > small && newScale.x < big && newScale.y < big && newScale.z < big)
                         {
-                            transform.localScale = remove;
+                            transform.localScale = newScale;
                         }
 
 
@@ -143,7 +143,7 @@ namespace DemoProject
                 }
                 else
                 {
-                    ttime = 0.2f;
+                    pinchDelay = 0.2f;
                 }
 
             }

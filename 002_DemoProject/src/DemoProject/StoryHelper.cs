@@ -79,8 +79,8 @@ namespace DemoProject
         {
             // The asset must be a GameObject prefab. worldPositionStays false keeps the prefab's
             // local transform under parent.
-            var obj = (UnityEngine.GameObject)ResourcesLoad(fileName);
-            return UnityEngine.Object.Instantiate(obj, parent, worldPositionStays);
+            var prefab = (UnityEngine.GameObject)ResourcesLoad(fileName);
+            return UnityEngine.Object.Instantiate(prefab, parent, worldPositionStays);
         }
 
         /// <summary>

@@ -243,9 +243,7 @@ namespace DemoProject
 
         private void GetDisplayImage(string type)
         {
-            Image image;
-
-            image = NewImage(type, _displayNode.transform, _displayPool.Count > 0 ? _displayPool[_displayPool.Count - 1].transform as RectTransform : null);
+            Image image = NewImage(type, _displayNode.transform, _displayPool.Count > 0 ? _displayPool[_displayPool.Count - 1].transform as RectTransform : null);
             _displayPool.Add(image);
         }
 
@@ -269,50 +267,50 @@ namespace DemoProject
 
             if (rt != null)
             {
-                Vector2 vector2 = rt.anchoredPosition;
+                Vector2 position = rt.anchoredPosition;
 
                 if (isDisplay)
                 {
                     if (rt.name == "点(Clone)" && type == "点")
                     {
-                        vector2.x += 50f;
+                        position.x += 50f;
                     }
                     else if (rt.name == "线(Clone)" && type == "线")
                     {
-                        vector2.x += 70f;
+                        position.x += 70f;
                     }
                     else
                     {
-                        vector2.x += 60f;
+                        position.x += 60f;
                     }
                 }
                 else
                 {
                     if (rt.name == "点(Clone)" && type == "点")
                     {
-                        vector2.x += 30f;
+                        position.x += 30f;
                     }
                     else if (rt.name == "线(Clone)" && type == "线")
                     {
-                        vector2.x += 50f;
+                        position.x += 50f;
                     }
                     else
                     {
-                        vector2.x += 40f;
+                        position.x += 40f;
                     }
                 }
 
                 RectTransform rect = image.transform as RectTransform;
-                rect.anchoredPosition = vector2;
+                rect.anchoredPosition = position;
             }
             else if (!isDisplay)
             {
                 RectTransform rectTransform = image.transform as RectTransform;
-                Vector2 vector2 = rectTransform.anchoredPosition;
-                vector2.y += 16.5f;
-                vector2.x -= 20f;
+                Vector2 position = rectTransform.anchoredPosition;
+                position.y += 16.5f;
+                position.x -= 20f;
 
-                rectTransform.anchoredPosition = vector2;
+                rectTransform.anchoredPosition = position;
 
             }
 
@@ -354,15 +352,15 @@ namespace DemoProject
                 _time += Time.deltaTime;
                 if (_time <= _timd)
                 {
-                    // num is the fraction of time left. With _timd 6 and 1.5 s gone, num is 0.75,
+                    // timeLeft is the fraction of time left. With _timd 6 and 1.5 s gone, timeLeft is 0.75,
                     // so the ring steps down to 0.875 and _average becomes 0.75.
-                    float num = (_timd - _time) / _timd;
-                    if (num <= _average)
+                    float timeLeft = (_timd - _time) / _timd;
+                    if (timeLeft <= _average)
                     {
                         _timeImage.fillAmount = _average;
                         _average -= 0.125f;
                     }
-                    else if (num <= 0.05f)
+                    else if (timeLeft <= 0.05f)
                     {
                         _timeImage.fillAmount = _average;
                     }

@@ -201,15 +201,15 @@ namespace DemoProject
         {
             ReceiveMessage("StoryRole", (p) =>
             {
-                var temp = (string[])p.Values;
-                Stage.PlayRoleEvtAnimation(temp[0], temp[1]);
+                var evtStr = (string[])p.Values;
+                Stage.PlayRoleEvtAnimation(evtStr[0], evtStr[1]);
             });
 
             // Input stays off until the queued callback runs. It checks for the end of the story
             // before playing the role clip.
             ReceiveMessage("StoryRoleCb", (p) =>
             {
-                var temp = (string[])p.Values;
+                var evtStr = (string[])p.Values;
                 _storyContent.IsBegin = false;
                 Diolog.IsNextRaycastTarget = false;
                 Diolog.IsQuickRaycastTarget = false;
@@ -217,20 +217,20 @@ namespace DemoProject
                 Stage.AddRoleEvt(() =>
                 {
                     IsStoryFinish();
-                    Stage.PlayRoleEvtAnimation(temp[0], temp[1]);
+                    Stage.PlayRoleEvtAnimation(evtStr[0], evtStr[1]);
                 });
             });
 
             ReceiveMessage("StoryRoleBack", (p) =>
             {
-                var temp = (string[])p.Values;
-                Stage.BeBeingCGRoleBack(temp[0], temp[1]);
+                var evtStr = (string[])p.Values;
+                Stage.BeBeingCGRoleBack(evtStr[0], evtStr[1]);
             });
 
             ReceiveMessage("StoryBg", (p) =>
             {
-                var temp = (string[])p.Values;
-                Stage.Bg.animation.Play(temp[0], 1);
+                var evtStr = (string[])p.Values;
+                Stage.Bg.animation.Play(evtStr[0], 1);
             });
 
             ReceiveMessage("StoryChoose", (p) =>
@@ -587,7 +587,7 @@ namespace DemoProject
         /// </summary>
         void SavaStory()
         {
-            StoryDataComponent temp = null;
+            StoryDataComponent storyData = null;
             if (_isChooseStory)
             {
                 foreach (var item in _storyConfigList)
@@ -602,7 +602,7 @@ namespace DemoProject
                         if (!string.IsNullOrEmpty(item.finish))
                         {
                             AchievementHelper.Add(playerData.lastStoryName, AchievementStage.Achieve);
-                            temp = new StoryDataComponent()
+                            storyData = new StoryDataComponent()
                             {
                                 storyName = playerData.lastStoryName,
                                 chooseName = playerData.choose,
@@ -620,7 +620,7 @@ namespace DemoProject
             }
             else
             {
-                bool flag = false;
+                bool foundCurrent = false;
                 string storyName = playerData.storyName;
                 foreach (var item in _storyConfigList)
                 {
@@ -631,7 +631,7 @@ namespace DemoProject
 
                     // Example: with configs [A, "", B], finishing A stores B. Finishing B stores
                     // "finish" and sets finishStoryName to B.
-                    if (flag)
+                    if (foundCurrent)
                     {
                         storyName = item.name;
                         break;
@@ -640,12 +640,12 @@ namespace DemoProject
                     if (playerData.storyName == item.name)
                     {
                         _lastStoryName = playerData.storyName;
-                        flag = true;
+                        foundCurrent = true;
 
                         if (!string.IsNullOrEmpty(item.finish))
                         {
                             AchievementHelper.Add(item.name, AchievementStage.Achieve);
-                            temp = new StoryDataComponent()
+                            storyData = new StoryDataComponent()
                             {
                                 storyName = playerData.storyName,
                                 result = true,
@@ -678,9 +678,9 @@ namespace DemoProject
             // Progress is saved before the process record is added, and the record only when the
             // finished entry has a finish value.
             GameData.SaveData(typeof(PlayerData));
-            if (temp != null)
+            if (storyData != null)
             {
-                GameData.GetData<StoryProcessData>().AddStoryData(temp);
+                GameData.GetData<StoryProcessData>().AddStoryData(storyData);
             }
         }
 
